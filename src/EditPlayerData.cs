@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behaviour yet.
+/// </summary>
+public class EditPlayerData : MonoBehaviour {
+	
+	#region MonoBehaviour Functions
+	
+	void Start () {
+	}
+	
+	void Update () {
+	}
+	
+	#endregion // MonoBehaviour Functions
+	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members, so it handles no callbacks and raises no events.
+/// </summary>
+public class FacebookWebPlugin : MonoBehaviour
+{
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or methods.
+/// </summary>
+public class GUIController : MonoBehaviour
+{
+	//------------------------------------------------------
+	//-
+	//------------------------------------------------------
+
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LoadingConfig : ScriptableObject {
+	public string login;
+	public string loading;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or methods.
+/// </summary>
+public class OptionUI : MonoBehaviour {
+    //------------------------------------------------------
+	//-
+	//------------------------------------------------------
+	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PromoCodeUI : MonoBehaviour {
+	public PromoCodeUI()
+	{
+
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class QuestUI : MonoBehaviour {
+	public QuestUI()
+	{
+
+	}
+}

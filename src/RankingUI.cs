@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class RankingUI : MonoBehaviour {
+	public RankingUI()
+	{
+
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no fields or behaviour of its own.
+/// </summary>
+public class StoryUI: MonoBehaviour
+{
+	
+}
