@@ -57,7 +57,7 @@ namespace UnityEngine
 		static float Wrap360(float a)
 		{
 			a %= 360f;
-			return a < 0f ? a + 360f : a;
+			return a < 0f ? a + 360f : a + 0f;
 		}
 
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
