@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Component: something attached to a GameObject.
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject m_GameObject;
+
+		public GameObject gameObject { get { return m_GameObject; } }
+	}
+}
