@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Component: something attached to a GameObject.
+// Stand-in for UnityEngine.Component: something attached to a GameObject; lookups go through its GameObject.
 namespace UnityEngine
 {
 	public class Component : Object
@@ -6,5 +6,21 @@ namespace UnityEngine
 		internal GameObject m_GameObject;
 
 		public GameObject gameObject { get { return m_GameObject; } }
+
+		public Transform transform { get { return m_GameObject.transform; } }
+
+		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
+
+		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
+
+		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+	}
+
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1
 	}
 }

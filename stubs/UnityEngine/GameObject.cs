@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.GameObject: a named holder of components with a Transform.
+// Stand-in for UnityEngine.GameObject: a named holder of components with a Transform, active or not.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,12 +7,142 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> m_Components = new List<Component>();
+		internal readonly Transform m_Transform;
+		internal bool m_ActiveSelf = true;
+		internal bool m_IsAsset;
+		internal bool m_DontDestroy;
+		internal long m_Serial;
 
 		public GameObject() : this("New Game Object") { }
 
-		public GameObject(string name)
+		public GameObject(string name) : this(name, false) { }
+
+		// An asset (a loaded prefab) is never live in the scene; its copies are.
+		internal GameObject(string name, bool isAsset)
 		{
 			this.name = name;
+			m_IsAsset = isAsset;
+			m_Transform = new Transform();
+			m_Transform.m_GameObject = this;
+			m_Components.Add(m_Transform);
+			EngineHost.Register(this);
+		}
+
+		public Transform transform { get { return m_Transform; } }
+
+		public int layer { get; set; }
+
+		public bool activeSelf { get { return m_ActiveSelf; } }
+
+		public bool activeInHierarchy
+		{
+			get
+			{
+				for (Transform t = m_Transform; t != null; t = t.m_Parent)
+					if (!t.m_GameObject.m_ActiveSelf) return false;
+				return true;
+			}
+		}
+
+		public void SetActive(bool value)
+		{
+			if (m_ActiveSelf == value) return;
+			m_ActiveSelf = value;
+			EngineHost.Refresh(this);
+		}
+
+		public T AddComponent<T>() where T : Component
+		{
+			return (T)AddComponent(typeof(T));
+		}
+
+		public Component AddComponent(Type componentType)
+		{
+			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+			Component c = EngineHost.Attach(this, componentType);
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (!ReferenceEquals(mb, null)) EngineHost.Activate(mb);
+			return c;
+		}
+
+		public T GetComponent<T>()
+		{
+			foreach (Component c in m_Components)
+				if (c is T) return (T)(object)c;
+			return default(T);
+		}
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in m_Components)
+				if (type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_Components)
+				if (c.GetType().Name == type || c.GetType().FullName == type) return c;
+			return null;
+		}
+
+		public T[] GetComponents<T>()
+		{
+			List<T> list = new List<T>();
+			foreach (Component c in m_Components)
+				if (c is T) list.Add((T)(object)c);
+			return list.ToArray();
+		}
+
+		// Depth first, on active objects only.
+		public T GetComponentInChildren<T>()
+		{
+			foreach (GameObject go in EngineHost.Subtree(this, false))
+				foreach (Component c in go.m_Components)
+					if (c is T) return (T)(object)c;
+			return default(T);
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			List<T> list = new List<T>();
+			foreach (GameObject go in EngineHost.Subtree(this, includeInactive))
+				foreach (Component c in go.m_Components)
+					if (c is T) list.Add((T)(object)c);
+			return list.ToArray();
+		}
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			List<Component> list = new List<Component>();
+			foreach (GameObject go in EngineHost.Subtree(this, includeInactive))
+				foreach (Component c in go.m_Components)
+					if (type.IsInstanceOfType(c)) list.Add(c);
+			return list.ToArray();
+		}
+
+		// Calls the named method (public or not) on every script of this object.
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			if (EngineHost.SendToObject(this, methodName, value) == 0 && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		// As SendMessage, on this object and all its active children.
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			int n = 0;
+			foreach (GameObject go in EngineHost.Subtree(this, false))
+				n += EngineHost.SendToObject(go, methodName, value);
+			if (n == 0 && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+
+		// An active object by name, or by path "a/b" from a root object.
+		public static GameObject Find(string name)
+		{
+			return EngineHost.Find(name);
 		}
 	}
 }
