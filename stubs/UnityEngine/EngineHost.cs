@@ -195,7 +195,7 @@ namespace UnityEngine
 
 		static bool IsSerializableClass(Type t)
 		{
-			return t.IsClass && !typeof(Object).IsAssignableFrom(t) && (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsAbstract && !t.ContainsGenericParameters && t != typeof(string);
+			return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.ContainsGenericParameters && t != typeof(string);
 		}
 
 		// Instance fields saved with an object: public or [SerializeField], not [NonSerialized], not readonly.
@@ -208,7 +208,7 @@ namespace UnityEngine
 				List<FieldInfo> list = new List<FieldInfo>();
 				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(Declared))
-						if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && !f.IsLiteral)
+						if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !f.IsLiteral)
 							list.Add(f);
 				fields = list.ToArray();
 				s_Fields[type] = fields;
