@@ -22,7 +22,9 @@ namespace UnityEngine
 			{
 				if (s_DeviceId == null)
 				{
-					string id = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
+					string id = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : string.Empty;
+					if (id.Length == 0)
+						id = Environment.MachineName;
 					byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(id));
 					s_DeviceId = Convert.ToHexString(hash).ToLowerInvariant();
 				}
