@@ -9,6 +9,11 @@ namespace UnityEngine
 
 		public Transform transform { get { return m_GameObject.transform; } }
 
+		// The old shortcuts: the first component of that type on the same object, or null.
+		public Animation animation { get { return m_GameObject.GetComponent<Animation>(); } }
+
+		public GUIText guiText { get { return m_GameObject.GetComponent<GUIText>(); } }
+
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }

@@ -37,7 +37,7 @@ namespace UnityEngine
 		static readonly List<Object> s_PendingDestroy = new List<Object>();
 		static readonly List<LoadRequest> s_Loads = new List<LoadRequest>();
 		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
-		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, bool), MethodInfo> s_Methods = new Dictionary<(Type, string, bool), MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 		static int s_DeferDepth;
 		static int s_Frame;
@@ -80,11 +80,7 @@ namespace UnityEngine
 			InvokePass();
 			CoroutinePass();
 			UpdatePass("LateUpdate");
-			if (s_QuitRequested && !s_QuitSent)
-			{
-				s_QuitSent = true;
-				SendToAll("OnApplicationQuit", false, null);
-			}
+			SendQuit();
 			for (int i = 0; i < s_PendingDestroy.Count; i++) DestroyNow(s_PendingDestroy[i]);
 			s_PendingDestroy.Clear();
 			foreach (LoadRequest r in s_Loads.ToArray())
@@ -106,7 +102,15 @@ namespace UnityEngine
 				Step(deltaTime);
 				n++;
 			}
+			SendQuit();
 			return n;
+		}
+
+		static void SendQuit()
+		{
+			if (!s_QuitRequested || s_QuitSent) return;
+			s_QuitSent = true;
+			SendToAll("OnApplicationQuit", false, null);
 		}
 
 		// Sends OnApplicationPause(paused) to every live script.
@@ -235,7 +239,7 @@ namespace UnityEngine
 		}
 
 		// Running in the scene: active up to the root, and not part of a loaded prefab.
-		static bool IsLive(GameObject go)
+		internal static bool IsLive(GameObject go)
 		{
 			if (go.m_Destroyed) return false;
 			Transform t = go.transform;
@@ -391,7 +395,7 @@ namespace UnityEngine
 		// The method of that name taking no argument or one (public or not, the most derived one).
 		static MethodInfo FindMethod(Type type, string name, bool oneArg)
 		{
-			string key = type.FullName + ":" + name + ":" + oneArg;
+			(Type, string, bool) key = (type, name, oneArg);
 			MethodInfo found;
 			lock (s_Methods)
 			{
@@ -559,7 +563,8 @@ namespace UnityEngine
 				if (e.m_Owner.m_Destroyed) { e.m_Dead = true; continue; }
 				if (e.m_Rate > 0f) e.m_Time += e.m_Rate;
 				else e.m_Dead = true;
-				Call(e.m_Owner, e.m_Method, false, null);
+				if (HasMethod(e.m_Owner, e.m_Method)) Call(e.m_Owner, e.m_Method, false, null);
+				else Debug.LogError("Trying to Invoke method: " + e.m_Owner.GetType().Name + "." + e.m_Method + " couldn't be called.");
 			}
 		}
 

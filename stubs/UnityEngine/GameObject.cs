@@ -32,6 +32,15 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
+		// The old shortcuts: the first component of that type, or null.
+		public Animation animation { get { return GetComponent<Animation>(); } }
+
+		public Collider collider { get { return GetComponent<Collider>(); } }
+
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
 		public bool activeInHierarchy

@@ -56,6 +56,15 @@ namespace UnityEngine
 			set { m_LocalRotation = Quaternion.Euler(value); }
 		}
 
+		public Matrix4x4 localToWorldMatrix
+		{
+			get
+			{
+				Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
+				return m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
+			}
+		}
+
 		// Setting the parent keeps the world position, rotation and scale.
 		public Transform parent
 		{

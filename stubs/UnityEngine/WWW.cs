@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public partial class WWW : IDisposable
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient s_Client = new HttpClient();
 
@@ -40,6 +40,18 @@ namespace UnityEngine
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 
 		public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : ""; } }
+
+		// Unity's bundle format is not read here (see AssetBundle), so this is null.
+		public AssetBundle assetBundle { get { return null; } }
+
+		// The sound is not decoded; a named clip stands for it once loaded.
+		public AudioClip GetAudioClip(bool threeD)
+		{
+			if (!m_Done || m_Error != null) return null;
+			AudioClip clip = new AudioClip();
+			clip.name = Path.GetFileNameWithoutExtension(m_Url);
+			return clip;
+		}
 
 		public void Dispose()
 		{
