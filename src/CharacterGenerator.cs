@@ -186,7 +186,7 @@ public class CharacterGenerator : MonoBehaviour {
 
 		// The menu clip is used in the base state and the base clip everywhere else. Index 0 is
 		// assumed to exist in each list.
-		if (SingletonClass<GameMgr>.Singleton.GameState == EGameState.EGS_BASE)
+		if (SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Menu)
 		{
 			m_anim.clip = m_database.CharacterAnimData[mgh.IsFemale ? 0 : 1][(int)AnimationCtrl.AnimationType.AT_Menu][0];
 		}
@@ -495,7 +495,7 @@ public class CharacterGenerator : MonoBehaviour {
 		}
 		if (part == "body") {
 			ReAssignBoneWeight(mgh.BodyPart, mgh.CharaRootBone);
-			if ((int)SingletonClass<GameMgr>.Singleton.GameState == (int)EGameState.EGS_BASE){
+			if ((int)SingletonClass<GameMgr>.Singleton.GameState == (int)GameMgr.State.Menu){
 				mgh.gameObject.GetComponent<AnimationCtrl>().playAnimation(AnimationCtrl.AnimationType.AT_Menu, 0);
 			} else{
 				mgh.gameObject.GetComponent<AnimationCtrl>().playAnimation(AnimationCtrl.AnimationType.AT_Base, 0);

@@ -282,7 +282,7 @@ public class SRConfig
     private double m_voiceBoostThreshold = 0.7f;
     private double m_voiceAlpha = 0.65f;
 
-    private int m_curScene = (int)Scene.Movie;
+    private int m_curScene = 0; // Scene.Movie of another version: the first scene
     private float m_deviceRatio = 1.0f;
 
     private Common.GameModeType m_curModeType = Common.GameModeType.Story;

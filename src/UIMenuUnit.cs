@@ -294,7 +294,7 @@ public class UIMenuUnit : SingletonMonoBehaviour<UIMenuUnit>
 	/// </summary>
 	public void SetMainMenuPopOutStateNone()
 	{
-		if (SingletonMonoBehaviour<MenuCore>.Singleton != null && SingletonMonoBehaviour<MenuCore>.Singleton.MenuState == MenuStates.MAIN)
+		if (SingletonMonoBehaviour<MenuCore>.Singleton != null && SingletonMonoBehaviour<MenuCore>.Singleton.MenuState == MenuCore.State.MainMenu)
 		{
 			SingletonMonoBehaviour<MenuCore>.Singleton.gameObject.GetComponent<MainMenu>().MainMenuPopOutState = MainMenuPopOutStates.NONE;
 		}
