@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using StageID = StageLibrary.StageDefine.ID;
-using StageDefine = StageLibrary.StageDefine;
 
 /// <summary>
 /// Tracks one bundle load or download. Callers poll IsDone, then read Bundle, Progress or Error.

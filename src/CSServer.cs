@@ -1,6 +1,4 @@
 using UnityEngine;
-using SimpleJson;
-using ArkCrossEngine;
 using System.Runtime.ExceptionServices;
 using EltaNor;
 

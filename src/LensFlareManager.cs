@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using StageLibrary;
-using KoiKata;
 
 public class LensFlareManager : SingletonMonoBehaviour<LensFlareManager>
 {

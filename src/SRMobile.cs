@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 
 using UnityEngine;
-using P31RestKit;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using SimpleJson;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
 using EltaNor;
