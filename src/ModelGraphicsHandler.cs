@@ -86,6 +86,7 @@ public class ModelGraphicsHandler : MonoBehaviour
 	private GameObject m_maxLevelEffect;
 	private GameObject m_protectiveCover;
 	private GameObject m_boostEndEffect;
+	private GameObject m_levelUpEffect;
 	private Transform m_fTire;
 	private Transform m_bTire;
 	private bool m_tireBlur;
@@ -370,15 +371,19 @@ public class ModelGraphicsHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A short effect on the bike, removed after 2 seconds. Nothing plays when the prefab is absent.
+	/// A short effect on the bike; the one before it is removed. Nothing plays when the prefab is
+	/// absent.
 	/// </summary>
 	private void PlayEffect(string path)
 	{
-		GameObject effect = AddEffect((GameObject)Resources.Load(path), MotorNode);
-		if (effect)
+		if (m_levelUpEffect)
 		{
-			effect.SetActive(true);
-			Destroy(effect, 2f);
+			Destroy(m_levelUpEffect);
+		}
+		m_levelUpEffect = AddEffect((GameObject)Resources.Load(path), MotorNode);
+		if (m_levelUpEffect)
+		{
+			m_levelUpEffect.SetActive(true);
 		}
 	}
 

@@ -169,7 +169,7 @@ public class UILogicTop : UILogicBase
 		UISprite sprite = m_backBtn.GetComponentInChildren<UISprite>();
 		if (sprite)
 		{
-			sprite.color = enable ? Color.white : Color.gray;
+			sprite.color = enable ? Color.white : new Color(0.5f, 0.5f, 0.5f);
 		}
 	}
 
@@ -200,7 +200,9 @@ public class UILogicTop : UILogicBase
 		{
 			if (m_shown[i] != m_target[i])
 			{
-				m_shown[i] = Mathf.MoveTowards(m_shown[i], m_target[i], m_speed[i] * Time.deltaTime);
+				float step = m_speed[i] * Time.deltaTime;
+				float left = m_target[i] - m_shown[i];
+				m_shown[i] = (Mathf.Abs(left) <= step) ? m_target[i] : m_shown[i] + Mathf.Sign(left) * step;
 				ShowCounter(i);
 			}
 		}
