@@ -346,7 +346,7 @@ public class ModelGraphicsHandler : MonoBehaviour
 	/// </summary>
 	public bool PlayAnimation(string name)
 	{
-		Animation anim = RidderNode ? RidderNode.animation : null;
+		Animation anim = RidderNode ? RidderNode.GetComponent<Animation>() : null;
 		if (anim == null)
 		{
 			return false;
@@ -356,7 +356,7 @@ public class ModelGraphicsHandler : MonoBehaviour
 
 	public bool IsPlaying(string name)
 	{
-		Animation anim = RidderNode ? RidderNode.animation : null;
+		Animation anim = RidderNode ? RidderNode.GetComponent<Animation>() : null;
 		return anim != null && anim.IsPlaying(name);
 	}
 
