@@ -513,7 +513,7 @@ public class BaseRaceMode : UnityEngine.MonoBehaviour
         Camera.main.transform.parent = SingletonClass<RaceData>.Singleton.CurObjs[0].transform; //Set Parent to self character
         // The pause-menu check keeps the control selection from being broadcast again while the
         // menu is already open.
-        if (SingletonClass<PlayerData2>.Singleton.IsFirstSetOperating && SingletonMonoBehaviour<RaceCore>.Singleton.GetComponent<PauseMenu>().Status == PauseMenu.PauseMenuStatus.UN_PAUSED)
+        if (SingletonClass<PlayerData2>.Singleton.IsFirstSetOperating && SingletonMonoBehaviour<RaceCore>.Singleton.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Non)
         {
             Messenger.Broadcast("ClickPauseOperatingSelect");
         }

@@ -13,6 +13,13 @@ using ProtoBuf;
 /// </summary>
 public class GamePlayRecorder :SingletonClass<GamePlayRecorder>
 {
+    // Codes of the Record* arguments: attend cost types and item ids (RecordGlobalRaceAttendCost,
+    // RecordItemGain*), game types (RecordGameType; story is 0) and star ranks (RecordStarRank).
+    public enum ItemType { HEART = 0, COIN = 1, DIAMOND = 2, START_ACCELERATION = 0, ACCELERATION_ENHANCED = 1, BOOST_ENHANCED = 3, PROTECTIVE_COVER = 4 }
+    public enum GameType { GLOBAL_RACE = 1 }
+    public enum StarType { NO_OBJ = -1 }
+    public static class ItemNumRecordIdType { public const int StartAccelerationNum = 0, AccelerateEnhancedNum = 1, BoostEnhancedNum = 3, ProtectiveCoverNum = 4; }
+
     public string m_GameEventsFileName = "GP0X001.bin";
     
     public string m_MoneyFileName = "CM0X002.bin";

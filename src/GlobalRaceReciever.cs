@@ -61,7 +61,7 @@ public class GlobalRaceReciever : SingletonMonoBehaviour<GlobalRaceReciever>
         UILogicPromptMsg.OnConfirm = null;
         UIProxy.Inst.Msg_ShowMsg(false, UILogicPromptMsg.PromptMsg.MSG_COIN_NOT_ENOUGH, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
         if (SingletonMonoBehaviour<MenuCore>.Singleton.MenuState != MenuCore.State.MainMenu)
-            SingletonMonoBehaviour<MenuCore>.Singleton.GoToState(MenuCore.State.MainMenu);
+            SingletonMonoBehaviour<MenuCore>.Singleton.GoToState(MenuCore.State.MainMenu, 0f);
     }
     void GetRaceDataList(JSONObject jo)
     {

@@ -109,7 +109,7 @@ public class PauseMenu : SingletonMonoBehaviour<PauseMenu>
     {
         // Pauses only when no menu is open, the race has no result yet and is not loading.
         if (Status == MenuType.Non &&
-            RaceData.Result.Non == SingletonClass<RaceData>.Singleton.m_result &&
+            RaceData.RaceResult.Racing == SingletonClass<RaceData>.Singleton.m_result &&
             RaceCore.State.Load != SingletonMonoBehaviour<RaceCore>.Singleton.RaceState )
 		{
 			m_raceSoundRef = GetComponent<RaceSound>();

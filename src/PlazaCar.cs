@@ -1843,7 +1843,7 @@ public class PlazaCar : MonoBehaviour
             // motorIndex in config counts from 1, while shownMotorIdx holds 0-based indices.
             shownMotorIdx.Add(story.motorLimit.motorIndex - 1);
         }
-        else if (type == MotorLimitType.MotorCarLevel)
+        else if (type == MotorLimitType.LevelAppointed)
         {
             for (int n = 0; n < SingletonClass<GameConfig>.Singleton.MotorMax; n++)
             {
@@ -1876,11 +1876,11 @@ public class PlazaCar : MonoBehaviour
     //return true, if tag is under orig
     private bool IsLevelBelow(CarLevelType orig, CarLevelType tag)
     {
-        if (orig == CarLevelType.None)
+        if (orig == CarLevelType.S)
         {
             return true;
         }
-        else if (tag == CarLevelType.None)
+        else if (tag == CarLevelType.S)
         {
             return false;
         }

@@ -898,7 +898,7 @@ public class RaceCore : SingletonMonoBehaviour<RaceCore>
 
     private void InitSuitAbility()
     {
-        PlazaConfig.Skills suit = SingletonClass<GameConfig>.Singleton.Plaza.suits[SingletonClass<PlayerData2>.Singleton.CurSuit];
+        PlazaConfig.Suit suit = SingletonClass<GameConfig>.Singleton.Plaza.suits[SingletonClass<PlayerData2>.Singleton.CurSuit];
         switch (suit.suitAbility)
         {
             case SuitAbilityType.None:

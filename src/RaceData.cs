@@ -96,6 +96,12 @@ public class RaceData : SingletonClass<RaceData>
     }
     public RaceResult m_result = RaceResult.Max;
 
+    //PhysicsInterface.getBoostUIState: 1 = the reboost gauge builds up
+    public enum BoostState
+    {
+        BuildUp = 1,
+    }
+
     //车子超过老司机的数量
     public int m_overtakeStreetCarCount = 0;
     //车子超过老司机的总数量
@@ -447,13 +453,13 @@ public class RaceData : SingletonClass<RaceData>
 	{
 		SingletonClass<PlayerData2>.Singleton.Item.ProtectiveCover = isOn;
 		SRConfig.getInstance().CanOverTurn = !isOn;
-		PhysicsInterface.setReduceVelForCar(!isOn);
-		PhysicsInterface.setReduceVelForWall(!isOn);
-		PhysicsInterface.setEnableRollover(!isOn);
+		PhysicsInterface.setReduceVelForCar(!isOn, 0);
+		PhysicsInterface.setReduceVelForWall(!isOn, 0);
+		PhysicsInterface.setEnableRollover(!isOn, 0);
 		if (isOn)
 		{
 			// 倒计时期间无敌, 以便因为Boost引起的加速度不会迅速消耗护盾时间
-			PhysicsInterface.setColInvincibleTime(0f);
+			PhysicsInterface.setColInvincibleTime(0f, 0);
 		}
 		
 		// Needs the player object at index 0 with a ModelGraphicsHandler.

@@ -924,7 +924,7 @@ public class StoryMode : MonoBehaviour
 			
 			// The controls menu opens only while every pause menu is closed. The story is told
 			// only once the first control setup is done.
-			if(SingletonClass<PlayerData2>.Singleton.IsFirstSetOperating && (int)SingletonMonoBehaviour<RaceCore>.Singleton.GetComponent<PauseMenu>().Status == (int)UILogicPause.OverallStatus.CloseAllMenus)
+			if(SingletonClass<PlayerData2>.Singleton.IsFirstSetOperating && SingletonMonoBehaviour<RaceCore>.Singleton.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Non)
 			{
 				Messenger.Broadcast("ClickPauseOperatingSelect");
 			}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zalvevio.Library.Commands;
 
 public class TA : BaseRaceMode
 {
@@ -167,9 +166,9 @@ public class TA : BaseRaceMode
             m_raceDataRef.m_curLapTime = 0;
         }
 
-		// Any result other than Err ends the run, so StateRun hands over to the reward state right
-		// after the finish.
-		if (m_raceDataRef.m_result != RaceData.RaceResult.Err)
+		// Any result other than Racing ends the run, so StateRun hands over to the reward state
+		// right after the finish.
+		if (m_raceDataRef.m_result != RaceData.RaceResult.Racing)
 		{
             ModeState = State.Reward;
 		}

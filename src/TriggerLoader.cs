@@ -7,7 +7,7 @@ public class TriggerLoader : MonoBehaviour {
 	void Start () {
 		// Only story mode spawns stage triggers. The array is indexed by stage number, and an
 		// out-of-range or empty slot spawns nothing.
-		if (SRConfig.getInstance().CurPlayMode == RacePlayMode.Story) {
+		if (SRConfig.getInstance().CurPlayMode == Common.PlayMode.Story) {
 			int curStage = SRConfig.getInstance().CurStage;
 			if (curStage < m_trigger.Length && m_trigger[curStage] != null) {
 				Instantiate(m_trigger[curStage]);

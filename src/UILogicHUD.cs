@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 
 #region NGUI Routine
-using Debug = LKDebug;
 #endregion
 public class UILogicHUD : UILogicBase
 {
