@@ -92,9 +92,8 @@ public class AnimationCtrl : MonoBehaviour
 			sex = ModelGraphicsHandler.CharaSex.CS_MALE;
 		}
 		int count = Singleton<CharacterCustomizeDatabase>.Instance.GetAnimCount(sex, AnimationType.AT_Special);
-		// The integer Random.Range excludes its max, so the last clip of count, index count-1, is
-		// never chosen. A count of 1 or less yields index 0.
-		int searchIndex = Random.Range(0, count-1);
+		// The integer Random.Range excludes its max, so any clip 0 to count-1 can be chosen.
+		int searchIndex = Random.Range(0, count);
 		playAnimation(AnimationType.AT_Special, searchIndex);
 		m_playingList.Add(m_modelGraphicsHandler.getAnimationName(AnimationType.AT_Special, searchIndex, m_modelGraphicsHandler.RectID));
 		m_isPlayingSpecial = true;
@@ -108,7 +107,7 @@ public class AnimationCtrl : MonoBehaviour
         ModelGraphicsHandler.CharaSex sex = m_modelGraphicsHandler.IsFemale ? ModelGraphicsHandler.CharaSex.CS_FEMALE : ModelGraphicsHandler.CharaSex.CS_MALE;
 		
 		int count = Singleton<CharacterCustomizeDatabase>.Instance.GetAnimCount(sex, type);
-		int searchIndex = Random.Range(0, count-1);
+		int searchIndex = Random.Range(0, count);
 		playAnimation(type, searchIndex);
 		m_playingList.Add(m_modelGraphicsHandler.getAnimationName(type, searchIndex, m_modelGraphicsHandler.RectID));
 	}

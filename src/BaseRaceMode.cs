@@ -975,7 +975,6 @@ public class BaseRaceMode : UnityEngine.MonoBehaviour
                     ModeState = State.Exit;
                     this.StartCoroutine(SingletonMonoBehaviour<SRMGameClient>.Singleton.sendPlayerPhoneNumber(SingletonClass<PlayerData2>.Singleton.PhoneNumber));
                 }
-                this.StartCoroutine(SingletonMonoBehaviour<SRMGameClient>.Singleton.sendPlayerPhoneNumber(SingletonClass<PlayerData2>.Singleton.PhoneNumber));
                 return;
             }
         }

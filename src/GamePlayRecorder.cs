@@ -1273,6 +1273,7 @@ public class GamePlayRecorder :SingletonClass<GamePlayRecorder>
                 thisListEvents.Add(Serializer.Deserialize<GameEvent>(stream));
                 stream.Close();
             }
+            m_ArrayOfGameEvents = thisListEvents;
         }
         return true;
     }

@@ -975,9 +975,8 @@ public class GhostData
         }
         else
         {
-            // OpenOrCreate does not truncate: writing less data than an older file leaves that
-            // file's tail in place after the new lines.
-            using (FileStream fileStream = File.Open(fileName, FileMode.OpenOrCreate))
+            // Create truncates an older file, so none of its lines are left behind.
+            using (FileStream fileStream = File.Open(fileName, FileMode.Create))
             {
                 using (StreamWriter fileWriter = new StreamWriter(fileStream, System.Text.Encoding.Default))
                 {

@@ -186,11 +186,7 @@ public class GhostDataBase : DataBase
                 if (i == memberNodeList.Count && i <= memberNumMax)
                 {
                     AddChildAfter(_name, _data, _node);
-                    if (i == memberNumMax)
-                    {
-						// 超過Max的資料寫到第一筆
-                        isMovingFirstNode = true;
-                    }
+                    // A full list drops this new, slowest member again below.
                     break;
                 }
             }

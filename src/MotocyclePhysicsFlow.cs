@@ -525,15 +525,15 @@ public class MotocyclePhysicsFlow : MonoBehaviour
                         Vector3 localPos = transform.InverseTransformPoint(m_dir);
                         if (localPos.x < 0)
                         {
-                            // The ratio z/x is passed through Tan and compared with plus or minus
-                            // 0.5 to choose a side over front or back; x of exactly 0 never
+                            // The angle Atan(z/x) is compared with plus or minus 0.5 rad to
+                            // choose a side over front or back; x of exactly 0 never
                             // reaches this branch with a negative sign and goes to the else
                             // branch.
-                            if (Mathf.Tan(localPos.z / localPos.x) > 0.5f)
+                            if (Mathf.Atan(localPos.z / localPos.x) > 0.5f)
                             {
                                 enableField(FieldState.Left);
                             }
-                            else if (Mathf.Tan(localPos.z / localPos.x) < -0.5f)
+                            else if (Mathf.Atan(localPos.z / localPos.x) < -0.5f)
                             {
                                 enableField(FieldState.Right);
                             }
@@ -544,11 +544,11 @@ public class MotocyclePhysicsFlow : MonoBehaviour
                         }
                         else
                         {
-                            if (Mathf.Tan(localPos.z / localPos.x) > 0.5f)
+                            if (Mathf.Atan(localPos.z / localPos.x) > 0.5f)
                             {
                                 enableField(FieldState.Right);
                             }
-                            else if (Mathf.Tan(localPos.z / localPos.x) < -0.5f)
+                            else if (Mathf.Atan(localPos.z / localPos.x) < -0.5f)
                             {
                                 enableField(FieldState.Left);
                             }

@@ -137,7 +137,7 @@ public class RaceContent
         {
             return remainTime + re.Minutes.ToString() + " 分钟";
         }
-        else if (re.Seconds >= 0)
+        else if (re.TotalSeconds >= 0)
         {
             return remainTime + re.Seconds.ToString() + " 秒";
         }

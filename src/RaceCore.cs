@@ -833,7 +833,7 @@ public class RaceCore : SingletonMonoBehaviour<RaceCore>
             // Physics manager type: 2 for the player, 0 for NPC motors, trucks and ghosts, 1 for
             // street vehicles.
             PhysicsInterface.setPhyMgrType(objID, 2);
-            PhysicsInterface.setBrakeRatio(objID, 1);
+            PhysicsInterface.setBrakeRatio(1, objID);
         }
         else if (objType == "NPCMotor" || objType == "NPCTruck" || objType == "Ghost")
         {

@@ -523,7 +523,7 @@ public class RaceRank : MonoBehaviour
         {
             // Rows start after the three trophy slots, so row i shows list index i+3 and rank i+4.
             // An entry with zero grade is shown as an empty row.
-            if (i < SingletonClass<PlayerRunTimeData>.Singleton.RankList.Count && i > -1)
+            if (i + 3 < SingletonClass<PlayerRunTimeData>.Singleton.RankList.Count && i > -1)
             {
                 PlayerRunTimeData.RankData temp = SingletonClass<PlayerRunTimeData>.Singleton.RankList[i + 3];
                 int rank = i + 3 + 1;
@@ -649,7 +649,7 @@ public class RaceRank : MonoBehaviour
                                     case UILogicResults.IconType.BOOST_ENHANCED:
                                         SingletonClass<PlayerData2>.Singleton.Item.BoostEnhancedNum += _amount;
                                         SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromGlobalContestReward(GamePlayRecorder.ItemNumRecordIdType.BoostEnhancedNum, _amount);
-                                        rewardStr += "+3氮气 x" + _amount.ToString() + "\n";
+                                        rewardStr += "氮气强化 x" + _amount.ToString() + "\n";
                                         Debuger.Log(">> YOU GET BOOST_ENHANCED " + _amount.ToString());
                                         break;
                                     case UILogicResults.IconType.INCREASE_BOOST_COUNT:

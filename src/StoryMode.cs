@@ -1337,12 +1337,12 @@ public class StoryMode : MonoBehaviour
 		}
 		
 		// Remaining metres to the finish. This value is negative once the player passes the total
-		// distance.
+		// distance, and the tip is hidden then.
 		int m = (int)(m_raceDataRef.m_totalDis - _dist);
-		if(m < 1000){
-			UIProxy.Inst.HUD_SetRemaimMeter(m);
-		}else if(m < 0) {
+		if(m < 0) {
 			UIProxy.Inst.HUD_ShowRemaimMeterTip(false);
+		}else if(m < 1000){
+			UIProxy.Inst.HUD_SetRemaimMeter(m);
 		}
 		
 		
@@ -1683,9 +1683,10 @@ public class StoryMode : MonoBehaviour
                 changeMode(StoryMode_Type.Reward);
 			}
 			
-			// Daily mission 0 advances once per frame while the result is not Racing, up to its
+			// Daily mission 0 advances once per race, on the frame it is won or lost, up to its
 			// configured maximum.
-			if(SingletonClass<PlayerData2>.Singleton.DailyMissionProgress[0] < SingletonClass<GameConfig>.Singleton.DailyMission.m_dailyMission[0].m_maxValue)
+			if((m_raceDataRef.m_result == RaceData.RaceResult.Win || m_raceDataRef.m_result == RaceData.RaceResult.Lose)
+			   && SingletonClass<PlayerData2>.Singleton.DailyMissionProgress[0] < SingletonClass<GameConfig>.Singleton.DailyMission.m_dailyMission[0].m_maxValue)
 			{
 				SingletonClass<PlayerData2>.Singleton.DailyMissionProgress[0] += 1;
 			}
@@ -2157,7 +2158,9 @@ public class StoryMode : MonoBehaviour
 			
 			checkEndCondition();
 			
-            changeMode(StoryMode.StoryMode_Type.Reward);
+			// checkEndCondition has entered Reward already, except in the first-race tutorial.
+			if(m_modeType != StoryMode.StoryMode_Type.Reward)
+            	changeMode(StoryMode.StoryMode_Type.Reward);
 		}
 	}
 	

@@ -465,9 +465,8 @@ public class UILogicHUD : UILogicBase
 			if (toPlayerDist > 0)
 			{
 				string[] massage = GameConfig.GetSingleton().NPC.npc[npcID].PassingMassage;
-				// Random.value can reach 1.0, so the index can equal Length and go out of range.
 				if (massage.Length > 0)
-					NPCDialog_Lable.text = massage[(int)(UnityEngine.Random.value * massage.Length)];
+					NPCDialog_Lable.text = massage[UnityEngine.Random.Range(0, massage.Length)];
 				else
 					NPCDialog_Lable.text = "Didnt set any words";
 			}
@@ -475,7 +474,7 @@ public class UILogicHUD : UILogicBase
 			{
 				string[] massage = GameConfig.GetSingleton().NPC.npc[npcID].PassedMassage;
 				if (massage.Length > 0)
-					NPCDialog_Lable.text = massage[(int)(UnityEngine.Random.value * massage.Length)];
+					NPCDialog_Lable.text = massage[UnityEngine.Random.Range(0, massage.Length)];
 				else
 					NPCDialog_Lable.text = "Didnt set any words";
 			}
@@ -1305,8 +1304,8 @@ public class UILogicHUD : UILogicBase
 	
 	public void DetachProtectionBtnFunction()
 	{
-		UIEventListener.Get(protectiveCoverBtn_R).onPress = null;
-		UIEventListener.Get(protectiveCoverBtn_L).onPress = null;
+		UIEventListener.Get(protectiveCoverBtn_R).onClick = null;
+		UIEventListener.Get(protectiveCoverBtn_L).onClick = null;
 	}
 #endregion
 }

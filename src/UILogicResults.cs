@@ -383,9 +383,8 @@ public class UILogicResults : UILogicBase {
 	UITimeLine tl_PassCup = null;
 	public void SetAllPassReward(bool active, IconType type, string reward, int num)
 	{
-		// Only num is checked here, not type. A type of INCREASE_BOOST_COUNT would still cast to
-		// sprite index -1.
-		if (num == -1)
+		// INCREASE_BOOST_COUNT has no sprite (index -1).
+		if (type == IconType.INCREASE_BOOST_COUNT)
 		{
 			Debug.LogWarning(" INCREASE_BOOST_COUNT icon is invalid");
 		}
