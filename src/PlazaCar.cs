@@ -279,7 +279,7 @@ public class PlazaCar : MonoBehaviour
         Messenger.AddListener("Novice_Menu_MotorLvUp", Novice_Menu_MotorLvUp);
         Messenger.AddListener("Novice_Menu_MotorLvUpToMax", Novice_Menu_MotorLvUpToMax);
         Messenger.AddListener("Novice_Menu_GotoMainMenu", Novice_Menu_GotoMainMenu);
-        Messenger.AddListener<bool>("SetItemWhenBuyMax", SetItemWhenBuyMax);
+        Messenger.AddListener<bool>("SetItemWhenBuyMax", SetItemWhenBuyMaxPaid);
 
         Messenger.Broadcast<bool>("Novice_Menu_SetCanShowNextScene", true);
 
@@ -622,7 +622,7 @@ public class PlazaCar : MonoBehaviour
         Messenger.RemoveListener<bool>("SetItemWhenBuy", SetItemWhenBuy);
         Messenger.RemoveListener("ClickPlazaBuyGiftPackage", OnClickPlazaBuyGiftPackage);
         Messenger.RemoveListener("ClickLvUpgradeToMax", OnClickBuyMaxItem);
-        Messenger.RemoveListener<bool>("SetItemWhenBuyMax", SetItemWhenBuyMax);
+        Messenger.RemoveListener<bool>("SetItemWhenBuyMax", SetItemWhenBuyMaxPaid);
 
         Messenger.RemoveListener("Novice_Menu_MotorLvUp", Novice_Menu_MotorLvUp);
         Messenger.RemoveListener("Novice_Menu_MotorLvUpToMax", Novice_Menu_MotorLvUpToMax);
@@ -1170,6 +1170,12 @@ public class PlazaCar : MonoBehaviour
         }
     }
 
+    // Pay callback: the top-up only filled the balance, so the cost is taken here.
+    private void SetItemWhenBuyMaxPaid(bool isSuccessPay)
+    {
+        SetItemWhenBuyMax(isSuccessPay && CostMoney());
+    }
+
     private void SetItemWhenBuyMax(bool isSuccessPay)
     {
         if (isSuccessPay && CurState == State.Lv)
@@ -1248,9 +1254,8 @@ public class PlazaCar : MonoBehaviour
             {
             }
         }
-        // This runs even when payment failed. It writes the previewed CurColor to the save only
-        // when the state is Color.
-        if (CurState == State.Color)
+        // A paid paint is taken from the balance the top-up filled, then saved.
+        if (isSuccessPay && CurState == State.Color && CostMoney())
         {
             SingletonClass<PlayerData2>.GetSingleton().Motors[CurMotor].CarColor = CurColor;
             this.SetBuyLvColorBtn();

@@ -276,8 +276,8 @@ public class PlazaRider : MonoBehaviour
             yield break;
         yield return StartCoroutine(ModelGenerator.Instance.ChangeMotorCycle(m_player, CurMotor));
 		
-        Color color = m_plazaConfig.vehicleStuffs.region[CurMotor].itemRegion[1].item[SingletonClass<PlayerData2>.Singleton.CurMotorData.CarColor].color;
-		Color emi_color = m_plazaConfig.vehicleStuffs.region[CurMotor].itemRegion[1].item[SingletonClass<PlayerData2>.Singleton.CurMotorData.CarColor].colorEmi;
+        Color color = m_plazaConfig.vehicleStuffs.region[CurMotor].itemRegion[1].item[SingletonClass<PlayerData2>.Singleton.Motors[CurMotor].CarColor].color;
+		Color emi_color = m_plazaConfig.vehicleStuffs.region[CurMotor].itemRegion[1].item[SingletonClass<PlayerData2>.Singleton.Motors[CurMotor].CarColor].colorEmi;
 		Debuger.Log("COLOR : " + color.ToString());
 		
         if (m_player != null)
@@ -495,7 +495,7 @@ public class PlazaRider : MonoBehaviour
             {
                 SingletonClass<PlayerData2>.Singleton.SuitsLv[CurSelected]++;
                 ModelGenerator.Instance.CG.ShowRiderMaxLvEffect(SingletonClass<PlayerData2>.Singleton.SuitsLv[CurSelected] >= m_plazaConfig.suits[CurSelected].MaxLv - 1 && m_plazaConfig.suits[CurSelected].MaxLv > 0);
-                UIProxy.Inst.PLAZA_SetItemLv(CurSelected, 0, 2);
+                UIProxy.Inst.PLAZA_SetItemLv(CurSelected + 1, SingletonClass<PlayerData2>.Singleton.SuitsLv[CurSelected] + 1, m_plazaConfig.suits[CurSelected].MaxLv);
 
                 if(m_curCostType == TypeOfPrice.Gold)
                 {
