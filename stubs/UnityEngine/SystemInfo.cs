@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		static string s_DeviceId;
 
-		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+		public static string operatingSystem { get { return "Linux " + RuntimeInformation.OSDescription; } }
 
 		public static string deviceModel { get { return "PC"; } }
 
