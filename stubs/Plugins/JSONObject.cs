@@ -55,7 +55,7 @@ public class JSONObject
 		}
 	}
 
-	public static implicit operator bool(JSONObject o)
+	public static explicit operator bool(JSONObject o)
 	{
 		return o != null;
 	}
