@@ -14,7 +14,7 @@
 #include <stdint.h>
 
 #define EXPORT __attribute__((visibility("default")))
-#define MAXV 64
+#define MAXV 256
 #define NO_STATE 11
 #define DEFAULT_LAP 3000.0f
 
