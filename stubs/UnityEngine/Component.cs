@@ -14,6 +14,12 @@ namespace UnityEngine
 
 		public GUIText guiText { get { return m_GameObject.GetComponent<GUIText>(); } }
 
+		public Renderer renderer { get { return m_GameObject.GetComponent<Renderer>(); } }
+
+		public Rigidbody rigidbody { get { return m_GameObject.GetComponent<Rigidbody>(); } }
+
+		public ParticleSystem particleSystem { get { return m_GameObject.GetComponent<ParticleSystem>(); } }
+
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }

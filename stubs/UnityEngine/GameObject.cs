@@ -30,6 +30,8 @@ namespace UnityEngine
 
 		public Transform transform { get { return m_Transform; } }
 
+		public GameObject gameObject { get { return this; } }
+
 		public int layer { get; set; }
 
 		// The old shortcuts: the first component of that type, or null.
