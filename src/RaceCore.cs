@@ -833,7 +833,7 @@ public class RaceCore : SingletonMonoBehaviour<RaceCore>
             // Physics manager type: 2 for the player, 0 for NPC motors, trucks and ghosts, 1 for
             // street vehicles.
             PhysicsInterface.setPhyMgrType(objID, 2);
-            PhysicsInterface.setBrakeRatio(objID, 1);
+            PhysicsInterface.setBrakeRatio(1, objID);
         }
         else if (objType == "NPCMotor" || objType == "NPCTruck" || objType == "Ghost")
         {
@@ -898,7 +898,7 @@ public class RaceCore : SingletonMonoBehaviour<RaceCore>
 
     private void InitSuitAbility()
     {
-        PlazaConfig.Skills suit = SingletonClass<GameConfig>.Singleton.Plaza.suits[SingletonClass<PlayerData2>.Singleton.CurSuit];
+        PlazaConfig.Suit suit = SingletonClass<GameConfig>.Singleton.Plaza.suits[SingletonClass<PlayerData2>.Singleton.CurSuit];
         switch (suit.suitAbility)
         {
             case SuitAbilityType.None:
