@@ -199,7 +199,7 @@ namespace UnityEngine
 
 		static bool IsSerializableClass(Type t)
 		{
-			return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.ContainsGenericParameters && t != typeof(string);
+			return t.IsClass && !typeof(Object).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System") && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.ContainsGenericParameters && t != typeof(string);
 		}
 
 		// Instance fields saved with an object: public or [SerializeField], not [NonSerialized], not readonly.

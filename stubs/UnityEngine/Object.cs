@@ -61,7 +61,7 @@ namespace UnityEngine
 
 		public override string ToString()
 		{
-			return m_Name + " (" + GetType().FullName + ")";
+			return name + " (" + GetType().FullName + ")";
 		}
 
 		internal Object ShallowCopy()
