@@ -80,6 +80,7 @@ namespace UnityEngine
 			InvokePass();
 			CoroutinePass();
 			UpdatePass("LateUpdate");
+			Input.EndFrame();
 			SendQuit();
 			for (int i = 0; i < s_PendingDestroy.Count; i++) DestroyNow(s_PendingDestroy[i]);
 			s_PendingDestroy.Clear();
