@@ -113,12 +113,15 @@ namespace UnityEngine
 			if (m_Files.Count == 0) return new FormUrlEncodedContent(m_Fields);
 			MultipartFormDataContent content = new MultipartFormDataContent();
 			foreach (KeyValuePair<string, string> f in m_Fields)
-				content.Add(new StringContent(f.Value, Encoding.UTF8), f.Key);
+				content.Add(new StringContent(f.Value, Encoding.UTF8), "\"" + f.Key + "\"");
 			for (int i = 0; i < m_Files.Count; i++)
 			{
 				ByteArrayContent file = new ByteArrayContent(m_Files[i].Value);
 				file.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
-				content.Add(file, m_Files[i].Key, m_FileNames[i]);
+				file.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data");
+				file.Headers.ContentDisposition.Name = "\"" + m_Files[i].Key + "\"";
+				file.Headers.ContentDisposition.FileName = "\"" + m_FileNames[i] + "\"";
+				content.Add(file);
 			}
 			return content;
 		}
