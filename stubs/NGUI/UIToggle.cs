@@ -29,7 +29,7 @@ public class UIToggle : MonoBehaviour
 			if (value && group != 0)
 			{
 				foreach (UIToggle other in mList.ToArray())
-					if (other != this && other.group == group) other.value = false;
+					if (other != null && other != this && other.group == group) other.value = false;
 			}
 			UIToggle prev = current;
 			current = this;
