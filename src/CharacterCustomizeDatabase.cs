@@ -275,7 +275,7 @@ public class CharacterCustomizeDatabase : Singleton<CharacterCustomizeDatabase>
         if (m_is_initialize)
         {
 
-            DebugUtility.Log(this.GetType().Name + " has initializing successfully.");
+            Debuger.Log(this.GetType().Name + " has initializing successfully.");
         }
     }
     

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using JsonObject;
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -701,7 +700,7 @@ public class ClientTest : MonoBehaviour
 		BackendLog.userPublishVer = userPublishVer;
 
 
-		arkClient = new ArkClient(URL);
+		arkClient = new ArkClient(URL, true, true);
         StartCoroutine(arkClient.getKey(dataHandlerFunGetKeyResult));
         arkLogStore = new ArkLogStore(100);
         arkOrderStore = new ArkOrderStore(0);

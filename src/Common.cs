@@ -139,6 +139,11 @@ public static class Common
         return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
     }
 
+    public static string EncodeTo64(byte[] data)
+    {
+        return Convert.ToBase64String(data);
+    }
+
     public static byte[] DecodeFrom64(string text)
     {
         return Convert.FromBase64String(text);

@@ -3,9 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using SRF;
 
-using Debuger = P31.Debuger;
 
 /// <summary>
 /// Handles the daily login calendar. Days are stored as Year*1000+DayOfYear, so 2024 day 60 becomes
@@ -109,7 +107,7 @@ public class DailyReward : SingletonMonoBehaviour<DailyReward>
 		if(UIEnable
 		   && SingletonMonoBehaviour<UIMenuUnit>.Singleton != null 
 		   && SingletonMonoBehaviour<MenuCore>.Singleton != null
-		   && SingletonMonoBehaviour<MenuCore>.Singleton.MenuState == MenuState.DIALY_MENU)
+		   && SingletonMonoBehaviour<MenuCore>.Singleton.MenuState == MenuCore.State.MainMenu)
 		{
 			SingletonMonoBehaviour<UIMenuUnit>.Singleton.DailyReward.SetActive(true);
 			UIProxy.Inst.DailyReward_Init();

@@ -23,6 +23,11 @@ public static class Debuger
         }
     }
 
+    public static void LogWarning(object message, UnityEngine.Object context)
+    {
+        LogWarning(message);
+    }
+
     public static void LogError(object message)
     {
         if (EnableLog)

@@ -173,7 +173,7 @@ public class EventMgr : SingletonMonoBehaviour<EventMgr>
             }
             m_carPlaceList[i] = carplace;
         }
-        if (m_raceDataRef.m_result == RaceResult.Racing)
+        if (m_raceDataRef.m_result == RaceData.RaceResult.Racing)
         {
             // A value of -1 means no hint is shown. 0.01 starts the clock, so this measures time
             // since the hint appeared.

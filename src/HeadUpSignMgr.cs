@@ -28,7 +28,7 @@ public class HeadUpSignMgr : MonoBehaviour {
 		m_forceHide.Clear ();
 	}
 
-	public void addGraphicData(BaseGraphicData _data)
+	public void addGraphicData(ModelGraphicsHandler _data)
 	{
 		m_graphDataList.Add(_data);
 	}
@@ -64,7 +64,7 @@ public class HeadUpSignMgr : MonoBehaviour {
 
 		for (int i=0; i<m_graphDataList.Count; i++) 
 		{		
-            GameObject objHud = ((BaseGraphicData)m_graphDataList[i]).headUpSignDumy ;
+            GameObject objHud = ((ModelGraphicsHandler)m_graphDataList[i]).HeadIconDummy ;
             if (objHud == null)
             {
                 continue;

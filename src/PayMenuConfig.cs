@@ -33,6 +33,7 @@ public class PayMenuConfig : ScriptableObject
 		/// </summary>
 		RMB,		// RMB決済
 		None,
+		Heart,		// hearts (the props menu's entry cost icon)
     }
 
 	[System.Serializable]

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EltaNor;
 using UnityEngine;
-using sys;
 
 public class PayService : SingletonMonoBehaviour<PayService>
 {

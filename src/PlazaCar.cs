@@ -1486,7 +1486,7 @@ public class PlazaCar : MonoBehaviour
                         UIProxy.Inst.PLAZA_SetActiveNextStateButton(true);
                     }
                     break;
-                case PlayerMotor.State.Lock:
+                case PlayerMotor.State.Disable:
                     UIProxy.Inst.PLAZA_SetLock(true, "获得星星可解锁车辆", SingletonClass<PlayerData2>.GetSingleton().TotalStar, m_plazaConfig.GetVehicle(CurMotor).starCondition);
                     UIProxy.Inst.PLAZA_SetActiveBuyButton(false, false, false, 0, 0, 0);
                     UIProxy.Inst.PLAZA_SetActiveNextStateButton(false);

@@ -13,12 +13,12 @@ public class QuestInfoData
     private float m_threshold;
     private int m_coin;
     private int m_srmoney;
-    private BaseGraphicData.PartType m_pitlaneType;
+    private ModelGenerator.PartType m_pitlaneType;
     private int m_pitlaneIdx;
 
 
 
-    public QuestInfoData( string goals, int title, float threshold, int coin, int srmoney, BaseGraphicData.PartType pitlaneType, int pitlaneIdx) { 
+    public QuestInfoData( string goals, int title, float threshold, int coin, int srmoney, ModelGenerator.PartType pitlaneType, int pitlaneIdx) { 
     
         // Enable is never taken from the constructor. It always starts false and is set afterwards
         // through the property.
@@ -73,7 +73,7 @@ public class QuestInfoData
         set { m_srmoney = value; }
     }
 
-    public BaseGraphicData.PartType Pitlane
+    public ModelGenerator.PartType Pitlane
     {
         get { return m_pitlaneType; }
         set { m_pitlaneType = value; }

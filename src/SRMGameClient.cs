@@ -841,7 +841,7 @@ public class SRMGameClient : SingletonMonoBehaviour<SRMGameClient> {
     private void ConfirmNoInternetInfo(bool isConfirm) {
         UILogicPromptMsg.OnConfirm = null;
         UIProxy.Inst.Msg_ShowMsg(false, UILogicPromptMsg.PromptMsg.MSG_COIN_NOT_ENOUGH, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
-        MenuCore.Singleton.GoToState(MenuCore.State.MainMenu);
+        MenuCore.Singleton.GoToState(MenuCore.State.MainMenu, 0);
     }
 
     void dataHandler_CommandDownload(string ark_type, int ark_status, JSONObject ark_data, string serialNum, string errorMsg) {

@@ -334,7 +334,7 @@ public class StoryMenuStage : MonoBehaviour
 			// motorIndex in the config counts from 1, while the list counts from 0.
 			shownMotorIdx.Add(stage.motorLimit.motorIndex - 1);
 		}
-		else if(motorLimitType == MotorLimitType.MotorLevel)
+		else if(motorLimitType == MotorLimitType.LevelAppointed)
 		{
 			for (int k = 0; k < GameConfig.Singleton.MotorMax; k++)
 			{
@@ -371,8 +371,8 @@ public class StoryMenuStage : MonoBehaviour
 	private bool IsLevelBelow(CarLevelType orig, CarLevelType tag)
 	{
 		// return true : 当目标等级小于等于原始等级
-		if(orig == CarLevelType.NONE) { return true; }
-		if(tag == CarLevelType.NONE) { return false; }
+		if(orig == CarLevelType.S) { return true; }
+		if(tag == CarLevelType.S) { return false; }
 		if(orig == CarLevelType.A) { return true; }
 		if(tag == CarLevelType.A) { return false; }
 		if(orig == CarLevelType.B) { return true; }

@@ -270,7 +270,7 @@ public class UILogicGiftPopup : MonoBehaviour{
             SingletonClass<PlayerData2>.Singleton.Diamond += riderCostData.price;
         }
         else
-        if(riderCostData.priceType == TypeOfPrice.Coin)
+        if(riderCostData.priceType == TypeOfPrice.Gold)
         {
             SingletonClass<PlayerData2>.Singleton.Coin += riderCostData.price;
         }
@@ -283,7 +283,7 @@ public class UILogicGiftPopup : MonoBehaviour{
             SingletonClass<PlayerData2>.Singleton.Diamond += vehicleCostData.price;
         }
         else
-        if (vehicleCostData.priceType == TypeOfPrice.Coin)
+        if (vehicleCostData.priceType == TypeOfPrice.Gold)
         {
             SingletonClass<PlayerData2>.Singleton.Coin += vehicleCostData.price;
         }
@@ -296,7 +296,7 @@ public class UILogicGiftPopup : MonoBehaviour{
             SingletonClass<PlayerData2>.Singleton.Diamond += itemCostData.price;
         }
         else
-        if (itemCostData.priceType == TypeOfPrice.Coin)
+        if (itemCostData.priceType == TypeOfPrice.Gold)
         {
             SingletonClass<PlayerData2>.Singleton.Coin += itemCostData.price;
         }

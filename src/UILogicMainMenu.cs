@@ -354,7 +354,7 @@ public class UILogicMainMenu : UILogicBase
 	/// </summary>
 	private void GotoMoneyStageNotePage(GameObject go)
 	{
-		SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode	= GameModeEnum.GAME_MONEY_STAGE;
+		SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode	= (int)PlayerRunTimeData.GAMEMODE.GM_STORY;
 		SingletonClass<PlayerRunTimeData>.Singleton.CurStoryIndex	= 1;
 		if(SingletonClass<PlayerRunTimeData>.Singleton.CheckCD())
 		{

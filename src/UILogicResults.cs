@@ -58,7 +58,7 @@ public class UILogicResults : UILogicBase {
 		// The count-up runs on realtimeSinceStartup, so it keeps advancing while Time.timeScale is
 		// zero. It only runs once a target label is set; additionEffectStart alone is not enough.
 		if ( additionEffectStart == true && additionEffectTag != null ){
-			if ( SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode == PlayerRunTimeData.GAME_MODE.STORY ){
+			if ( SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode == (int)PlayerRunTimeData.GAMEMODE.GM_STORY ){
 				float passTime = Time.realtimeSinceStartup - additionEffectStartTime;
 				// Once time is up, the exact target is written, so the final value never depends
 				// on frame timing. Clearing the flag stops further updates.
@@ -78,7 +78,7 @@ public class UILogicResults : UILogicBase {
 						SingletonMonoBehaviour<RaceCore>.Singleton.Sound.play("GetCoin");
 					}
 				}
-			}else if ( SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode == PlayerRunTimeData.GAME_MODE.TA_RUN ){
+			}else if ( SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode == (int)PlayerRunTimeData.GAMEMODE.GM_GLOBAL_RACE ){
 				float passTime = Time.realtimeSinceStartup - additionEffectStartTime;
 				for ( int i = 0; i < addEffNum.Length; i++ )
 				{

@@ -157,6 +157,11 @@ public class PlayerChar
 
 public class PlayerData2 : SingletonClass<PlayerData2>
 {
+	// Index of the first downloadable stage package in DownloadFlags / DownloadList.
+	public enum DownloadStage
+	{
+		Basic = 0,
+	}
 	public enum CtrlType
 	{
 		TouchScreen = 0,

@@ -46,6 +46,8 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 
 		public static bool multiTouchEnabled { get; set; }
+		// No accelerometer on this machine: the device lies flat.
+		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
 
 		public static Touch GetTouch(int index)
