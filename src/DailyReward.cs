@@ -3,9 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using SRF;
 
-using Debuger = P31.Debuger;
 
 /// <summary>
 /// Handles the daily login calendar. Days are stored as Year*1000+DayOfYear, so 2024 day 60 becomes
@@ -104,12 +102,12 @@ public class DailyReward : SingletonMonoBehaviour<DailyReward>
 	void Update()
 	{
 		
-		// The calendar is built only once the daily menu is the active menu state. UIEnable is
-		// cleared afterwards so the build runs a single time.
+		// The calendar is built only once the main menu, which it shows over, is the active menu
+		// state. UIEnable is cleared afterwards so the build runs a single time.
 		if(UIEnable
 		   && SingletonMonoBehaviour<UIMenuUnit>.Singleton != null 
 		   && SingletonMonoBehaviour<MenuCore>.Singleton != null
-		   && SingletonMonoBehaviour<MenuCore>.Singleton.MenuState == MenuState.DIALY_MENU)
+		   && SingletonMonoBehaviour<MenuCore>.Singleton.MenuState == MenuCore.State.MainMenu)
 		{
 			SingletonMonoBehaviour<UIMenuUnit>.Singleton.DailyReward.SetActive(true);
 			UIProxy.Inst.DailyReward_Init();
@@ -143,6 +141,8 @@ public class DailyReward : SingletonMonoBehaviour<DailyReward>
 			return;
 
 		m_isNewReward = CheckReward();
+		if(m_isNewReward)
+			m_curReward = dailyConfig.GetReward(m_curGroupIdx, m_curRewardIdx);
 		
 		UIEnable = true;
 		m_isGetReward = false;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.oasis.usersystem.utility.time;
 using System;
 
 /// <summary>
@@ -115,7 +114,7 @@ public class HeartCounter : MonoBehaviour
                 SingletonClass<PlayerData2>.Singleton.Heart++;
                 m_accTime = 0;
             }
-            if (SingletonClass<PlayerData2>.Singleton.Heart < HeartMax && SingletonClass<GameMgr>.Singleton.GameState == GameState.Menu)
+            if (SingletonClass<PlayerData2>.Singleton.Heart < HeartMax && SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Menu)
             {
                 UIProxy.Inst.TOP_SetTime(UC.TimeSecToMinAndSec(HeartDuration - m_accTime));
             }

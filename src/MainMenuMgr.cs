@@ -1,7 +1,5 @@
 using UnityEngine;
 using EltaNor;
-using SimpleJson;
-using ArkCrossEngine;
 using System.Runtime.ExceptionServices;
 
 public enum MainMenuPopOutStates

@@ -91,7 +91,7 @@ public class Menu : MonoBehaviour
 		}
 		// The mode is recorded even for types with no component, leaving no menu component
 		// attached.
-		SRConfig.getInstance().m_menuMode	= type;
+		SRConfig.getInstance().CurMenuType	= type;
 
 		switch( type )
 		{

@@ -91,8 +91,7 @@ public class PropsMenu : MonoBehaviour {
         m_alreadyInGame = false;
         
         SingletonMonoBehaviour<UIMenuUnit>.Singleton.PropsTips.SetActive(true);
-        // Random.value is in [0,1], so the index can equal Length when it returns exactly 1.
-        int i = (int)(Random.value * SingletonClass<GameConfig>.Singleton.LoadingPageTipsConfig.gameTips.Length);
+        int i = Random.Range(0, SingletonClass<GameConfig>.Singleton.LoadingPageTipsConfig.gameTips.Length);
         UIProxy.Inst.Props_SetInstruction(SingletonClass<GameConfig>.Singleton.LoadingPageTipsConfig.gameTips[i].tip);
         UITimeLine timeLine = SingletonMonoBehaviour<UIMenuUnit>.Singleton.PropsTips.GetComponent<UITimeLine>();
         timeLine.GotoAndStop(0);
@@ -406,7 +405,7 @@ public class PropsMenu : MonoBehaviour {
         
         if (SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode==(int)PlayerRunTimeData.GAMEMODE.GM_GLOBAL_RACE) {
             RaceContent _cur = SingletonMonoBehaviour<GlobalRaceReciever>.Singleton.m_ServerRaceContents.GetCurRaceContent();
-            Messenger.Broadcast<int,int>("PlayerReducedHeart", SingletonClass<PlayerData2>.Singleton.Heart, SingletonClass<PlayerData2>.Singleton.Heart-_cur.m_HeartCost);
+            Messenger.Broadcast<int,int>("PlayerReducedHeart", SingletonClass<PlayerData2>.Singleton.Heart, SingletonClass<PlayerData2>.Singleton.Heart-Mathf.Max(_cur.m_HeartCost, 0));
         } else {
             Messenger.Broadcast<int,int>("PlayerReducedHeart", SingletonClass<PlayerData2>.Singleton.Heart, SingletonClass<PlayerData2>.Singleton.Heart-costHeart);
         }

@@ -166,10 +166,10 @@ public class QuestMenu : MonoBehaviour {
         SingletonClass<PlayerData2>.Singleton.Item.BoostEnhancedNum += _q.enhanceBoost;
         SingletonClass<PlayerData2>.Singleton.Item.StartAccelerationNum += _q.startAcc;
         SingletonClass<PlayerData2>.Singleton.Item.ProtectiveCoverNum += _q.protectiveCover;
-        SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromQuest(0, _q.accEnhance);
-        SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromQuest(1, _q.enhanceBoost);
+        SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromQuest(0, _q.startAcc);
+        SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromQuest(1, _q.accEnhance);
         SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromQuest(2, _q.increaseBoost);
-        SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromQuest(3, _q.startAcc);
+        SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromQuest(3, _q.enhanceBoost);
         SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromQuest(4, _q.protectiveCover);
         
         // The quest is marked claimed before Save, so the saved data never holds the reward

@@ -124,7 +124,7 @@ public class RaceMenu : MonoBehaviour
 
         StartCoroutine(SendGetRaceDataRequest());
 
-        SingletonClass<PlayerRunTimeData>.Singleton.m_GameMode = 1;
+        SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode = 1;
     }
 
     void RefreshUI()
@@ -376,7 +376,7 @@ public class RaceMenu : MonoBehaviour
                         SingletonClass<PlayerData2>.Singleton.Diamond += compensationPrice;
                         SingletonClass<GamePlayRecorder>.Singleton.RecordDiamondGainFromGlobalContestReward(compensationPrice);
                     }
-                    else if (SingletonClass<GameConfig>.Singleton.Plaza.GetVehicle(reward.m_Motors[i]).priceType == TypeOfPrice.Coin)
+                    else if (SingletonClass<GameConfig>.Singleton.Plaza.GetVehicle(reward.m_Motors[i]).priceType == TypeOfPrice.Gold)
                     {
                         int compensationPrice = SingletonClass<GameConfig>.Singleton.Plaza.GetVehicle(reward.m_Motors[i]).price;
                         SingletonClass<PlayerData2>.Singleton.Coin += compensationPrice;
@@ -410,7 +410,7 @@ public class RaceMenu : MonoBehaviour
                         SingletonClass<PlayerData2>.Singleton.Diamond += compensationPrice;
                         SingletonClass<GamePlayRecorder>.Singleton.RecordDiamondGainFromGlobalContestReward(compensationPrice);
                     }
-                    else if (SingletonClass<GameConfig>.Singleton.Plaza.suits[reward.m_Suits[i]].priceType == TypeOfPrice.Coin)
+                    else if (SingletonClass<GameConfig>.Singleton.Plaza.suits[reward.m_Suits[i]].priceType == TypeOfPrice.Gold)
                     {
                         int compensationPrice = SingletonClass<GameConfig>.Singleton.Plaza.suits[reward.m_Suits[i]].price;
                         SingletonClass<PlayerData2>.Singleton.Coin += compensationPrice;

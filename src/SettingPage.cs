@@ -59,8 +59,8 @@ public class SettingPage : MonoBehaviour
     {
         // Any manual change to the control mode marks that the player has already chosen one.
         PlayerData2.Singleton.IsFirstSetOperating = false;
-        // true selects Pad, false selects Tilt.
-        PlayerData2.Singleton.Ctrl = enable ? PlayerData2.CtrlType.Pad : PlayerData2.CtrlType.Tilt;
+        // true selects Rotation, false selects TouchScreen.
+        PlayerData2.Singleton.Ctrl = enable ? PlayerData2.CtrlType.Rotation : PlayerData2.CtrlType.TouchScreen;
         MenuSound.Singleton.playAudioSource("ButtonMove");
     }
 

@@ -772,7 +772,7 @@ public class PlayerData2 : SingletonClass<PlayerData2>
 	{
 		SingletonClass<PlayerData2>.Singleton.CurMotor =  SingletonClass<PlayerData2>.Singleton.CurMotorTemp;
 
-		SingletonClass<SoundLoader>.Singleton.reloadVolume( AudioMusic && AudioEffect, AudioMusic, AudioEffect);
+		SingletonClass<SoundLoader>.Singleton.reloadVolume( AudioMusic || AudioEffect, AudioMusic, AudioEffect);
 	}
 
 	public void Release()
