@@ -19,15 +19,15 @@ namespace UnityEngine
 		public AnimationClip clip { get; private set; }
 		public string name { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public float length { get { return clip != null ? clip.length : 0f; } }
+		internal float length { get { return clip != null ? clip.length : 0f; } }
 
-		public bool enabled
+		internal bool enabled
 		{
 			get { return m_Enabled; }
 			set { m_Time = time; m_Stamp = Time.time; m_Enabled = value; }
 		}
 
-		public float time
+		internal float time
 		{
 			get { return m_Enabled ? m_Time + (Time.time - m_Stamp) * m_Speed : m_Time; }
 			set { m_Time = value; m_Stamp = Time.time; }
@@ -46,7 +46,7 @@ namespace UnityEngine
 			{
 				if (!m_Enabled)
 					return false;
-				if (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever)
+				if (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong)
 					return true;
 				float t = time;
 				return m_Speed >= 0f ? t < length : t > 0f;

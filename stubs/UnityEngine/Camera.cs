@@ -47,7 +47,7 @@ namespace UnityEngine
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 v = worldToCameraMatrix.MultiplyPoint3x4(position);
-			Vector4 clip = projectionMatrix * new Vector4(v.x, v.y, v.z, 1f);
+			Vector4 clip = Matrix4x4.Mul(projectionMatrix, new Vector4(v.x, v.y, v.z, 1f));
 			if (clip.w == 0f)
 				return new Vector3(0.5f, 0.5f, -v.z);
 			return new Vector3((clip.x / clip.w + 1f) * 0.5f, (clip.y / clip.w + 1f) * 0.5f, -v.z);

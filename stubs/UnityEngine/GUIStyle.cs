@@ -8,13 +8,12 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		public string name;
 		public GUIStyleState normal = new GUIStyleState();
 		public int fontSize;
 
 		public GUIStyle() { }
 
 		// A style named by a string, as in GUILayout.BeginHorizontal("box").
-		public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
+		public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
 	}
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 		public float m20, m21, m22, m23;
 		public float m30, m31, m32, m33;
 
-		public float this[int row, int column]
+		internal float this[int row, int column]
 		{
 			get
 			{
@@ -37,11 +37,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 identity
-		{
-			get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; }
-		}
-
 		// Translation, then rotation, then scale: TRS(t, r, s) * p = t + r * (s * p).
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
@@ -56,7 +51,7 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Matrix4x4 Scale(Vector3 v)
+		internal static Matrix4x4 Scale(Vector3 v)
 		{
 			Matrix4x4 m = new Matrix4x4();
 			m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; m.m33 = 1f;
@@ -64,7 +59,7 @@ namespace UnityEngine
 		}
 
 		// OpenGL-style projection, as Camera.projectionMatrix gives (view space looks down -z).
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
+		internal static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
 		{
 			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
 			Matrix4x4 m = new Matrix4x4();
@@ -85,7 +80,7 @@ namespace UnityEngine
 			return r;
 		}
 
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v)
+		internal static Vector4 Mul(Matrix4x4 m, Vector4 v)
 		{
 			return new Vector4(
 				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
@@ -97,20 +92,14 @@ namespace UnityEngine
 		// Transforms a point with the projective divide.
 		public Vector3 MultiplyPoint(Vector3 p)
 		{
-			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
+			Vector4 r = Mul(this, new Vector4(p.x, p.y, p.z, 1f));
 			float w = 1f / r.w;
 			return new Vector3(r.x * w, r.y * w, r.z * w);
 		}
 
-		public Vector3 MultiplyPoint3x4(Vector3 p)
+		internal Vector3 MultiplyPoint3x4(Vector3 p)
 		{
-			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
-			return new Vector3(r.x, r.y, r.z);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			Vector4 r = this * new Vector4(v.x, v.y, v.z, 0f);
+			Vector4 r = Mul(this, new Vector4(p.x, p.y, p.z, 1f));
 			return new Vector3(r.x, r.y, r.z);
 		}
 

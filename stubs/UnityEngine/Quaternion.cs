@@ -15,7 +15,7 @@ namespace UnityEngine
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
 		// Rotation about the given axis by the given angle in degrees.
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			axis = axis.normalized;
 			float half = angle * Mathf.Deg2Rad * 0.5f;
@@ -26,7 +26,7 @@ namespace UnityEngine
 		// Unity order: z about forward, then x about right, then y about up.
 		public static Quaternion Euler(float x, float y, float z)
 		{
-			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+			return AngleAxis(y, new Vector3(0f, 1f, 0f)) * AngleAxis(x, new Vector3(1f, 0f, 0f)) * AngleAxis(z, new Vector3(0f, 0f, 1f));
 		}
 
 		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
@@ -60,8 +60,6 @@ namespace UnityEngine
 			return a < 0f ? a + 360f : a + 0f;
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
 		// Rotation whose z axis looks along forward and whose y axis is as close to up as possible.
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
@@ -70,7 +68,7 @@ namespace UnityEngine
 				return identity;
 			Vector3 r = Vector3.Cross(upwards, f);
 			if (r.sqrMagnitude < 1E-10f)
-				r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f);
+				r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : new Vector3(0f, 0f, 1f), f);
 			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
 			return FromBasis(r, u, f);
@@ -113,7 +111,7 @@ namespace UnityEngine
 			return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion Inverse(Quaternion q)
 		{
@@ -144,19 +142,6 @@ namespace UnityEngine
 				kb = (float)(Math.Sin(t * theta) / sin);
 			}
 			return Normalize(new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb));
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float k = Dot(a, b) < 0f ? -t : t;
-			return Normalize(new Quaternion(a.x * (1f - t) + b.x * k, a.y * (1f - t) + b.y * k, a.z * (1f - t) + b.z * k, a.w * (1f - t) + b.w * k));
-		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

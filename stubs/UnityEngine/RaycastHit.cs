@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public struct RaycastHit
 	{
-		public Collider collider { get; set; }
+		public Collider collider { get; private set; }
 	}
 }

@@ -9,12 +9,6 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_Materials.Clone(); }
-			set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; m_Instanced = false; }
-		}
-
 		public Material sharedMaterial
 		{
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
@@ -24,13 +18,11 @@ namespace UnityEngine
 		public Material[] materials
 		{
 			get { Instance(); return (Material[])m_Materials.Clone(); }
-			set { sharedMaterials = value; m_Instanced = true; }
 		}
 
 		public Material material
 		{
 			get { Instance(); return sharedMaterial; }
-			set { sharedMaterial = value; m_Instanced = true; }
 		}
 
 		void Instance()

@@ -4,7 +4,6 @@ namespace UnityEngine
 	[System.Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0,
 		FreezePositionY = 4,
 		FreezeRotationX = 16,
 		FreezeRotationY = 32,

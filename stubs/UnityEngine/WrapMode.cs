@@ -6,7 +6,6 @@ namespace UnityEngine
 		Default = 0,
 		Once = 1,
 		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
+		PingPong = 4
 	}
 }
