@@ -15,12 +15,13 @@ namespace UnityEngine
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 
 		internal float sqrMagnitude { get { return x * x + y * y + z * z; } }
+		public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
 
 		public Vector3 normalized
 		{
 			get
 			{
-				float m = Mathf.Sqrt(sqrMagnitude);
+				float m = magnitude;
 				return m > 1E-05f ? this / m : zero;
 			}
 		}
@@ -30,7 +31,7 @@ namespace UnityEngine
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 
-		public static float Distance(Vector3 a, Vector3 b) { return Mathf.Sqrt((a - b).sqrMagnitude); }
+		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
 		{
