@@ -102,8 +102,8 @@ public class DailyReward : SingletonMonoBehaviour<DailyReward>
 	void Update()
 	{
 		
-		// The calendar is built only once the daily menu is the active menu state. UIEnable is
-		// cleared afterwards so the build runs a single time.
+		// The calendar is built only once the main menu, which it shows over, is the active menu
+		// state. UIEnable is cleared afterwards so the build runs a single time.
 		if(UIEnable
 		   && SingletonMonoBehaviour<UIMenuUnit>.Singleton != null 
 		   && SingletonMonoBehaviour<MenuCore>.Singleton != null
@@ -141,6 +141,8 @@ public class DailyReward : SingletonMonoBehaviour<DailyReward>
 			return;
 
 		m_isNewReward = CheckReward();
+		if(m_isNewReward)
+			m_curReward = dailyConfig.GetReward(m_curGroupIdx, m_curRewardIdx);
 		
 		UIEnable = true;
 		m_isGetReward = false;
