@@ -10,6 +10,9 @@ namespace UnityEngine
 		internal const float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return Math.Abs(f); }
+		public static float Atan(float f) { return (float)Math.Atan(f); }
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
