@@ -102,7 +102,10 @@ public class ArkHistory : ArkStorage
 		// Only the oldest record is removed, matching ExportRecord, which sends only element 0.
 		history.list.RemoveAt(0);
 		string _key = groupName + type.ToString();
-		PlayerPrefs.SetString(_key, history.ToString());
+		if(history.list.Count > 0)
+			PlayerPrefs.SetString(_key, history.ToString());
+		else
+			storageDataModify(StorageDataModifyMode.DeleteFromMemoryByKey, type.ToString());
 		CheckHaveHistory();
 	}
 
@@ -184,7 +187,10 @@ public class ArkHistory : ArkStorage
 		// them.
 		history.list.RemoveRange(0, cap);
 		string _key = groupName + type.ToString();
-		PlayerPrefs.SetString(_key, history.ToString());
+		if(history.list.Count > 0)
+			PlayerPrefs.SetString(_key, history.ToString());
+		else
+			storageDataModify(StorageDataModifyMode.DeleteFromMemoryByKey, type.ToString());
 		CheckHaveHistory();
 	}
 }

@@ -119,7 +119,7 @@ public class ArkHistorySerivce : MonoBehaviour
 		int[] countTmp = count;
 		string[] typeTmp = type;
 		int[] leftTmp = left;
-		string[] itemTypeTmp = type;
+		string[] itemTypeTmp = (string[])type.Clone();
 		JSONObject getHistory, newHistory;
 		{
 			getHistory = new JSONObject((string)arkHistory[cmdType.ToString()]);
@@ -143,7 +143,7 @@ public class ArkHistorySerivce : MonoBehaviour
 								countTmp[j] += count[k];
 								leftTmp[j] = left[k];
 								// Matched entries are blanked so only item types not yet in the
-								// record are appended below; this writes into the caller's array.
+								// record are appended below.
 								itemTypeTmp[k] = string.Empty;
 								break;
 							}

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using PreviewLabs;
-using Debuger;
 
 using P31RestKit;
 

@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using PreviewLabs;
-using Debuger;
 
 using P31RestKit;
 
@@ -143,6 +142,7 @@ public class ArkStorage : ArkEncoder {
 	
 	public void EnableEncryption(bool enabled)
 	{
+		wasEncrypted = enabled;
 		PlayerPrefs.EnableEncryption(enabled);
 	}
 	

@@ -8,10 +8,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using ICSharpCode.SharpZipLib;
 using ICSharpCode.SharpZipLib.Zip; 
 using ICSharpCode.SharpZipLib.Core; 
-using ICSharpCode.SharpZipLib.Checksums;
 using PreviewLabs;
 
-using Debuger;
 
 
 

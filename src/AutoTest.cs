@@ -201,9 +201,7 @@ public class AutoTest : MonoBehaviour
                 {
                     if (hasRandStage_ == false)
                     {
-                        // Range with int bounds excludes the maximum, so the last story stage is
-                        // never picked.
-                        curStageId = UnityEngine.Random.Range(0, SingletonClass<GameConfig>.Singleton.StoryMax - 1);
+                        curStageId = UnityEngine.Random.Range(0, SingletonClass<GameConfig>.Singleton.StoryMax);
                         sceneId = (int)SingletonClass<GameConfig>.Singleton.Story.stage[curStageId].scene;
                         hasRandStage_ = true;
                     }
@@ -236,7 +234,7 @@ public class AutoTest : MonoBehaviour
 
                     if (curStageId < 0 && isAllStageClear_ == false)
                     {
-                        curStageId = UnityEngine.Random.Range(0, SingletonClass<GameConfig>.Singleton.StoryMax - 1);
+                        curStageId = UnityEngine.Random.Range(0, SingletonClass<GameConfig>.Singleton.StoryMax);
                         sceneId = (int)SingletonClass<GameConfig>.Singleton.Story.stage[curStageId].scene;
                         hasRandStage_ = true;
 
@@ -302,8 +300,7 @@ public class AutoTest : MonoBehaviour
                         Messenger.Broadcast("ClickPropsItem4");
                     }
 
-                    // Range(0, 3) only gives 0 to 2, so case 3 is never reached.
-                    int toolId_ = UnityEngine.Random.Range(0, 3);
+                    int toolId_ = UnityEngine.Random.Range(0, 4);
 
                     switch (toolId_)
                     {

@@ -113,7 +113,7 @@ public class BackendEventTest : MonoBehaviour {
 		GUILayout.Label(label, GUILayout.MaxWidth(maxWidth));
 		text = GUILayout.TextField(text);
 
-		GUILayout.EndVertical();
+		GUILayout.EndHorizontal();
 	}
 
 	/// <summary>

@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using SimpleAES;
 
-using Debuger;
 
 using P31RestKit;
 

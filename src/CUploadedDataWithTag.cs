@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SRF;
 
 /**
 * 上传数据的包装类,增加了collectionName字段,用来在上传后知道这个数据是哪个collection的。

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using JsonObject;
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -159,7 +158,7 @@ public class ClientTest : MonoBehaviour
 
                 if (ark_data.HasField ("cmd_data") && ark_data.HasField ("cmd_status"))
                 {
-                    if (ark_data.GetField ("cmd_status").str == "g_get")//Gift
+                    if (ark_data.GetField ("cmd_type").str == "g_get")//Gift
                     {
                         /* Well formed JSON returned by server, where
 
@@ -185,7 +184,7 @@ public class ClientTest : MonoBehaviour
 							GUIMessageText("Get gift :" + item.GetField ("itemid").ToString()  + " amount : " + item.GetField ("amount").ToString());
 						}
                     }
-					if (ark_data.GetField ("cmd_status").str == "t_getTime" && ark_data.GetField ("cmd_data").HasField ("ServerTime"))
+					if (ark_data.GetField ("cmd_type").str == "t_getTime" && ark_data.GetField ("cmd_data").HasField ("ServerTime"))
 					{
 						GUIMessageText("Get Server time : " + ark_data.GetField ("cmd_data").GetField ("ServerTime").str);
 					}
@@ -623,11 +622,11 @@ public class ClientTest : MonoBehaviour
         
         JSONObject js = new JSONObject(json);
         
-        if ((bool)js.GetField("HaveNetworkInfo"))
+        if (js.GetField("HaveNetworkInfo").b)
         {
         	JSONObject msg = js.GetField("Message");
         	
-            if ((bool)msg.GetField("IsAvailable"))
+            if (msg.GetField("IsAvailable").b)
             {
                StartCoroutine(arkClient.getKey(getKeyResult_DeliverLogSample));
             }
@@ -701,7 +700,7 @@ public class ClientTest : MonoBehaviour
 		BackendLog.userPublishVer = userPublishVer;
 
 
-		arkClient = new ArkClient(URL);
+		arkClient = new ArkClient(URL, true, true);
         StartCoroutine(arkClient.getKey(dataHandlerFunGetKeyResult));
         arkLogStore = new ArkLogStore(100);
         arkOrderStore = new ArkOrderStore(0);

@@ -814,7 +814,7 @@ public class HttpRequestMgr : MonoBehaviour
         foreach (int sceneIndex in sceneIndexList)
         {
             if (m_taSendSerialList.ContainsKey(sceneIndex))
-                break;
+                continue;
             int serial = m_curSerial++;                
             HttpRequestData hrd = new HttpRequestData(sceneIndex, serial, true);
             m_taSendSerialList.Add(sceneIndex, m_curSerial);

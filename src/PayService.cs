@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EltaNor;
 using UnityEngine;
-using sys;
 
 public class PayService : SingletonMonoBehaviour<PayService>
 {
@@ -442,7 +441,7 @@ public class PayService : SingletonMonoBehaviour<PayService>
 	{	// send to platform
 		if(data == null)
 		{
-			SingletonMonoBehaviour<SRMGameClient>.Singleton.GUIMessageText("fail: SkuData==null, name=" + name);
+			SingletonMonoBehaviour<SRMGameClient>.Singleton.GUIMessageText("fail: SkuData==null");
 			return false;
 		}
 		

@@ -841,7 +841,7 @@ public class SRMGameClient : SingletonMonoBehaviour<SRMGameClient> {
     private void ConfirmNoInternetInfo(bool isConfirm) {
         UILogicPromptMsg.OnConfirm = null;
         UIProxy.Inst.Msg_ShowMsg(false, UILogicPromptMsg.PromptMsg.MSG_COIN_NOT_ENOUGH, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
-        MenuCore.Singleton.GoToState(MenuCore.State.MainMenu);
+        MenuCore.Singleton.GoToState(MenuCore.State.MainMenu, 0f);
     }
 
     void dataHandler_CommandDownload(string ark_type, int ark_status, JSONObject ark_data, string serialNum, string errorMsg) {
@@ -873,7 +873,7 @@ public class SRMGameClient : SingletonMonoBehaviour<SRMGameClient> {
             PlayerRunTimeData.RivalData rival = new PlayerRunTimeData.RivalData();
             rival.nick_name = cmd_data.GetField("nick_name").str;
             if (cmd_data.GetField("ark_id").str == SingletonClass<PlayerData2>.Singleton.ArkId) {
-                rival.nick_name = SingletonClass<GameConfig>.Singleton.RaceRival.DefaultRivalName[UnityEngine.Random.Range(0, SingletonClass<GameConfig>.Singleton.RaceRival.DefaultRivalName.Length - 1)];
+                rival.nick_name = SingletonClass<GameConfig>.Singleton.RaceRival.DefaultRivalName[UnityEngine.Random.Range(0, SingletonClass<GameConfig>.Singleton.RaceRival.DefaultRivalName.Length)];
             }
             rival.role = (int)cmd_data.GetField("role").n;
             Debuger.LogError("SRMGameClient 1242");

@@ -141,7 +141,7 @@ public class SnycPlayerData : SingletonClass<SnycPlayerData>
 
         if (SRMGameClient.Singleton.m_clientState != SRMGameClient.ClientState.CONNECT)
         {
-            yield return SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.ReConnect());
+            yield return SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.ReConnect(null));
         }
 
         yield return SRMGameClient.Singleton.StartCoroutine(Check());

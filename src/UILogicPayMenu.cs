@@ -449,7 +449,7 @@ public class UILogicPayMenu : UILogicBase
 		UIProxy.Inst.Msg_ShowMsg(false, UILogicPromptMsg.PromptMsg.MSG_COIN_NOT_ENOUGH, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
 		if (isConfirm)
 		{
-			SingletonMonoBehaviour<PayCheckManager>.Singleton.CheckPay("AddMoney", PayMenuConfig.GoodsType.Diamond, moneyItem.goodsOriginalPrice);
+			SingletonMonoBehaviour<PayCheckManager>.Singleton.CheckPay("AddMoney", PayMenuConfig.GoodsType.Diamond, moneyItem.goodsOriginalPrice, true);
 		}
 	}
 
@@ -535,7 +535,7 @@ public class UILogicPayMenu : UILogicBase
 	}
 
 	/// <summary>
-	/// Only the first month card slot is updated. A non-negative Days count, including a card
+	/// Only the first month card slot is updated. A card that has not yet expired, including one
 	/// expiring later today, counts as owned and greys the button.
 	/// </summary>
 	public void RefreshMonthCardInfo()
@@ -543,7 +543,7 @@ public class UILogicPayMenu : UILogicBase
 		MonthCardProduct[] array = null;
 		array = m_MonthCardProducts_SMS;
 		TimeSpan timeSpan = SingletonClass<PlayerData2>.Singleton.MonthCardExpireTime - DateTime.Now;
-		if (timeSpan.Days >= 0)
+		if (timeSpan.Ticks > 0)
 		{
 			array[0].button.GetComponentInChildren<NGUISpriteChange>().ChangeSprite(1);
 			array[0].button.GetComponent<UIImageButton>().hoverSprite = "Button Grey_00";

@@ -490,6 +490,7 @@ public class ArkIAPService{
 		if(status == 0 || (status == 1 && (code == -1005 || code == 7))){//如果購買成功或是因為道具已經擁有導致失敗
 			List<GoogleUnconfirmedOrderStore.GoogleOrderStore> myOrders = googleOrderStore.loadOrder();
 			int i = 0;
+			if(myOrders != null)
 			foreach(GoogleUnconfirmedOrderStore.GoogleOrderStore item in myOrders) {
 				if(IAP_RequestID == item.orderID){
 					IAP_RequestID = null;
