@@ -157,6 +157,11 @@ public class PlayerChar
 
 public class PlayerData2 : SingletonClass<PlayerData2>
 {
+	// Index of the first downloadable stage package in DownloadFlags / DownloadList.
+	public enum DownloadStage
+	{
+		Basic = 0,
+	}
 	public enum CtrlType
 	{
 		TouchScreen = 0,
@@ -772,7 +777,7 @@ public class PlayerData2 : SingletonClass<PlayerData2>
 	{
 		SingletonClass<PlayerData2>.Singleton.CurMotor =  SingletonClass<PlayerData2>.Singleton.CurMotorTemp;
 
-		SingletonClass<SoundLoader>.Singleton.reloadVolume( AudioMusic && AudioEffect, AudioMusic, AudioEffect);
+		SingletonClass<SoundLoader>.Singleton.reloadVolume( AudioMusic || AudioEffect, AudioMusic, AudioEffect);
 	}
 
 	public void Release()
