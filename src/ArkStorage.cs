@@ -142,6 +142,7 @@ public class ArkStorage : ArkEncoder {
 	
 	public void EnableEncryption(bool enabled)
 	{
+		wasEncrypted = enabled;
 		PlayerPrefs.EnableEncryption(enabled);
 	}
 	

@@ -158,7 +158,7 @@ public class ClientTest : MonoBehaviour
 
                 if (ark_data.HasField ("cmd_data") && ark_data.HasField ("cmd_status"))
                 {
-                    if (ark_data.GetField ("cmd_status").str == "g_get")//Gift
+                    if (ark_data.GetField ("cmd_type").str == "g_get")//Gift
                     {
                         /* Well formed JSON returned by server, where
 
@@ -184,7 +184,7 @@ public class ClientTest : MonoBehaviour
 							GUIMessageText("Get gift :" + item.GetField ("itemid").ToString()  + " amount : " + item.GetField ("amount").ToString());
 						}
                     }
-					if (ark_data.GetField ("cmd_status").str == "t_getTime" && ark_data.GetField ("cmd_data").HasField ("ServerTime"))
+					if (ark_data.GetField ("cmd_type").str == "t_getTime" && ark_data.GetField ("cmd_data").HasField ("ServerTime"))
 					{
 						GUIMessageText("Get Server time : " + ark_data.GetField ("cmd_data").GetField ("ServerTime").str);
 					}
@@ -622,11 +622,11 @@ public class ClientTest : MonoBehaviour
         
         JSONObject js = new JSONObject(json);
         
-        if ((bool)js.GetField("HaveNetworkInfo"))
+        if (js.GetField("HaveNetworkInfo").b)
         {
         	JSONObject msg = js.GetField("Message");
         	
-            if ((bool)msg.GetField("IsAvailable"))
+            if (msg.GetField("IsAvailable").b)
             {
                StartCoroutine(arkClient.getKey(getKeyResult_DeliverLogSample));
             }

@@ -441,7 +441,7 @@ public class PayService : SingletonMonoBehaviour<PayService>
 	{	// send to platform
 		if(data == null)
 		{
-			SingletonMonoBehaviour<SRMGameClient>.Singleton.GUIMessageText("fail: SkuData==null, name=" + name);
+			SingletonMonoBehaviour<SRMGameClient>.Singleton.GUIMessageText("fail: SkuData==null");
 			return false;
 		}
 		

@@ -873,7 +873,7 @@ public class SRMGameClient : SingletonMonoBehaviour<SRMGameClient> {
             PlayerRunTimeData.RivalData rival = new PlayerRunTimeData.RivalData();
             rival.nick_name = cmd_data.GetField("nick_name").str;
             if (cmd_data.GetField("ark_id").str == SingletonClass<PlayerData2>.Singleton.ArkId) {
-                rival.nick_name = SingletonClass<GameConfig>.Singleton.RaceRival.DefaultRivalName[UnityEngine.Random.Range(0, SingletonClass<GameConfig>.Singleton.RaceRival.DefaultRivalName.Length - 1)];
+                rival.nick_name = SingletonClass<GameConfig>.Singleton.RaceRival.DefaultRivalName[UnityEngine.Random.Range(0, SingletonClass<GameConfig>.Singleton.RaceRival.DefaultRivalName.Length)];
             }
             rival.role = (int)cmd_data.GetField("role").n;
             Debuger.LogError("SRMGameClient 1242");
