@@ -359,7 +359,10 @@ namespace GameServer
 					string name = n == null ? "" : n.ToString();
 					string md5;
 					if (!files.ContainsKey(name) || !fields.TryGetValue("md5_" + name, out md5) || md5 != Md5Hex(files[name]))
+					{
+						Console.WriteLine(type + " " + cmdType + " -> binary " + name + " is missing or its md5 does not match");
 						return Reply(0, type, CommandFailed(cmdType, "binary " + name + " is missing or its md5 does not match"), serial);
+					}
 				}
 			}
 			JsonObject data = RunCommand(s.Player, cmdType, command == null ? null : command["cmd_data"], files);
@@ -402,7 +405,6 @@ namespace GameServer
 			}
 			if (error != null)
 			{
-				Console.WriteLine("download -> " + error);
 				Send(ctx, 200, "text/plain", Encoding.ASCII.GetBytes(Reply(status, "download", error, serial)));
 				return;
 			}
@@ -418,6 +420,8 @@ namespace GameServer
 		static string Reply(int status, string type, JsonNode data, string serial)
 		{
 			JsonObject reply = new JsonObject { ["ark_status"] = status, ["ark_type"] = type, ["ark_data"] = data, ["SerialNum"] = serial ?? "" };
+			if (status != 0)
+				Console.WriteLine(type + " -> ark_status " + status + ": " + data);
 			return Convert.ToBase64String(Encoding.UTF8.GetBytes(reply.ToJsonString(s_Json)));
 		}
 
