@@ -95,11 +95,6 @@ public static class Common
         return sceneIndex >= 0 && sceneIndex < s_sceneNames.Length ? s_sceneNames[sceneIndex] : string.Empty;
     }
 
-    public static string getUnitySceneName(string sceneName)
-    {
-        return sceneName;
-    }
-
     public static int getSceneIndexByName(string sceneName)
     {
         return Array.IndexOf(s_sceneNames, sceneName);
