@@ -1,4 +1,7 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -13,8 +16,13 @@ public static class GameHost
         EngineHost.RegisterScene("Boot", delegate
         {
             Create("UIGeneralUnit", typeof(UIGeneralUnit));
-            Create("SRMobile", typeof(SRMobile), typeof(HostMonitor));
+            GameObject mobile = Create("SRMobile", typeof(SRMobile), typeof(HostMonitor));
+            // The game's services sit under SRMobile, which keeps itself across scene loads.
+            Create("Services", typeof(SRMGameClient), typeof(GlobalRaceReciever), typeof(LogService), typeof(PayService),
+                typeof(PayCheckManager), typeof(MonthCardFlow), typeof(DebugConfig)).transform.parent = mobile.transform;
         });
+        MenuScenes.Register();
+        RaceScenes.Register();
     }
 
     /// <summary>Registers the scene table and loads the boot scene, as the player does at launch.</summary>
@@ -24,7 +32,36 @@ public static class GameHost
         EngineHost.LoadScene("Boot");
     }
 
-    private static GameObject Create(string name, params Type[] components)
+    /// <summary>
+    /// Starts the game's server stand-in on a free port of 127.0.0.1 on a background thread (it
+    /// stops with the process) and points the client at it through GAME_SERVER_URL.
+    /// </summary>
+    public static string StartServer()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Thread thread = new Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString() }));
+        thread.IsBackground = true;
+        thread.Start();
+        for (int i = 0; i < 100; i++)
+        {
+            try
+            {
+                using (TcpClient client = new TcpClient("127.0.0.1", port)) break;
+            }
+            catch (SocketException)
+            {
+                Thread.Sleep(50);
+            }
+        }
+        string url = "http://127.0.0.1:" + port;
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        return url;
+    }
+
+    public static GameObject Create(string name, params Type[] components)
     {
         GameObject go = new GameObject(name);
         foreach (Type type in components)

@@ -149,6 +149,12 @@ public class SRMGameClient : SingletonMonoBehaviour<SRMGameClient> {
             default:
                 break;
         } // switch
+        // GAME_SERVER_URL points the client and the stage download at another server (this machine's stand-in).
+        string serverURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        if (!string.IsNullOrEmpty(serverURL)) {
+            m_gameServerURL = serverURL;
+            m_stageDataServerURL = serverURL + "/download/1.33";
+        }
         Debuger.Log("New Client >> IP: >> " + m_gameServerURL);
     }
 

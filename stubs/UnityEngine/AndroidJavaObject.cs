@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.AndroidJavaObject: a handle to a Java object. There is no
-// Android runtime here, so every call does nothing and returns the default.
+// Android runtime here, so every call does nothing and returns the default; a call that returns a
+// Java object hands back another such empty handle, whose own calls answer nothing.
 using System;
 
 namespace UnityEngine
@@ -10,14 +11,19 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) { }
 
-		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Nothing<ReturnType>(); }
 
 		public void CallStatic(string methodName, params object[] args) { }
 
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Nothing<ReturnType>(); }
 
-		public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
+		public FieldType GetStatic<FieldType>(string fieldName) { return Nothing<FieldType>(); }
 
 		public void Dispose() { }
+
+		static T Nothing<T>()
+		{
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(null) : default(T);
+		}
 	}
 }

@@ -10,9 +10,8 @@ public class BootTests
 {
     public BootTests()
     {
-        string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
-        EngineHost.Reset();
+        TestWorld.Fresh();
+        TestWorld.Server();
     }
 
     [Fact]

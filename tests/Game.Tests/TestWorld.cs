@@ -1,0 +1,52 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// A fresh game world for one test: its own persistent-data folder, an empty engine, and the
+/// game's static singletons and Messenger events cleared, as at a new launch of the game.
+/// </summary>
+public static class TestWorld
+{
+    static string s_ServerUrl;
+
+    public static void Fresh()
+    {
+        string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        EngineHost.Reset();
+        foreach (Type type in typeof(GameMgr).Assembly.GetTypes())
+        {
+            for (Type t = type.BaseType; t != null; t = t.BaseType)
+            {
+                if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(SingletonClass<>) || t.GetGenericTypeDefinition() == typeof(Singleton<>) || t.GetGenericTypeDefinition() == typeof(SingletonMonoBehaviour<>)))
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                        f.SetValue(null, null);
+                }
+            }
+        }
+        ((IDictionary)typeof(Messenger).GetField("s_Events", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+    }
+
+    /// <summary>Starts the server stand-in once for the test run and points the client at it.</summary>
+    public static string Server()
+    {
+        if (s_ServerUrl == null)
+            s_ServerUrl = GameHost.StartServer();
+        return s_ServerUrl;
+    }
+
+    /// <summary>Runs frames until the condition holds (or the limit passes); true when it held.</summary>
+    public static bool RunUntil(Func<bool> condition, int maxFrames = 3000)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (condition()) return true;
+            EngineHost.Step(1f / 30f);
+        }
+        return condition();
+    }
+}
