@@ -52,6 +52,7 @@ public class GameMgr : SingletonClass<GameMgr>
 		SingletonClass<PlayerData2>.Singleton.Initial();
 		SingletonClass<PlayerRunTimeData>.Singleton.Initial();
 		SingletonClass<QuestMgr>.Singleton.Initial();
+		SingletonClass<GamePlayRecorder>.Singleton.Initialize();
 		SingletonMonoBehaviour<SRMobile>.Singleton.AttachObject.AddComponent<HeartCounter>();
 		SingletonMonoBehaviour<SRMobile>.Singleton.AttachObject.AddComponent<LocalPushManager>();
 		SingletonMonoBehaviour<SRMobile>.Singleton.AttachObject.AddComponent<DailyReward>();
