@@ -177,12 +177,14 @@ namespace UnityEngine
 				if (t == typeof(GameObject))
 				{
 					GameObject child = new GameObject(f.Name);
+					child.m_IsPlaceholder = true;
 					child.transform.parent = go.transform;
 					value = child;
 				}
 				else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters)
 				{
 					GameObject child = new GameObject(f.Name);
+					child.m_IsPlaceholder = true;
 					child.transform.parent = go.transform;
 					value = t == typeof(Transform) ? child.transform : child.AddComponent(t);
 				}
@@ -723,6 +725,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
 			GameObject go = new GameObject(src.name);
+			go.m_IsPlaceholder = src.m_IsPlaceholder;
 			map[src] = go;
 			map[src.transform] = go.transform;
 			go.m_ActiveSelf = src.m_ActiveSelf;

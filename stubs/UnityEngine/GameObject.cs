@@ -11,6 +11,9 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_IsAsset;
 		internal bool m_DontDestroy;
+		// A blank stand-in for an object of a scene or prefab that is not written: a child or an engine/NGUI
+		// component asked of it by name or type is there, blank too (the game's own scripts are not).
+		internal bool m_IsPlaceholder;
 		internal long m_Serial;
 
 		public GameObject() : this("New Game Object") { }
@@ -81,14 +84,21 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_Components)
 				if (c is T) return (T)(object)c;
-			return default(T);
+			return (T)(object)PlaceholderComponent(typeof(T));
 		}
 
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in m_Components)
 				if (type.IsInstanceOfType(c)) return c;
-			return null;
+			return PlaceholderComponent(type);
+		}
+
+		Component PlaceholderComponent(Type type)
+		{
+			if (!m_IsPlaceholder || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.Assembly.GetName().Name == "Assembly-CSharp")
+				return null;
+			return AddComponent(type);
 		}
 
 		public Component GetComponent(string type)

@@ -42,7 +42,7 @@ namespace UnityEngine
 			}
 			else if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
 			{
-				asset = new GameObject(Path.GetFileName(path), true);
+				asset = new GameObject(Path.GetFileName(path), true) { m_IsPlaceholder = true };
 			}
 			if (asset == null) return null;
 			if (!(asset is GameObject)) asset.name = Path.GetFileName(path);
@@ -102,10 +102,10 @@ namespace UnityEngine
 					return null;
 				}
 				string name = (string)reader.Value;
-				if (objectType == typeof(GameObject)) return new GameObject(name, true);
+				if (objectType == typeof(GameObject)) return new GameObject(name, true) { m_IsPlaceholder = true };
 				if (typeof(Component).IsAssignableFrom(objectType) && !objectType.IsAbstract)
 				{
-					GameObject go = new GameObject(name, true);
+					GameObject go = new GameObject(name, true) { m_IsPlaceholder = true };
 					return objectType == typeof(Transform) ? go.transform : go.AddComponent(objectType);
 				}
 				return null;

@@ -113,6 +113,13 @@ namespace UnityEngine
 				Transform next = null;
 				foreach (Transform c in t.m_Children)
 					if (c.name == part) { next = c; break; }
+				if (next == null && t.m_GameObject.m_IsPlaceholder)
+				{
+					GameObject blank = new GameObject(part);
+					blank.m_IsPlaceholder = true;
+					blank.transform.parent = t;
+					next = blank.transform;
+				}
 				if (next == null) return null;
 				t = next;
 			}
