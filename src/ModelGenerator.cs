@@ -312,8 +312,10 @@ public class ModelGenerator : Singleton<ModelGenerator>
         m_modelGraphicsHandler.IsLoli = npcData.isLoli;
 		m_modelGraphicsHandler.IsTruck = npcData.isTruck;
         
-        UnityEngine.Object obj = abh.Bundle.mainAsset;
-        UnityEngine.GameObject character = (UnityEngine.GameObject)GameObject.Instantiate(obj);
+        // Without the NPC's bundle (absent on this device) the rider is an empty node.
+        bool hasBundle = abh.Bundle != null;
+        UnityEngine.GameObject character = hasBundle ? (UnityEngine.GameObject)GameObject.Instantiate(abh.Bundle.mainAsset) : new GameObject(npcData.npcFileName);
+        if (!hasBundle) new GameObject("bone_center").transform.parent = character.transform;
         Animation anim = character.GetComponent<Animation>();
         // Trucks get no Animation component and play no clip. Only a non-truck without one gets a
         // fresh component.
@@ -343,7 +345,7 @@ public class ModelGenerator : Singleton<ModelGenerator>
         }
 
 		// The unload is passed false, so the instantiated character keeps its loaded assets.
-		abh.UnLoad(false);
+		if (hasBundle) abh.UnLoad(false);
 
         yield return StartCoroutine(m_motorcycle_generator.GeneateMotorcycle(null, npcData.motorName, 0));
         

@@ -52,6 +52,11 @@ public class MotorCycleGenerator : MonoBehaviour
 		{
 			Debuger.LogWarning("[MotorCycleGenerator] no bundle for " + motorName);
 			motor = new GameObject(motorName);
+			// A blank bike with the bones the race looks up.
+			foreach (string bone in new string[] { "bone_seat", "bone_ftire", "bone_btire" })
+			{
+				new GameObject(bone).transform.parent = motor.transform;
+			}
 		}
 
 		m_motorNode = motor;

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources: assets from the Resources folder beside the assemblies
-// (<path>.json -> ScriptableObject, <path>.txt/.bytes -> TextAsset, <path>.prefab -> a blank prefab).
+// (<path>.json -> ScriptableObject, <path>.txt/.bytes -> TextAsset, <path>.prefab -> a blank prefab
+// with the blank children whose paths the file lists, one a line).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,7 +43,10 @@ namespace UnityEngine
 			}
 			else if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
 			{
-				asset = new GameObject(Path.GetFileName(path), true) { m_IsPlaceholder = true };
+				GameObject prefab = new GameObject(Path.GetFileName(path), true) { m_IsPlaceholder = true };
+				foreach (string child in File.ReadAllLines(file + ".prefab"))
+					if (child.Trim().Length > 0) prefab.transform.Find(child.Trim());
+				asset = prefab;
 			}
 			if (asset == null) return null;
 			if (!(asset is GameObject)) asset.name = Path.GetFileName(path);
