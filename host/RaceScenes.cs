@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>The race scenes' part of the host's scene table: scene name to the root objects and components it holds.</summary>
@@ -21,10 +22,10 @@ public static class RaceScenes
         // The race's screens, loaded on top of the race.
         EngineHost.RegisterScene("InGameHUD", delegate
         {
-            GameHost.Create("UILogicHUD", typeof(UILogicHUD));
-            GameHost.Create("UILogicResults", typeof(UILogicResults));
-            GameHost.Create("UIlogicNovice_Ingame", typeof(UIlogicNovice_Ingame));
-            GameHost.Create("UIlogicNovice_Ingame_2", typeof(UIlogicNovice_Ingame_2));
+            Grouped(GameHost.Create("UILogicHUD", typeof(UILogicHUD)));
+            Grouped(GameHost.Create("UILogicResults", typeof(UILogicResults)));
+            Grouped(GameHost.Create("UIlogicNovice_Ingame", typeof(UIlogicNovice_Ingame)));
+            Grouped(GameHost.Create("UIlogicNovice_Ingame_2", typeof(UIlogicNovice_Ingame_2)));
         });
         // The stages' scenes (StageSceneConfig.m_scene_name): the track holds nothing the code looks up.
         foreach (string stage in new string[] { "greatdam", "greatdamA", "taipei", "taipeiA", "heylong", "heylongA", "shanghai", "shanghaiA" })
@@ -33,6 +34,49 @@ public static class RaceScenes
             {
                 GameHost.Create(stage);
             });
+        }
+    }
+
+    /// <summary>
+    /// The screen's widgets (blank placeholders of its fields), each put in a group of its own two
+    /// levels deep, as the screens show and hide a widget's group through its parents.
+    /// </summary>
+    private static void Grouped(GameObject screen)
+    {
+        EngineHost.FillPlaceholders(screen);
+        // A widget list (an empty array of objects or components) gets ten blank widgets.
+        for (int pass = 0; pass < 3; pass++)
+        {
+            foreach (Component c in screen.GetComponentsInChildren<Component>(true))
+            {
+                for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        Type e = f.FieldType.GetElementType();
+                        if (!f.FieldType.IsArray || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || !(e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e))
+                            || e.IsAbstract || !(f.GetValue(c) is Array a) || a.Length > 0) continue;
+                        Array items = Array.CreateInstance(e, 10);
+                        for (int i = 0; i < items.Length; i++)
+                        {
+                            GameObject item = new GameObject(f.Name + i);
+                            item.transform.parent = c.transform;
+                            items.SetValue(e == typeof(GameObject) ? item : (object)item.AddComponent(e), i);
+                            EngineHost.FillPlaceholders(item);
+                        }
+                        f.SetValue(c, items);
+                    }
+                }
+            }
+        }
+        foreach (Transform widget in screen.GetComponentsInChildren<Transform>(true))
+        {
+            if (widget.parent != screen.transform) continue;
+            GameObject group = new GameObject(widget.name + " group");
+            GameObject inner = new GameObject(widget.name + " panel");
+            group.transform.parent = screen.transform;
+            inner.transform.parent = group.transform;
+            widget.parent = inner.transform;
         }
     }
 }
@@ -48,7 +92,7 @@ public class RaceMonitor : MonoBehaviour
         StoryMode story = GetComponent<StoryMode>();
         BaseRaceMode ta = GetComponent<BaseRaceMode>();
         string mode = story != null ? "story " + story.m_modeType : (ta != null ? "time attack " + ta.getIsInRunState() : "-");
-        string line = "race: " + SingletonMonoBehaviour<RaceCore>.Singleton.RaceState + ", " + mode + ", lap " + data.m_curLap + "/" + data.m_totalLap + ", place " + data.m_curRank + ", result " + data.m_result + " objs " + data.CurObjs.Count + " mg " + Singleton<ModelGenerator>.Instance.isComplete;
+        string line = "race: " + SingletonMonoBehaviour<RaceCore>.Singleton.RaceState + ", " + mode + ", lap " + data.m_curLap + "/" + data.m_totalLap + ", place " + data.m_curRank + ", result " + data.m_result + ", dis " + (int)TriggerInterface.getCarTotalDis(0) + " v " + (int)PhysicsInterface.getVel(0);
         if (line != m_last)
         {
             m_last = line;

@@ -333,11 +333,17 @@ public class ModelGraphicsHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Name of the rider's clip of that type and index, for this model's sex.
+	/// Name of the rider's clip of that type and index, for this model's sex; empty when the
+	/// database has no such clip.
 	/// </summary>
 	public string getAnimationName(AnimationCtrl.AnimationType type, int index, int rectID)
 	{
-		AnimationClip clip = Singleton<CharacterCustomizeDatabase>.Instance.GetAnimation(IsFemale ? CharaSex.CS_FEMALE : CharaSex.CS_MALE, type, index);
+		CharaSex sex = IsFemale ? CharaSex.CS_FEMALE : CharaSex.CS_MALE;
+		if (index >= Singleton<CharacterCustomizeDatabase>.Instance.GetAnimCount(sex, type))
+		{
+			return string.Empty;
+		}
+		AnimationClip clip = Singleton<CharacterCustomizeDatabase>.Instance.GetAnimation(sex, type, index);
 		return clip ? clip.name : string.Empty;
 	}
 

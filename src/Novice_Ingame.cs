@@ -7,11 +7,29 @@ using UnityEngine;
 /// scene's own message and moves to its next dialog or closes it. Each tutorial trigger on the
 /// track (ColliderTrigger) opens the next cut scene through MoveIngameNoviceGuide. When a cut
 /// scene closes while StoryMode still waits in NoviceGuide, "noviceGuideAfterStart" starts the
-/// countdown (at once when the screen has no cut scenes).
+/// countdown (at once when the screen has no cut scenes). StoryMode leaves the end of this first
+/// race to the tutorial: once the player has finished (won or lost), the race exits three seconds
+/// later, and RaceCore runs it again with the better bike and props.
 /// </summary>
 public class Novice_Ingame : SingletonMonoBehaviour<Novice_Ingame>
 {
 	private int m_SceneIdx = 0;
+	private bool m_ending = false;
+
+	void Update()
+	{
+		RaceData.RaceResult result = SingletonClass<RaceData>.Singleton.m_result;
+		if (!m_ending && (result == RaceData.RaceResult.Win || result == RaceData.RaceResult.Lose))
+		{
+			m_ending = true;
+			Invoke("EndFirstRace", 3.0f);
+		}
+	}
+
+	void EndFirstRace()
+	{
+		SingletonMonoBehaviour<RaceCore>.Singleton.RaceState = RaceCore.State.Exit;
+	}
 
 	void OnEnable()
 	{

@@ -187,6 +187,7 @@ namespace UnityEngine
 					child.m_IsPlaceholder = true;
 					child.transform.parent = go.transform;
 					value = t == typeof(Transform) ? child.transform : child.AddComponent(t);
+					if (value is MonoBehaviour && depth < 5) FillFields(value, child, depth + 1);
 				}
 				else if (t == typeof(string)) value = "";
 				else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
