@@ -22,8 +22,13 @@ public static class RaceScenes
         // The race's screens, loaded on top of the race.
         EngineHost.RegisterScene("InGameHUD", delegate
         {
-            Grouped(GameHost.Create("UILogicHUD", typeof(UILogicHUD)));
-            Grouped(GameHost.Create("UILogicResults", typeof(UILogicResults)));
+            GameObject hud = Grouped(GameHost.Create("UILogicHUD", typeof(UILogicHUD)));
+            Part(hud, "tl_checkPointMsg", "*t_+", typeof(UITimeLine));
+            Part(hud, "tl_checkPointMsg", "*t_-", typeof(UITimeLine));
+            GameObject results = Grouped(GameHost.Create("UILogicResults", typeof(UILogicResults)));
+            Part(results, "m_Storyreward2", "Money/VisbilityCtr/Icon", typeof(NGUISpriteChange));
+            Part(results, "m_Storyreward2", "Money/VisbilityCtr/Name", typeof(NGUISpriteChange));
+            Part(results, "tl_TA_rewards", "item/Scale/Icon", typeof(NGUISpriteChange));
             Grouped(GameHost.Create("UIlogicNovice_Ingame", typeof(UIlogicNovice_Ingame)));
             Grouped(GameHost.Create("UIlogicNovice_Ingame_2", typeof(UIlogicNovice_Ingame_2)));
         });
@@ -41,9 +46,25 @@ public static class RaceScenes
     /// The screen's widgets (blank placeholders of its fields), each put in a group of its own two
     /// levels deep, as the screens show and hide a widget's group through its parents.
     /// </summary>
-    private static void Grouped(GameObject screen)
+    private static GameObject Grouped(GameObject screen)
     {
         EngineHost.FillPlaceholders(screen);
+        // A widget kept as a Transform or GameObject carries the game's widget scripts that the
+        // screens reach through it (transform.GetTimeLine() and the like).
+        foreach (MonoBehaviour c in screen.GetComponents<MonoBehaviour>())
+        {
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    GameObject widget = f.GetValue(c) is Transform tr ? tr.gameObject : f.GetValue(c) as GameObject;
+                    if (widget == null || widget.transform.parent != screen.transform || widget.GetComponent<UITimeLine>() != null) continue;
+                    foreach (Type w in new Type[] { typeof(UITimeLine), typeof(NGUISpriteChange), typeof(NGUINumberAssign), typeof(TimeLineJumpBehavior) })
+                        widget.AddComponent(w);
+                    EngineHost.FillPlaceholders(widget);
+                }
+            }
+        }
         // A widget list (an empty array of objects or components) gets ten blank widgets.
         for (int pass = 0; pass < 3; pass++)
         {
@@ -59,7 +80,7 @@ public static class RaceScenes
                         Array items = Array.CreateInstance(e, 10);
                         for (int i = 0; i < items.Length; i++)
                         {
-                            GameObject item = new GameObject(f.Name + i);
+                            GameObject item = EngineHost.CreatePlaceholder(f.Name + i);
                             item.transform.parent = c.transform;
                             items.SetValue(e == typeof(GameObject) ? item : (object)item.AddComponent(e), i);
                             EngineHost.FillPlaceholders(item);
@@ -77,6 +98,21 @@ public static class RaceScenes
             group.transform.parent = screen.transform;
             inner.transform.parent = group.transform;
             widget.parent = inner.transform;
+        }
+        return screen;
+    }
+
+    /// <summary>A part that the screen finds under a widget (or under each widget of a list), with the game's scripts it reaches there.</summary>
+    private static void Part(GameObject screen, string field, string path, params Type[] scripts)
+    {
+        Component c = screen.GetComponents<MonoBehaviour>()[0];
+        object value = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(c);
+        foreach (object w in value is Array a ? a : new object[] { value })
+        {
+            GameObject part = (w is GameObject g ? g.transform : ((Component)w).transform).Find(path).gameObject;
+            foreach (Type t in scripts)
+                part.AddComponent(t);
+            EngineHost.FillPlaceholders(part);
         }
     }
 }

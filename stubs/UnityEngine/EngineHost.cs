@@ -201,6 +201,14 @@ namespace UnityEngine
 			}
 		}
 
+		// A blank stand-in object, as FillPlaceholders gives (for the host's scene table).
+		public static GameObject CreatePlaceholder(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.m_IsPlaceholder = true;
+			return go;
+		}
+
 		static bool IsSerializableClass(Type t)
 		{
 			return t.IsClass && !typeof(Object).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System") && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.ContainsGenericParameters && t != typeof(string);
