@@ -41,4 +41,48 @@ public class RaceTests
         Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Menu, 100));
         Assert.True(SingletonClass<PlayerData2>.Singleton.HasDoneIngameNovice);
     }
+
+    /// <summary>
+    /// Boots a new player and, when GameMgr switches to the race (the novice one), chooses story stage
+    /// 1 as a player who has done the novice before the race starts.
+    /// </summary>
+    static void StartStoryRace(int stage)
+    {
+        GameHost.Boot();
+        // The menu's scene stands empty here: these tests follow the race up to leaving it.
+        EngineHost.RegisterScene("Menu", delegate { });
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Race, 3000));
+        SingletonClass<PlayerData2>.Singleton.HasDoneIngameNovice = true;
+        SingletonClass<PlayerRunTimeData>.Singleton.m_hasDoneFisrtRaceNovice = true;
+        SingletonClass<PlayerRunTimeData>.Singleton.CurStoryIndex = stage;
+        SRConfig.getInstance().CurStage = stage;
+        SingletonClass<GameConfig>.Singleton.Story.selectedStage = stage;
+    }
+
+    [Fact]
+    public void Story_race_runs_to_three_stars_and_the_menu_and_leaves_its_analytics_row()
+    {
+        StartStoryRace(1);
+        // A first race asks for the control style, then the stage's story is told.
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 300));
+        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
+        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
+        Messenger.Broadcast("StoryTellingEnd");
+        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.Reward, 2500));
+        // First of three on a Rank stage (3 stars for place 1).
+        Assert.Equal(RaceData.RaceResult.Win, Data.m_result);
+        Assert.Equal(3, Story.m_starCount);
+        Assert.Equal(1, SingletonClass<PlayerData2>.Singleton.Storys[1].PlayNum);
+
+        TestWorld.RunUntil(() => false, 100);
+        UICamera.Click(Widget("UILogicResults", "exitResume"));
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Menu, 100));
+        // The race's row was appended to the analytics file and reads back.
+        GamePlayRecorder recorder = SingletonClass<GamePlayRecorder>.Singleton;
+        Assert.True(recorder.LoadGameEvent());
+        InGameEvents row = recorder.GetArrayOfInGameEvents()[0];
+        Assert.Equal(1, row.m_Stage);
+        Assert.Equal(3, row.m_StarRank);
+        Assert.Equal(0, row.m_Type);
+    }
 }
