@@ -1,3 +1,4 @@
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -84,5 +85,65 @@ public class RaceTests
         Assert.Equal(1, row.m_Stage);
         Assert.Equal(3, row.m_StarRank);
         Assert.Equal(0, row.m_Type);
+    }
+
+    /// <summary>
+    /// Boots a new player and, when GameMgr switches to the race, makes it the online time attack
+    /// of an open event on the Great Dam, with the given number of ghosts picked.
+    /// </summary>
+    static void StartTimeAttack()
+    {
+        GameHost.Boot();
+        EngineHost.RegisterScene("Menu", delegate { });
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Race, 3000));
+        SingletonClass<PlayerData2>.Singleton.HasDoneIngameNovice = true;
+        SingletonClass<PlayerRunTimeData>.Singleton.m_hasDoneFisrtRaceNovice = true;
+        SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode = 1;
+        SRConfig.getInstance().CurPlayMode = Common.PlayMode.Ta;
+        SRConfig.getInstance().CurStage = 0;
+        RaceContent race = new RaceContent();
+        race.m_RankListID = "greatdam_ta";
+        race.m_EndTime = System.DateTime.Now.AddDays(1);
+        SingletonMonoBehaviour<GlobalRaceReciever>.Singleton.m_ServerRaceContents.m_RaceContents.Add(race);
+        SingletonClass<PlayerRunTimeData>.Singleton.m_ServerTime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        SingletonClass<PlayerRunTimeData>.Singleton.m_SystemTimeAtRaceMenu = System.DateTime.Now;
+        SingletonClass<PlayerData2>.Singleton.NickName = "Rider";
+        SingletonClass<StageData>.Singleton.m_realGhostNum = 0;
+    }
+
+    static BaseRaceMode TimeAttack { get { return Core ? Core.GetComponent<BaseRaceMode>() : null; } }
+
+    static string ModeState { get { return typeof(BaseRaceMode).GetField("m_state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(TimeAttack).ToString(); } }
+
+    [Fact]
+    public void Time_attack_records_a_ghost_that_the_next_race_replays()
+    {
+        StartTimeAttack();
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 300));
+        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
+        Assert.True(TestWorld.RunUntil(() => TimeAttack != null && ModeState == "Upload", 2500));
+        // Behind the protection the race time reads 0, so the server refuses the grade: the
+        // record stays unranked and the player is asked to retry; declining leaves the upload.
+        Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null, 100));
+        // The first run of the event is a new local record; the ghost of the run was saved.
+        Assert.Equal(RaceData.RaceResult.NewRecordLocal, Data.m_result);
+        string ghost = Common.GhostDownloadDataPath + GhostSys.getInstance().GhostFileName;
+        Assert.StartsWith("SRGHOST", File.ReadAllText(ghost));
+        Assert.Equal(0, SingletonMonoBehaviour<GlobalRaceReciever>.Singleton.CurRaceRecord.m_rank);
+        UILogicPromptMsg.OnConfirm(false);
+        TestWorld.RunUntil(() => false, 100);
+        UICamera.Click(Widget("UILogicResults", "exitResume"));
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Menu, 100));
+
+        // The next race is against that ghost, picked as the loading picks a downloaded one.
+        SingletonClass<PlayerRunTimeData>.Singleton.ghostDataURLs.Add("http://127.0.0.1/ghost/" + GhostSys.getInstance().GhostFileName);
+        SingletonClass<PlayerRunTimeData>.Singleton.ghostHeaderDataURLs.Add("http://127.0.0.1/ghost/" + GhostSys.getInstance().GhostHeaderFileName);
+        SingletonClass<StageData>.Singleton.m_realGhostNum = 1;
+        SingletonClass<GameMgr>.Singleton.GameState = GameMgr.State.Race;
+        Assert.True(TestWorld.RunUntil(() => TimeAttack != null && ModeState == "Run", 300));
+        Assert.True(GhostSys.getInstance().m_hasGhost);
+        // The same bike on the same throttle: the ghost keeps abreast of the player.
+        Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 1000f, 1000));
+        Assert.InRange(TriggerInterface.getCarTotalDis(1) - TriggerInterface.getCarTotalDis(0), -30f, 30f);
     }
 }
