@@ -128,7 +128,7 @@ public class RaceMonitor : MonoBehaviour
         StoryMode story = GetComponent<StoryMode>();
         BaseRaceMode ta = GetComponent<BaseRaceMode>();
         string mode = story != null ? "story " + story.m_modeType : (ta != null ? "time attack " + ta.getIsInRunState() : "-");
-        string line = "race: " + SingletonMonoBehaviour<RaceCore>.Singleton.RaceState + ", " + mode + ", lap " + data.m_curLap + "/" + data.m_totalLap + ", place " + data.m_curRank + ", result " + data.m_result + ", dis " + (int)TriggerInterface.getCarTotalDis(0) + " v " + (int)PhysicsInterface.getVel(0);
+        string line = "race: " + SingletonMonoBehaviour<RaceCore>.Singleton.RaceState + ", " + mode + ", lap " + data.m_curLap + "/" + data.m_totalLap + ", place " + data.m_curRank + ", result " + data.m_result;
         if (line != m_last)
         {
             m_last = line;

@@ -9,7 +9,13 @@ public class RaceTests
     {
         TestWorld.Fresh();
         TestWorld.Server();
+        // The race's own singletons outside TestWorld's reach start anew too, as at a launch.
+        typeof(SRConfig).GetField("m_self", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, System.Activator.CreateInstance(typeof(SRConfig), true));
+        typeof(GhostSys).GetField("m_self", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
+
+    // Frames enough for a wait that includes loading (files and the server answer in real time).
+    const int Loading = 30000;
 
     static RaceCore Core { get { return SingletonMonoBehaviour<RaceCore>.Singleton; } }
 
@@ -28,11 +34,11 @@ public class RaceTests
     public void New_player_runs_the_novice_race_twice_to_its_results_and_goes_to_the_menu()
     {
         GameHost.Boot();
-        Assert.True(TestWorld.RunUntil(() => Story != null && Story.m_modeType == StoryMode.StoryMode_Type.Run, 3000));
+        Assert.True(TestWorld.RunUntil(() => Story != null && Story.m_modeType == StoryMode.StoryMode_Type.Run, Loading));
         // The tutorial ends the first race once the player finishes; it runs again on bike 1 with props.
         Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.RestartRace, 3000));
         Assert.Equal(1, SingletonClass<PlayerData2>.Singleton.CurMotor);
-        Assert.True(TestWorld.RunUntil(() => Story != null && Story.m_modeType == StoryMode.StoryMode_Type.Reward, 3000));
+        Assert.True(TestWorld.RunUntil(() => Story != null && Story.m_modeType == StoryMode.StoryMode_Type.Reward, Loading));
         Assert.Equal(RaceData.RaceResult.Win, Data.m_result);
         Assert.Equal(2, Data.m_curLap);
 
@@ -52,7 +58,7 @@ public class RaceTests
         GameHost.Boot();
         // The menu's scene stands empty here: these tests follow the race up to leaving it.
         EngineHost.RegisterScene("Menu", delegate { });
-        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Race, 3000));
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Race, Loading));
         SingletonClass<PlayerData2>.Singleton.HasDoneIngameNovice = true;
         SingletonClass<PlayerRunTimeData>.Singleton.m_hasDoneFisrtRaceNovice = true;
         SingletonClass<PlayerRunTimeData>.Singleton.CurStoryIndex = stage;
@@ -65,7 +71,7 @@ public class RaceTests
     {
         StartStoryRace(1);
         // A first race asks for the control style, then the stage's story is told.
-        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 300));
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
         UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
         Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
         Messenger.Broadcast("StoryTellingEnd");
@@ -95,7 +101,7 @@ public class RaceTests
     {
         GameHost.Boot();
         EngineHost.RegisterScene("Menu", delegate { });
-        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Race, 3000));
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Race, Loading));
         SingletonClass<PlayerData2>.Singleton.HasDoneIngameNovice = true;
         SingletonClass<PlayerRunTimeData>.Singleton.m_hasDoneFisrtRaceNovice = true;
         SingletonClass<PlayerRunTimeData>.Singleton.CurGameMode = 1;
@@ -119,7 +125,7 @@ public class RaceTests
     public void Time_attack_records_a_ghost_that_the_next_race_replays()
     {
         StartTimeAttack();
-        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 300));
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
         UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
         Assert.True(TestWorld.RunUntil(() => TimeAttack != null && ModeState == "Upload", 2500));
         // Behind the protection the race time reads 0, so the server refuses the grade: the
@@ -140,7 +146,7 @@ public class RaceTests
         SingletonClass<PlayerRunTimeData>.Singleton.ghostHeaderDataURLs.Add("http://127.0.0.1/ghost/" + GhostSys.getInstance().GhostHeaderFileName);
         SingletonClass<StageData>.Singleton.m_realGhostNum = 1;
         SingletonClass<GameMgr>.Singleton.GameState = GameMgr.State.Race;
-        Assert.True(TestWorld.RunUntil(() => TimeAttack != null && ModeState == "Run", 300));
+        Assert.True(TestWorld.RunUntil(() => TimeAttack != null && ModeState == "Run", Loading));
         Assert.True(GhostSys.getInstance().m_hasGhost);
         // The same bike on the same throttle: the ghost keeps abreast of the player.
         Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 1000f, 1000));
