@@ -992,9 +992,9 @@ public class MotocyclePhysicsFlow : MonoBehaviour
     Rigidbody m_overturnRB;
     float m_collisionTime = 0.0f;
     /// <summary>
-    /// Restores physics-driven placement and reparents the bike. The rider stays under the
-    /// destroyed holder and is destroyed with it. Bump mode then resets the AI in front of the
-    /// player.
+    /// Restores physics-driven placement and reparents the bike; seperateMotoChar(false) has put
+    /// the rider back on its seat just before, so the holder goes alone. Bump mode then resets the
+    /// AI in front of the player.
     /// </summary>
     void AICrashEnd()
     {

@@ -2,9 +2,12 @@
 // PhysicsInterface, AIInterface, SRGSInterface, TriggerInterface and GhostInterface.
 // Plain: a straight track along each vehicle's start direction, speed from throttle, boost and
 // AI target speed, distances, laps and places from the distance driven, ghost record/replay in a
-// text file. No collision geometry (collision and rollover stay in the "none" state, 11, the
-// value the game itself writes to cancel a rollover). The integrity checks it cannot compute
-// (checkMd5, getMd5CheckErrorFlag, getDataGate) refuse.
+// text file. No track geometry: a vehicle collides only with another vehicle within a bike's
+// length and width of it (codes 0 to 3: hit at the front, back, left or right), and reports 4
+// (HitCondition.EC_ROLLOVER) while rolled over; otherwise 11, the "none" value the game itself
+// writes to cancel a rollover. The boost UI state is 2 while boosting and 3 for half a second
+// after a boost ends. The integrity checks it cannot compute (checkMd5, getMd5CheckErrorFlag,
+// getDataGate) refuse.
 // C# bool is marshalled as a 4-byte BOOL, so bools are int here; returned strings are malloc'd
 // because the marshaller frees them.
 #include <stdio.h>
@@ -17,6 +20,8 @@
 #define MAXV 256
 #define NO_STATE 11
 #define DEFAULT_LAP 3000.0f
+#define FREEZE_TIME 0.5f
+#define HIT_ROLLOVER 4
 
 typedef struct {
 	float pos[3], up[3], look[3], side[3];
@@ -28,7 +33,8 @@ typedef struct {
 	int reduceVelForCar, reduceVelForWall;
 	int ai, aiForced, keepTarget;
 	float aiMin, aiMax, aiTarget, keepDis;
-	float totalDis;
+	float totalDis, freeze;
+	int colState, colObj;
 } Veh;
 
 static int g_on;
@@ -64,6 +70,7 @@ static void resetVeh(Veh *v)
 	v->velMax = 55.0f; v->boostVelAdd = 15.0f; v->accel = 8.0f; v->brakeRatio = 1.0f; v->torque = 1.0f;
 	v->boostMP = 100.0f; v->boostExpense = 20.0f; v->boostRecovery = 5.0f;
 	v->rollover = NO_STATE; v->enableRollover = 1; v->colReduceVelRatio = 0.5f;
+	v->colState = NO_STATE; v->colObj = -1;
 	v->reduceVelForCar = 1; v->reduceVelForWall = 1;
 	v->keepTarget = -1; v->aiMin = 0.0f; v->aiMax = 1000.0f; v->aiTarget = -1.0f;
 }
@@ -156,6 +163,34 @@ static void ghostStep(float dt)
 	}
 }
 
+/* contact with the nearest vehicle within 2 m ahead or behind and 1 m aside; a new contact costs
+   speed (colReduceVelRatio) unless that is switched off for cars */
+static void collide(void)
+{
+	int i, j;
+	for (i = 0; i < g_n; ++i) {
+		Veh *v = &g_v[i];
+		int state = NO_STATE, obj = -1;
+		float best = 1e9f;
+		for (j = 0; j < g_n; ++j) {
+			float d[3], fwd, side;
+			if (j == i || (g_playing && (i == g_ghostVeh || j == g_ghostVeh))) continue;
+			d[0] = g_v[j].pos[0] - v->pos[0]; d[1] = g_v[j].pos[1] - v->pos[1]; d[2] = g_v[j].pos[2] - v->pos[2];
+			fwd = d[0] * v->look[0] + d[1] * v->look[1] + d[2] * v->look[2];
+			side = d[0] * v->side[0] + d[1] * v->side[1] + d[2] * v->side[2];
+			if (fwd * fwd > 4.0f || side * side > 1.0f || fwd * fwd + side * side >= best) continue;
+			best = fwd * fwd + side * side;
+			obj = j;
+			if (fwd * fwd >= side * side) state = fwd > 0.0f ? 0 : 1;
+			else state = side < 0.0f ? 2 : 3;
+		}
+		if (state != NO_STATE && v->colState == NO_STATE && v->reduceVelForCar)
+			v->vel *= v->colReduceVelRatio;
+		if (v->rollover <= 7) state = HIT_ROLLOVER;
+		v->colState = state; v->colObj = obj;
+	}
+}
+
 EXPORT void SRGS_update(float frameTime)
 {
 	int i;
@@ -166,9 +201,10 @@ EXPORT void SRGS_update(float frameTime)
 		float t, a, d;
 		if (g_playing && i == g_ghostVeh && i != g_recVeh && g_playN > 0)
 			continue;
+		if (v->freeze > 0.0f) v->freeze -= frameTime;
 		if (v->boosting) {
 			v->boostMP -= v->boostExpense * frameTime;
-			if (v->boostMP <= 0.0f) { v->boostMP = 0.0f; v->boosting = 0; }
+			if (v->boostMP <= 0.0f) { v->boostMP = 0.0f; v->boosting = 0; v->freeze = FREEZE_TIME; }
 		} else if (v->boostMP < 100.0f) {
 			v->boostMP += v->boostRecovery * frameTime;
 			if (v->boostMP > 100.0f) v->boostMP = 100.0f;
@@ -184,6 +220,7 @@ EXPORT void SRGS_update(float frameTime)
 		if (g_triggerOn)
 			v->totalDis += d;
 	}
+	collide();
 	ghostStep(frameTime);
 	g_time += frameTime;
 	g_frames++;
@@ -554,7 +591,9 @@ EXPORT void setVR(float throttle, float camber, float brake, int delay, int id, 
 EXPORT void triggerBoost(int b, int id)
 {
 	Veh *v = veh(id);
-	if (v) v->boosting = b && v->boostMP > 0.0f;
+	if (!v) return;
+	if (v->boosting && !b) v->freeze = FREEZE_TIME;
+	v->boosting = b && v->boostMP > 0.0f;
 }
 
 EXPORT void triggerProstrate(int b, int id) { Veh *v = veh(id); if (v) v->prostrate = b; }
@@ -615,16 +654,16 @@ EXPORT float getRPM(int id)
 	return v && v->velMax > 0.0f ? 1000.0f + 9000.0f * v->vel / (v->velMax + v->boostVelAdd) : 0.0f;
 }
 
-/* 0 speedometer, 2 boosting */
-EXPORT int getBoostUIState(int id) { Veh *v = veh(id); return v && v->boosting ? 2 : 0; }
+/* 0 speedometer, 2 boosting, 3 briefly after a boost ends */
+EXPORT int getBoostUIState(int id) { Veh *v = veh(id); return !v ? 0 : v->boosting ? 2 : v->freeze > 0.0f ? 3 : 0; }
 
 EXPORT int getRolloverState(int id) { Veh *v = veh(id); return v ? v->rollover : NO_STATE; }
 
 EXPORT int getJumpState(int id) { (void)id; return 0; }
 
-EXPORT int getCollisionState(int id) { (void)id; return NO_STATE; }
+EXPORT int getCollisionState(int id) { Veh *v = veh(id); return v ? v->colState : NO_STATE; }
 
-EXPORT int getCollisionObjId(int id) { (void)id; return -1; }
+EXPORT int getCollisionObjId(int id) { Veh *v = veh(id); return v ? v->colObj : -1; }
 
 EXPORT void getCollisionPoint(int id, float *point) { Veh *v = veh(id); if (v) get3(v->pos, point); }
 
