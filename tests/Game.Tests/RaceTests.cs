@@ -152,4 +152,75 @@ public class RaceTests
         Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 1000f, 1000));
         Assert.InRange(TriggerInterface.getCarTotalDis(1) - TriggerInterface.getCarTotalDis(0), -30f, 30f);
     }
+
+    [Fact]
+    public void Boost_button_spends_one_boost_and_the_boost_ends_through_its_freeze()
+    {
+        StartStoryRace(1);
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
+        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
+        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
+        Messenger.Broadcast("StoryTellingEnd");
+        Assert.True(TestWorld.RunUntil(() => Core.CanBoost, 500));
+        int boosts = SingletonClass<PlayerData2>.Singleton.Item.BoostCount;
+        GameObject button = Widget("UILogicHUD", "boostBtn_R");
+
+        UICamera.Click(button);
+        TestWorld.RunUntil(() => false, 1);
+        Assert.Equal(2, PhysicsInterface.getBoostUIState(0));
+        // A press while boosting spends nothing.
+        UICamera.Click(button);
+        Assert.Equal(boosts - 1, SingletonClass<PlayerData2>.Singleton.Item.BoostCount);
+        // The boost runs out, the bike is briefly frozen (3), then back to the speedometer.
+        Assert.True(TestWorld.RunUntil(() => PhysicsInterface.getBoostUIState(0) == 3, 600));
+        Assert.True(TestWorld.RunUntil(() => PhysicsInterface.getBoostUIState(0) == 0, 60));
+    }
+
+    [Theory]
+    [InlineData((int)HitCondition.EC_ROLLOVER, 0)]
+    [InlineData((int)HitCondition.EC_SLIP, 0)]
+    [InlineData(0, 3)]
+    public void While_boost_rams_only_a_rollover_or_a_slip_breaks_the_overtake_combo(int hit, int comboLeft)
+    {
+        TestWorld.RunUntil(() => false, 60);
+        RaceData data = Data;
+        data.m_result = RaceData.RaceResult.Racing;
+        data.m_overtakeStreetCarCount = 3;
+        data.m_enableCrash = true;
+        data.collision(hit);
+        Assert.Equal(comboLeft, data.m_overtakeStreetCarCount);
+        Assert.Equal(1, data.m_collisionCount);
+        // A second hit within a second is the same collision.
+        data.collision(hit);
+        Assert.Equal(1, data.m_collisionCount);
+    }
+
+    [Fact]
+    public void Ghost_list_keeps_the_fifty_fastest_in_time_order()
+    {
+        Directory.CreateDirectory(Common.GhostDownloadDataPath);
+        GhostDataBase list = new GhostDataBase("greatdam_ta");
+        list.Load();
+        // 51 rivals, each faster than the last, then one slower than all.
+        for (int i = 0; i <= 50; i++)
+            list.InsertGhostData("rival" + i, 150 - i, "http://127.0.0.1/g" + i + ".dat", "http://127.0.0.1/g" + i + "_header.dat", "Rival", 1);
+        list.InsertGhostData("slowest", 200, "http://127.0.0.1/s.dat", "http://127.0.0.1/s_header.dat", "Rival", 1);
+
+        Assert.Equal(50, list.GetDataNum());
+        Assert.Equal("100", list.GetDataByRank(1)[0]);
+        Assert.Equal("149", list.GetDataByRank(50)[0]);
+    }
+
+    [Fact]
+    public void Stage_csv_gives_laps_rivals_and_star_thresholds()
+    {
+        StageData stage = SingletonClass<StageData>.Singleton;
+        stage.Load(Common.PlayMode.Story, 1);
+        Assert.Equal(2, stage.m_totalLap);
+        Assert.Equal(new float[] { 3, 2, 1 }, stage.m_starThreshold);
+        Assert.Equal(new[] { "Player", "NPCMotor", "NPCMotor" }, stage.m_totalObj.ConvertAll(o => o.m_type));
+        Assert.Equal("Mia", stage.m_totalObj[2].m_name);
+        Assert.Equal(0.5f, stage.m_totalObj[2].m_getaway);
+        Assert.True(stage.CurScene.m_isCircle);
+    }
 }
