@@ -95,7 +95,7 @@ public class RaceTests
 
     /// <summary>
     /// Boots a new player and, when GameMgr switches to the race, makes it the online time attack
-    /// of an open event on the Great Dam, with the given number of ghosts picked.
+    /// of a one-lap event on the Great Dam, as the race menu leaves it (no ghost picked yet).
     /// </summary>
     static void StartTimeAttack()
     {
@@ -110,6 +110,7 @@ public class RaceTests
         RaceContent race = new RaceContent();
         race.m_RankListID = "greatdam_ta";
         race.m_EndTime = System.DateTime.Now.AddDays(1);
+        race.m_Race.m_Laps = 1;
         SingletonMonoBehaviour<GlobalRaceReciever>.Singleton.m_ServerRaceContents.m_RaceContents.Add(race);
         SingletonClass<PlayerRunTimeData>.Singleton.m_ServerTime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         SingletonClass<PlayerRunTimeData>.Singleton.m_SystemTimeAtRaceMenu = System.DateTime.Now;
@@ -131,7 +132,9 @@ public class RaceTests
         // Behind the protection the race time reads 0, so the server refuses the grade: the
         // record stays unranked and the player is asked to retry; declining leaves the upload.
         Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null, 100));
-        // The first run of the event is a new local record; the ghost of the run was saved.
+        // The event's one lap (not the stage's two) makes a first run, a new local record; the
+        // ghost of the run was saved.
+        Assert.Equal(1, Data.m_totalLap);
         Assert.Equal(RaceData.RaceResult.NewRecordLocal, Data.m_result);
         string ghost = Common.GhostDownloadDataPath + GhostSys.getInstance().GhostFileName;
         Assert.StartsWith("SRGHOST", File.ReadAllText(ghost));
@@ -149,7 +152,7 @@ public class RaceTests
         Assert.True(TestWorld.RunUntil(() => TimeAttack != null && ModeState == "Run", Loading));
         Assert.True(GhostSys.getInstance().m_hasGhost);
         // The same bike on the same throttle: the ghost keeps abreast of the player.
-        Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 1000f, 1000));
+        Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 600f, 1000));
         Assert.InRange(TriggerInterface.getCarTotalDis(1) - TriggerInterface.getCarTotalDis(0), -30f, 30f);
     }
 
