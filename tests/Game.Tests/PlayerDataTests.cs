@@ -21,7 +21,7 @@ public class PlayerDataTests
     internal static PlayerData2 Boot()
     {
         GameHost.Boot();
-        Assert.True(TestWorld.RunUntil(() => PlayerData2.Singleton.IsInit, 600));
+        Assert.True(TestWorld.RunUntil(() => PlayerData2.Singleton.IsInit));
         return PlayerData2.Singleton;
     }
 
