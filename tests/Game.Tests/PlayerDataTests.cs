@@ -127,21 +127,15 @@ public class PlayerDataTests
     [InlineData("not a record")]
     public void A_bad_save_file_gives_a_new_profile(string kind)
     {
-        byte[] save = Array.Empty<byte>();
-        if (kind == "other device")
-            save = SaveBytes(h => h.NickName = "Copied", "0123456789abcdef0123456789abcdef");
-        TestWorld.Fresh();
-        if (kind == "not a record")
-            save = Encrypt(System.Text.Encoding.ASCII.GetBytes("not a save"), SystemInfo.deviceUniqueIdentifier);
-        if (kind == "short")
-            save = new byte[] { 1, 2, 3 };
-        Directory.CreateDirectory(Application.persistentDataPath);
-        File.WriteAllBytes(SavePath(), save);
+        byte[] save = kind == "other device" ? SaveBytes(h => h.NickName = "Copied", "0123456789abcdef0123456789abcdef")
+            : kind == "not a record" ? Encrypt(System.Text.Encoding.ASCII.GetBytes("not a save"), SystemInfo.deviceUniqueIdentifier)
+            : new byte[] { 1, 2, 3 };
+        LaunchWith(save);
         File.WriteAllText(Application.persistentDataPath + "/old.gbin", "log");
 
         PlayerData2 player = Boot();
 
-        // DataCheck.Out refused it: a new profile, and the backend logs are deleted with it.
+        // DataCheck.Out refused it (or protobuf did): a new profile, and the backend logs go with it.
         Assert.True(player.first_time);
         Assert.Equal(string.Empty, player.NickName);
         Assert.False(File.Exists(Application.persistentDataPath + "/old.gbin"));
