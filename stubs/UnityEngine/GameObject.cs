@@ -116,13 +116,13 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		// Depth first, on active objects only.
+		// Depth first, on active objects only; a placeholder answers with a blank component of its own.
 		public T GetComponentInChildren<T>()
 		{
 			foreach (GameObject go in EngineHost.Subtree(this, false))
 				foreach (Component c in go.m_Components)
 					if (c is T) return (T)(object)c;
-			return default(T);
+			return PlaceholderComponent(typeof(T)) is T t ? t : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -41,8 +41,8 @@ namespace UnityEngine
 
 		public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : ""; } }
 
-		// Unity's bundle format is not read here (see AssetBundle), so this is null.
-		public AssetBundle assetBundle { get { return null; } }
+		// The file read as a wrapper bundle (see AssetBundle); null while loading or on error.
+		public AssetBundle assetBundle { get { return m_Done && m_Error == null ? AssetBundle.Wrap(Path.GetFileName(new Uri(m_Url).AbsolutePath), m_Bytes) : null; } }
 
 		// The sound is not decoded; a named clip stands for it once loaded.
 		public AudioClip GetAudioClip(bool threeD)
