@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources: assets from the Resources folder beside the assemblies
-// (<path>.json -> ScriptableObject, <path>.txt/.bytes -> TextAsset, <path>.prefab -> a blank prefab).
+// (<path>.json -> ScriptableObject, <path>.txt/.bytes -> TextAsset, <path>.prefab -> a blank prefab
+// with the components the file names).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,12 +43,26 @@ namespace UnityEngine
 			}
 			else if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
 			{
-				asset = new GameObject(Path.GetFileName(path), true) { m_IsPlaceholder = true };
+				GameObject prefab = new GameObject(Path.GetFileName(path), true) { m_IsPlaceholder = true };
+				// The file names the components of the prefab's object, one type name a line.
+				foreach (string line in File.ReadAllLines(file + ".prefab"))
+					if (line.Trim().Length > 0) prefab.AddComponent(ComponentType(line.Trim()));
+				asset = prefab;
 			}
 			if (asset == null) return null;
 			if (!(asset is GameObject)) asset.name = Path.GetFileName(path);
 			s_Cache[key] = asset;
 			return asset;
+		}
+
+		static Type ComponentType(string name)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(name);
+				if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
+			}
+			throw new ArgumentException("No component type " + name);
 		}
 
 		public static void UnloadAsset(Object assetToUnload)
