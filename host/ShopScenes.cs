@@ -71,9 +71,9 @@ public static class ShopScenes
         for (int i = 0; i < count; i++)
         {
             banners[i] = new GiftManager.GiftPackage { gift = Child(root.transform, "Banner/" + (GiftName)i), giftType = (GiftName)i };
-            Set(banners[i].gift.AddComponent<UILogicGiftBanner>(), "m_GiftPromptTipsGoIn", banners[i].gift.AddComponent<UITimeLine>());
+            Numbers(Set(banners[i].gift.AddComponent<UILogicGiftBanner>(), "m_GiftPromptTipsGoIn", banners[i].gift.AddComponent<UITimeLine>()));
             popups[i] = new GiftManager.GiftPackage { gift = Child(root.transform, "PopOut/" + (GiftName)i), giftType = (GiftName)i };
-            Set(popups[i].gift.AddComponent<UILogicGiftPopup>(), "tl_giftMenuGoIn", popups[i].gift.AddComponent<UITimeLine>());
+            Numbers(Set(popups[i].gift.AddComponent<UILogicGiftPopup>(), "tl_giftMenuGoIn", popups[i].gift.AddComponent<UITimeLine>()));
             banners[i].gift.SetActive(false);
             popups[i].gift.SetActive(false);
         }
@@ -102,6 +102,23 @@ public static class ShopScenes
         return slots;
     }
 
+    // Each number widget of script (time, price) gets three digit sprites showing "0".."9".
+    static void Numbers(object script)
+    {
+        foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            if (f.FieldType != typeof(NGUINumberAssign)) continue;
+            NGUINumberAssign number = Child(((Component)script).transform, f.Name).AddComponent<NGUINumberAssign>();
+            number.m_numbers = new NGUISpriteChange[3];
+            for (int i = 0; i < 3; i++)
+            {
+                number.m_numbers[i] = Child(number.transform, "Digit" + i).AddComponent<NGUISpriteChange>();
+                number.m_numbers[i].m_sprites.AddRange(new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" });
+            }
+            f.SetValue(script, number);
+        }
+    }
+
     // The object at path under parent, made where missing.
     static GameObject Child(Transform parent, string path)
     {
@@ -118,8 +135,9 @@ public static class ShopScenes
         return parent.gameObject;
     }
 
-    static void Set(object target, string field, object value)
+    static object Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        return target;
     }
 }

@@ -74,4 +74,134 @@ public class ShopTests
         Assert.True(Find("Pages/Gift").activeSelf);
         Assert.False(Find("Pages/Content_SMS").activeSelf);
     }
+    [Fact]
+    public void Coin_pack_bought_with_diamonds_that_read_0_offers_a_top_up_that_is_refused_unpaid()
+    {
+        OpenShop();
+        bool? added = null;
+        Messenger.AddListener<bool>("AddMoney", b => added = b);
+
+        UICamera.Click(Find("Pages/Money/Grid/1/Button"));
+        // Diamonds read 0 here, so the pack's 10 diamonds are short: MSG_NO_DIAMOND.
+        Assert.Equal("OnConfirmDiamondNotEnough", Prompt());
+        UILogicPromptMsg.OnConfirm(true);
+        // PayCheckManager.CheckPay finds them short too and offers diamonds for money.
+        Assert.Equal("OnConfirmShop", Prompt());
+        UILogicPromptMsg.OnConfirm(true);
+        // The top-up goes to PayService, which finds no SIM and waits for the player's answer.
+        Assert.Equal(PayService.PayResult.WAIT, PayService.Singleton.CurPayResult);
+        Assert.Equal("OnConfirmCantPay", Prompt());
+        UILogicPromptMsg.OnConfirm(true);
+
+        Assert.True(TestWorld.RunUntil(() => added != null, 10));
+        Assert.False(added.Value);
+        Assert.Equal(PayService.PayResult.FAILURE, PayService.Singleton.CurPayResult);
+    }
+
+    [Fact]
+    public void Diamond_pack_is_refused_unpaid_and_an_SDK_answer_to_no_order_grants_nothing()
+    {
+        OpenShop();
+        UICamera.Click(Find("Tags/Diamond/Tag"));
+        bool? paid = null;
+        Messenger.AddListener<bool>("RefreshFirstPayUI", b => paid = b);
+        int granted = 0;
+        Messenger.AddListener<int, int>("PlayerAddDiamond", (from, to) => granted += to - from);
+
+        UICamera.Click(Find("Pages/Content_SMS/Diamond/Grid/1/Button"));
+        Assert.Equal(PayService.PayType.None, PayService.Singleton.CurPayType);
+        Assert.Equal(PayService.PayResult.WAIT, PayService.Singleton.CurPayResult);
+        Assert.Equal("OnConfirmCantPay", Prompt());
+        // The carrier SDK's success callback, as its plug-in sends it to its manager: with no
+        // carrier no order was placed with ArkIAPService, so nothing takes it.
+        GameObject.Find("ChinaSMSManager").SendMessage("purchaseSuccessful", "{\"ThirdParty\":\"ChinaUnicom\",\"Code\":0}");
+        EngineHost.Run(5);
+        Assert.Equal(PayService.PayResult.WAIT, PayService.Singleton.CurPayResult);
+        Assert.Null(paid);
+        UILogicPromptMsg.OnConfirm(true);
+
+        Assert.True(TestWorld.RunUntil(() => paid != null, 10));
+        Assert.False(paid.Value);
+        Assert.Equal(0, granted);
+        Assert.True(PlayerData2.Singleton.IsFirstPayFor_6_Diamond);
+        Assert.True(Find("Pages/Content_SMS/Diamond/Grid/1/Button/twoForOneOffer").activeSelf);
+        Assert.Equal(100f, PlayerData2.Singleton.PayMoney.RemainQuota);
+    }
+
+    // The cap is 100 a day; 6 are asked. Left from today it refuses at once (MSG_OVER_PAY); left
+    // from an earlier day the quota is restored and the purchase goes on to the carrier.
+    [Theory]
+    [InlineData(0, false)]
+    [InlineData(1, true)]
+    public void Daily_spending_cap_refuses_what_exceeds_today_and_resets_by_day(int daysAgo, bool passes)
+    {
+        DailyPay quota = PlayerData2.Singleton.PayMoney;
+        quota.LastPayDate = DateTime.Now.Date.AddDays(-daysAgo);
+        quota.RemainQuota = 5f;
+        bool? paid = null;
+        Messenger.AddListener<bool>("BuyTest", b => paid = b);
+
+        PayCheckManager.Singleton.DirectlyBuy("BuyTest", "6钻石");
+        EngineHost.Step();
+
+        Assert.Equal(passes ? 100f : 5f, quota.RemainQuota);
+        Assert.Equal(DateTime.Now.Date, quota.LastPayDate);
+        Assert.Equal(passes ? "OnConfirmCantPay" : "ConfirmOverPay", Prompt());
+        Assert.Equal(passes ? PayService.PayResult.WAIT : PayService.PayResult.FAILURE, PayService.Singleton.CurPayResult);
+        Assert.Equal(passes ? (bool?)null : false, paid);
+    }
+    // A player past the menu's novice guide, whose last gift pack was gift, at the main menu.
+    GiftManager MainMenuGifts(GiftName gift)
+    {
+        PlayerData2.Singleton.IsNeverNoviceGuide_Menu = false;
+        PlayerData2.Singleton.LastGiftName = gift;
+        LoadMenuUI();
+        GiftManager gifts = m_Unit.GiftPackage.GetComponent<GiftManager>();
+        Assert.Equal(gift, gifts.CurBanner);
+        gifts.ShowGiftBanner(true);
+        return gifts;
+    }
+
+    [Fact]
+    public void Gift_pack_priced_in_diamonds_shows_as_banner_and_popup_and_buying_it_offers_the_shop()
+    {
+        GiftManager gifts = MainMenuGifts(GiftName.PANDAMAN);
+        Transform banner = gifts.transform.Find("Banner/PANDAMAN");
+        Assert.True(banner.gameObject.activeSelf);
+
+        UICamera.Click(banner.Find("event_TriggerGiftMenu").gameObject);
+        Transform popup = gifts.transform.Find("PopOut/PANDAMAN");
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.True(gifts.IsGiftPopOut());
+        Assert.Equal("3", popup.Find("m_NowPrice/Digit1").GetComponent<UISprite>().spriteName);
+
+        UICamera.Click(popup.Find("event_Buy").gameObject);
+        // Diamonds read 0, short of the pack's 30: MSG_NO_DIAMOND, then the top-up offer.
+        Assert.Equal("OnConfirmDiamondNotEnough", Prompt());
+        UILogicPromptMsg.OnConfirm(true);
+        Assert.Equal("OnConfirmShop", Prompt());
+        Assert.NotEqual(PlayerGift.PackageState.Bought, PlayerData2.Singleton.PlayerDataGiftPackageState[(int)GiftName.PANDAMAN].State);
+    }
+
+    [Fact]
+    public void Gift_pack_priced_in_money_is_refused_unpaid()
+    {
+        GiftManager gifts = MainMenuGifts(GiftName.TOOLGIFT);
+        GameHost.Create("MenuSound", typeof(MenuSound));
+        int items = PlayerData2.Singleton.Item.StartAccelerationNum;
+        bool? paid = null;
+        Messenger.AddListener<bool>("AddSupperEnhancePack", b => paid = b);
+
+        UICamera.Click(gifts.transform.Find("Banner/TOOLGIFT/event_TriggerGiftMenu").gameObject);
+        // The item pack is offered by a prompt (MSG_GET_ENHANCE_ITEMS) rather than a popup.
+        Assert.Equal("OnConfirmBuySEP", Prompt());
+        UILogicPromptMsg.OnConfirm(true);
+        Assert.Equal("OnConfirmCantPay", Prompt());
+        UILogicPromptMsg.OnConfirm(true);
+
+        Assert.True(TestWorld.RunUntil(() => paid != null, 10));
+        Assert.False(paid.Value);
+        Assert.Equal(items, PlayerData2.Singleton.Item.StartAccelerationNum);
+        Assert.True(PlayerData2.Singleton.IsFirstPayFor_SuperEnhancePackage);
+    }
 }
