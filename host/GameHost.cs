@@ -34,15 +34,19 @@ public static class GameHost
 
     /// <summary>
     /// Starts the game's server stand-in on a free port of 127.0.0.1 on a background thread (it
-    /// stops with the process) and points the client at it through GAME_SERVER_URL.
+    /// stops with the process), with its data beside the assemblies and any further options, and
+    /// points the client at it through GAME_SERVER_URL.
     /// </summary>
-    public static string StartServer()
+    public static string StartServer(params string[] options)
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        Thread thread = new Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString() }));
+        string[] args = new[] { "--port", port.ToString(), "--data", System.IO.Path.Combine(AppContext.BaseDirectory, "GameServerData") };
+        Array.Resize(ref args, 4 + options.Length);
+        options.CopyTo(args, 4);
+        Thread thread = new Thread(() => GameServer.Program.Main(args));
         thread.IsBackground = true;
         thread.Start();
         for (int i = 0; i < 100; i++)
