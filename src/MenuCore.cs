@@ -192,7 +192,7 @@ public class MenuCore : SingletonMonoBehaviour<MenuCore>
             if (System.IO.File.Exists(packagePath))
             {
                 Debuger.Log("Unzip!!");
-                CompressFile.UnZipFile(packagePath, Application.persistentDataPath, string.Empty);
+                if (!CompressFile.UnZipFile(packagePath, Application.persistentDataPath, string.Empty)) return;
                 SRMobile.Singleton.m_needUnZip = false;
 
                 // Every stage download flag is marked after one package, since the package holds

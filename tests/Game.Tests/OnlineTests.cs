@@ -26,18 +26,24 @@ public class OnlineTests
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", url ?? TestWorld.Server());
         GameHost.Boot();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", TestWorld.Server());
-        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState != GameMgr.State.Non));
+        Assert.True(Until(() => SingletonClass<GameMgr>.Singleton.GameState != GameMgr.State.Non));
         if (beforeLogin != null)
             beforeLogin();
-        Assert.True(TestWorld.RunUntil(() => Client.m_clientState == SRMGameClient.ClientState.CONNECT || Client.m_clientState == SRMGameClient.ClientState.DISCONNECT));
+        Assert.True(Until(() => Client.m_clientState == SRMGameClient.ClientState.CONNECT || Client.m_clientState == SRMGameClient.ClientState.DISCONNECT));
     }
 
-    // Runs one of the client's coroutines to its end.
+    // Runs one of the client's coroutines to its end (frames wait a little for downloads that are polled).
     static void Run(IEnumerator job)
     {
         bool done = false;
         Client.StartCoroutine(Then(job, () => done = true));
-        Assert.True(TestWorld.RunUntil(() => done));
+        Assert.True(Until(() => done));
+    }
+
+    // Runs frames until the condition holds, each letting a little real time pass for the server's answers.
+    static bool Until(Func<bool> condition, int maxFrames = 3000)
+    {
+        return TestWorld.RunUntil(() => { Thread.Sleep(1); return condition(); }, maxFrames);
     }
 
     static IEnumerator Then(IEnumerator job, Action after)
@@ -53,7 +59,7 @@ public class OnlineTests
         Callback<JSONObject> listener = jo => heard = jo;
         Messenger.AddListener<JSONObject>(name, listener);
         Run(job);
-        TestWorld.RunUntil(() => heard != null, 100);
+        Until(() => heard != null, 100);
         Messenger.RemoveListener<JSONObject>(name, listener);
         return heard;
     }
@@ -80,7 +86,7 @@ public class OnlineTests
 
         Assert.NotEqual(string.Empty, Client.ArkId);
         Assert.Equal(Client.ArkId, PlayerData2.Singleton.ArkId);
-        Assert.True(TestWorld.RunUntil(() => Logs(ArkOffLogStorage.Collection.UserSessionOff) == 0 && GamePlayRecorder.Singleton.GetArrayOfGameEvents().Count == 0));
+        Assert.True(Until(() => Logs(ArkOffLogStorage.Collection.UserSessionOff) == 0 && GamePlayRecorder.Singleton.GetArrayOfGameEvents().Count == 0));
     }
 
     [Fact]
@@ -106,7 +112,7 @@ public class OnlineTests
         {
             UILogicPromptMsg.OnConfirm = null;
             Client.sendGiftCode(code);
-            Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null));
+            Assert.True(Until(() => UILogicPromptMsg.OnConfirm != null));
             Assert.Equal(items, PlayerData2.Singleton.Item.StartAccelerationNum);
         }
     }
@@ -128,7 +134,7 @@ public class OnlineTests
         Thread.Sleep(1100);
 
         StartRaceFetch();
-        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
     }
 
     static void StartRaceFetch()
@@ -141,7 +147,7 @@ public class OnlineTests
     {
         Boot();
         StartRaceFetch();
-        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
         RaceContent race = GlobalRaceReciever.Singleton.m_ServerRaceContents.GetCurRaceContent();
         Assert.Equal("Dam Sprint", race.m_Title);
         Assert.Equal("greatdam_ta", race.m_RankListID);
@@ -182,10 +188,10 @@ public class OnlineTests
         Run(Client.GetRivalInfo(2, table, 3));
         Assert.Equal(rivalId, PlayerRunTimeData.Singleton.RivalsData[0].ark_id);
         StartRaceFetch();
-        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
         Run(Client.GetRivalDataUrl(PlayerRunTimeData.Singleton.RivalsData, table));
         WWW ghost = new WWW(PlayerRunTimeData.Singleton.ghostDataURLs[0]);
-        Assert.True(TestWorld.RunUntil(() => ghost.isDone));
+        Assert.True(Until(() => ghost.isDone));
         Assert.Equal(new byte[] { 1, 2, 3 }, Convert.FromBase64String(ghost.text));
     }
 
@@ -232,5 +238,31 @@ public class OnlineTests
         UILogicPromptMsg.OnConfirmInt(1);
         UILogicPromptMsg.OnConfirm(true);
         Assert.Equal(save, File.ReadAllBytes(Application.persistentDataPath + "/tmp"));
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void The_stage_data_pack_is_downloaded_unzipped_and_flagged(bool broken)
+    {
+        string url = null;
+        if (broken)
+        {
+            string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "downloadpackage.zip"), "not a zip");
+            url = GameHost.StartServer("--data", data);
+        }
+        bool done = false;
+        Callback onDone = () => done = true;
+        Messenger.AddListener("StageDataDownloadDone", onDone);
+        // The boot downloads the pack; the menu unzips it.
+        Boot(url);
+        Assert.True(Until(() => SRMobile.Singleton.m_needUnZip));
+        GameHost.Create("Menu", typeof(MenuCore));
+
+        Assert.Equal(!broken, done);
+        Assert.All(PlayerData2.Singleton.DownloadFlags, flag => Assert.Equal(!broken, flag));
+        Assert.Equal(!broken, File.Exists(Application.persistentDataPath + "/Script/game/trigger/taipei_trigger.txt"));
     }
 }
