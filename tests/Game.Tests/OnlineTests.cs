@@ -166,6 +166,18 @@ public class OnlineTests
     }
 
     [Fact]
+    public void A_blacklisted_player_gets_no_race_list()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "blacklist.txt"), "cheater\n");
+        Boot(GameHost.StartServer("--data", data), () => PlayerData2.Singleton.Account = "cheater");
+
+        StartRaceFetch();
+        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.DATA_ERROR));
+    }
+
+    [Fact]
     public void A_grade_is_ranked_and_a_rival_brings_its_ghost()
     {
         string table = "ta-" + Guid.NewGuid().ToString("N");
