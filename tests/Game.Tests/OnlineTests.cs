@@ -64,6 +64,15 @@ public class OnlineTests
         return heard;
     }
 
+    // A server of its own whose data folder holds only the given file.
+    static string ServerWith(string file, string text)
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, file), text);
+        return GameHost.StartServer("--data", data);
+    }
+
     static string DeadUrl()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -168,10 +177,7 @@ public class OnlineTests
     [Fact]
     public void A_blacklisted_player_gets_no_race_list()
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "blacklist.txt"), "cheater\n");
-        Boot(GameHost.StartServer("--data", data), () => PlayerData2.Singleton.Account = "cheater");
+        Boot(ServerWith("blacklist.txt", "cheater\n"), () => PlayerData2.Singleton.Account = "cheater");
 
         StartRaceFetch();
         Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.DATA_ERROR));
@@ -257,14 +263,7 @@ public class OnlineTests
     [InlineData(true)]
     public void The_stage_data_pack_is_downloaded_unzipped_and_flagged(bool broken)
     {
-        string url = null;
-        if (broken)
-        {
-            string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
-            File.WriteAllText(Path.Combine(data, "downloadpackage.zip"), "not a zip");
-            url = GameHost.StartServer("--data", data);
-        }
+        string url = broken ? ServerWith("downloadpackage.zip", "not a zip") : null;
         bool done = false;
         Callback onDone = () => done = true;
         Messenger.AddListener("StageDataDownloadDone", onDone);
