@@ -116,7 +116,7 @@ public static class Common
     public static string GetStringSha1Hash(string text, int length)
     {
         string hash = ToHex(SHA1.HashData(Encoding.UTF8.GetBytes(text)));
-        return hash.Substring(0, Math.Min(length, hash.Length));
+        return hash.Substring(0, Math.Min(length, hash.Length)).ToUpperInvariant();
     }
 
     private static string ToHex(byte[] data)

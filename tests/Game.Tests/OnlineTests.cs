@@ -244,11 +244,13 @@ public class OnlineTests
     }
 
     [Fact]
-    public void The_cloud_save_is_uploaded_and_restored()
+    public void The_cloud_save_is_uploaded_and_downloaded_back()
     {
-        Boot();
+        // An account of its own: other tests' boots would find this save and ask which to keep.
+        Boot(null, () => PlayerData2.Singleton.Account = "cloud-" + Guid.NewGuid().ToString("N"));
+        // Behind protection the game writes no save: this one stands for an earlier run's.
         byte[] save = { 9, 8, 7, 6 };
-        File.WriteAllBytes(Application.persistentDataPath + "/29B82BD9C2BFFA57", save);
+        File.WriteAllBytes(Application.persistentDataPath + "/" + Common.GetStringSha1Hash("garage.bin", 16), save);
         Run(SnycPlayerData.Singleton.Upload(false));
 
         Run(SnycPlayerData.Singleton.flow());
