@@ -82,6 +82,12 @@ public class OnlineTests
         return "http://127.0.0.1:" + port;
     }
 
+    // Server state of this test's own stays off the account that every boot on this machine shares.
+    static void OwnAccount()
+    {
+        PlayerData2.Singleton.Account = Guid.NewGuid().ToString("N");
+    }
+
     static int Logs(ArkOffLogStorage.Collection collection)
     {
         return LogService.Singleton.LogStorage.loadLog(collection).Count;
@@ -116,7 +122,7 @@ public class OnlineTests
     [InlineData("NO-SUCH-CODE", 0)]
     public void A_gift_code_is_redeemed_once(string code, int items)
     {
-        Boot();
+        Boot(null, OwnAccount);
         for (int i = 0; i < 2; i++)
         {
             UILogicPromptMsg.OnConfirm = null;
@@ -188,7 +194,7 @@ public class OnlineTests
     {
         string table = "ta-" + Guid.NewGuid().ToString("N");
         // The rival plays on another device.
-        Boot(null, () => PlayerData2.Singleton.Account = "rival-" + table);
+        Boot(null, OwnAccount);
         string rivalId = Client.ArkId;
         Directory.CreateDirectory(Common.GhostDownloadDataPath);
         File.WriteAllBytes(Common.GhostDownloadDataPath + "g.dat", new byte[] { 1, 2, 3 });
@@ -216,7 +222,7 @@ public class OnlineTests
     [Fact]
     public void The_month_card_is_registered_checked_rewarded_daily_and_cancelled()
     {
-        Boot();
+        Boot(null, OwnAccount);
         bool registered = false;
         Callback onReg = () => registered = true;
         Messenger.AddListener("RegMonthCard", onReg);
@@ -246,8 +252,8 @@ public class OnlineTests
     [Fact]
     public void The_cloud_save_is_uploaded_and_downloaded_back()
     {
-        // An account of its own: other tests' boots would find this save and ask which to keep.
-        Boot(null, () => PlayerData2.Singleton.Account = "cloud-" + Guid.NewGuid().ToString("N"));
+        // Other tests' boots would find this save and ask which to keep.
+        Boot(null, OwnAccount);
         // Behind protection the game writes no save: this one stands for an earlier run's.
         byte[] save = { 9, 8, 7, 6 };
         File.WriteAllBytes(Application.persistentDataPath + "/" + Common.GetStringSha1Hash("garage.bin", 16), save);
