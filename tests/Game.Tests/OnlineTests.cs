@@ -278,7 +278,7 @@ public class OnlineTests
         // The boot downloads the pack; the menu unzips it.
         Boot(url);
         Assert.True(Until(() => SRMobile.Singleton.m_needUnZip));
-        GameHost.Create("Menu", typeof(MenuCore));
+        EngineHost.LoadScene("Menu");
 
         Assert.Equal(!broken, done);
         Assert.All(PlayerData2.Singleton.DownloadFlags, flag => Assert.Equal(!broken, flag));
