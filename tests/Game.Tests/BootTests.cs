@@ -18,7 +18,7 @@ public class BootTests
     public void Boot_copies_the_game_data_and_drives_the_loading_bar()
     {
         GameHost.Boot();
-        EngineHost.Run(300);
+        TestWorld.RunUntil(() => UIGeneralUnit.Singleton.HeadingLoadingBar.fillAmount >= 0.7f, 300);
 
         // CopyStreamAssets put the stage scripts where the game reads them.
         Assert.True(File.Exists(Common.GameDataPath + "Script/game/SceneInfo.csv"));

@@ -181,7 +181,8 @@ public class OnlineTests
     public void A_grade_is_ranked_and_a_rival_brings_its_ghost()
     {
         string table = "ta-" + Guid.NewGuid().ToString("N");
-        // The rival plays on another device.
+        // The rival plays on another device, on the same server.
+        string url = TestWorld.Server();
         Boot(null, () => PlayerData2.Singleton.Account = "rival-" + table);
         string rivalId = Client.ArkId;
         Directory.CreateDirectory(Common.GhostDownloadDataPath);
@@ -190,7 +191,7 @@ public class OnlineTests
         Assert.Equal(1, (int)Heard("RankUploadSucess", Client.uploadGrade(50f, "rival", 1, 2, table, "g.dat", "g_header.dat")).GetField("rival_data").GetField("rank").n);
 
         TestWorld.Fresh();
-        Boot();
+        Boot(url);
         JSONObject rank = Heard("RankUploadSucess", Client.uploadGrade(60f, "me", 0, 1, table, "none", "none"));
         Assert.Equal(2, (int)rank.GetField("rival_data").GetField("rank").n);
         JSONObject list = Heard("GetRankList", Client.getRankList(10, table, true, 1));

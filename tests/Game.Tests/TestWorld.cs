@@ -17,6 +17,7 @@ public static class TestWorld
         string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
         EngineHost.Reset();
+        s_ServerUrl = null;
         foreach (Type type in typeof(GameMgr).Assembly.GetTypes())
         {
             for (Type t = type.BaseType; t != null; t = t.BaseType)
@@ -31,21 +32,29 @@ public static class TestWorld
         ((IDictionary)typeof(Messenger).GetField("s_Events", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
-    /// <summary>Starts the server stand-in once for the test run and points the client at it.</summary>
+    /// <summary>
+    /// The server stand-in of this test (started, empty, at the first call after Fresh) with the
+    /// client pointed at it.
+    /// </summary>
     public static string Server()
     {
         if (s_ServerUrl == null)
             s_ServerUrl = GameHost.StartServer();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_ServerUrl);
         return s_ServerUrl;
     }
 
-    /// <summary>Runs frames until the condition holds (or the limit passes); true when it held.</summary>
+    /// <summary>
+    /// Runs frames until the condition holds (or the limit passes); true when it held. Each frame
+    /// also lets a millisecond of real time pass, so replies from the server can arrive.
+    /// </summary>
     public static bool RunUntil(Func<bool> condition, int maxFrames = 3000)
     {
         for (int i = 0; i < maxFrames; i++)
         {
             if (condition()) return true;
             EngineHost.Step(1f / 30f);
+            System.Threading.Thread.Sleep(1);
         }
         return condition();
     }
