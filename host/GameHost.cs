@@ -15,7 +15,8 @@ public static class GameHost
     {
         EngineHost.RegisterScene("Boot", delegate
         {
-            Create("UIGeneralUnit", typeof(UIGeneralUnit));
+            // The story-teller window (a placeholder child) has its driver on its parent, as DebugConfig looks for it.
+            Create("UIGeneralUnit", typeof(UIGeneralUnit), typeof(StoryTellingManager));
             GameObject mobile = Create("SRMobile", typeof(SRMobile), typeof(HostMonitor));
             // The game's services sit under SRMobile, which keeps itself across scene loads.
             Create("Services", typeof(SRMGameClient), typeof(GlobalRaceReciever), typeof(LogService), typeof(PayService),
