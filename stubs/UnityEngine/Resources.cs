@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Resources: assets from the Resources folder beside the assemblies
 // (<path>.json -> ScriptableObject, <path>.txt/.bytes -> TextAsset, <path>.prefab -> a blank prefab
-// with the components the file names).
+// whose file lists, one a line, the components of its object by type name and the paths of its blank children).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,9 +44,14 @@ namespace UnityEngine
 			else if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
 			{
 				GameObject prefab = new GameObject(Path.GetFileName(path), true) { m_IsPlaceholder = true };
-				// The file names the components of the prefab's object, one type name a line.
+				// A line names a component of the prefab's object, or else the path of a blank child.
 				foreach (string line in File.ReadAllLines(file + ".prefab"))
-					if (line.Trim().Length > 0) prefab.AddComponent(ComponentType(line.Trim()));
+				{
+					if (line.Trim().Length == 0) continue;
+					Type type = ComponentType(line.Trim());
+					if (type != null) prefab.AddComponent(type);
+					else prefab.transform.Find(line.Trim());
+				}
 				asset = prefab;
 			}
 			if (asset == null) return null;
@@ -62,7 +67,7 @@ namespace UnityEngine
 				Type t = a.GetType(name);
 				if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
 			}
-			throw new ArgumentException("No component type " + name);
+			return null;
 		}
 
 		public static void UnloadAsset(Object assetToUnload)

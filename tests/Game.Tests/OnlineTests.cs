@@ -26,24 +26,18 @@ public class OnlineTests
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", url ?? TestWorld.Server());
         GameHost.Boot();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", TestWorld.Server());
-        Assert.True(Until(() => SingletonClass<GameMgr>.Singleton.GameState != GameMgr.State.Non));
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState != GameMgr.State.Non));
         if (beforeLogin != null)
             beforeLogin();
-        Assert.True(Until(() => Client.m_clientState == SRMGameClient.ClientState.CONNECT || Client.m_clientState == SRMGameClient.ClientState.DISCONNECT));
+        Assert.True(TestWorld.RunUntil(() => Client.m_clientState == SRMGameClient.ClientState.CONNECT || Client.m_clientState == SRMGameClient.ClientState.DISCONNECT));
     }
 
-    // Runs one of the client's coroutines to its end (frames wait a little for downloads that are polled).
+    // Runs one of the client's coroutines to its end.
     static void Run(IEnumerator job)
     {
         bool done = false;
         Client.StartCoroutine(Then(job, () => done = true));
-        Assert.True(Until(() => done));
-    }
-
-    // Runs frames until the condition holds, each letting a little real time pass for the server's answers.
-    static bool Until(Func<bool> condition, int maxFrames = 3000)
-    {
-        return TestWorld.RunUntil(() => { Thread.Sleep(1); return condition(); }, maxFrames);
+        Assert.True(TestWorld.RunUntil(() => done));
     }
 
     static IEnumerator Then(IEnumerator job, Action after)
@@ -59,7 +53,7 @@ public class OnlineTests
         Callback<JSONObject> listener = jo => heard = jo;
         Messenger.AddListener<JSONObject>(name, listener);
         Run(job);
-        Until(() => heard != null, 100);
+        TestWorld.RunUntil(() => heard != null, 100);
         Messenger.RemoveListener<JSONObject>(name, listener);
         return heard;
     }
@@ -82,12 +76,6 @@ public class OnlineTests
         return "http://127.0.0.1:" + port;
     }
 
-    // Server state of this test's own stays off the account that every boot on this machine shares.
-    static void OwnAccount()
-    {
-        PlayerData2.Singleton.Account = Guid.NewGuid().ToString("N");
-    }
-
     static int Logs(ArkOffLogStorage.Collection collection)
     {
         return LogService.Singleton.LogStorage.loadLog(collection).Count;
@@ -101,7 +89,7 @@ public class OnlineTests
 
         Assert.NotEqual(string.Empty, Client.ArkId);
         Assert.Equal(Client.ArkId, PlayerData2.Singleton.ArkId);
-        Assert.True(Until(() => Logs(ArkOffLogStorage.Collection.UserSessionOff) == 0 && GamePlayRecorder.Singleton.GetArrayOfGameEvents().Count == 0));
+        Assert.True(TestWorld.RunUntil(() => Logs(ArkOffLogStorage.Collection.UserSessionOff) == 0 && GamePlayRecorder.Singleton.GetArrayOfGameEvents().Count == 0));
     }
 
     [Fact]
@@ -122,12 +110,12 @@ public class OnlineTests
     [InlineData("NO-SUCH-CODE", 0)]
     public void A_gift_code_is_redeemed_once(string code, int items)
     {
-        Boot(null, OwnAccount);
+        Boot();
         for (int i = 0; i < 2; i++)
         {
             UILogicPromptMsg.OnConfirm = null;
             Client.sendGiftCode(code);
-            Assert.True(Until(() => UILogicPromptMsg.OnConfirm != null));
+            Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null));
             Assert.Equal(items, PlayerData2.Singleton.Item.StartAccelerationNum);
         }
     }
@@ -149,7 +137,7 @@ public class OnlineTests
         Thread.Sleep(1100);
 
         StartRaceFetch();
-        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
     }
 
     static void StartRaceFetch()
@@ -162,13 +150,13 @@ public class OnlineTests
     {
         Boot();
         StartRaceFetch();
-        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
         RaceContent race = GlobalRaceReciever.Singleton.m_ServerRaceContents.GetCurRaceContent();
         Assert.Equal("Dam Sprint", race.m_Title);
         Assert.Equal("greatdam_ta", race.m_RankListID);
 
         // A season no longer listed: the result uploaded, its rank and reward checked, the reward taken.
-        string table = "season-" + Guid.NewGuid().ToString("N");
+        string table = "last_season";
         Assert.NotNull(Heard("RankUploadSucess", Client.uploadGrade(61.5f, "me", 0, 1, table, "none", "none")));
         JSONObject check = null;
         ArkClient.DataHandler handler = (type, status, data, serial, error) => check = data.GetField("cmd_data").GetField("result");
@@ -186,15 +174,16 @@ public class OnlineTests
         Boot(ServerWith("blacklist.txt", "cheater\n"), () => PlayerData2.Singleton.Account = "cheater");
 
         StartRaceFetch();
-        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.DATA_ERROR));
+        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.DATA_ERROR));
     }
 
     [Fact]
     public void A_grade_is_ranked_and_a_rival_brings_its_ghost()
     {
-        string table = "ta-" + Guid.NewGuid().ToString("N");
-        // The rival plays on another device.
-        Boot(null, OwnAccount);
+        string table = "taipei_ta";
+        // The rival plays on another device, on the same server.
+        string url = TestWorld.Server();
+        Boot(null, () => PlayerData2.Singleton.Account = "rival");
         string rivalId = Client.ArkId;
         Directory.CreateDirectory(Common.GhostDownloadDataPath);
         File.WriteAllBytes(Common.GhostDownloadDataPath + "g.dat", new byte[] { 1, 2, 3 });
@@ -202,7 +191,7 @@ public class OnlineTests
         Assert.Equal(1, (int)Heard("RankUploadSucess", Client.uploadGrade(50f, "rival", 1, 2, table, "g.dat", "g_header.dat")).GetField("rival_data").GetField("rank").n);
 
         TestWorld.Fresh();
-        Boot();
+        Boot(url);
         JSONObject rank = Heard("RankUploadSucess", Client.uploadGrade(60f, "me", 0, 1, table, "none", "none"));
         Assert.Equal(2, (int)rank.GetField("rival_data").GetField("rank").n);
         JSONObject list = Heard("GetRankList", Client.getRankList(10, table, true, 1));
@@ -212,17 +201,17 @@ public class OnlineTests
         Run(Client.GetRivalInfo(2, table, 3));
         Assert.Equal(rivalId, PlayerRunTimeData.Singleton.RivalsData[0].ark_id);
         StartRaceFetch();
-        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
         Run(Client.GetRivalDataUrl(PlayerRunTimeData.Singleton.RivalsData, table));
         WWW ghost = new WWW(PlayerRunTimeData.Singleton.ghostDataURLs[0]);
-        Assert.True(Until(() => ghost.isDone));
+        Assert.True(TestWorld.RunUntil(() => ghost.isDone));
         Assert.Equal(new byte[] { 1, 2, 3 }, Convert.FromBase64String(ghost.text));
     }
 
     [Fact]
     public void The_month_card_is_registered_checked_rewarded_daily_and_cancelled()
     {
-        Boot(null, OwnAccount);
+        Boot();
         bool registered = false;
         Callback onReg = () => registered = true;
         Messenger.AddListener("RegMonthCard", onReg);
@@ -252,8 +241,7 @@ public class OnlineTests
     [Fact]
     public void The_cloud_save_is_uploaded_and_downloaded_back()
     {
-        // Other tests' boots would find this save and ask which to keep.
-        Boot(null, OwnAccount);
+        Boot();
         // Behind protection the game writes no save: this one stands for an earlier run's.
         byte[] save = { 9, 8, 7, 6 };
         File.WriteAllBytes(Application.persistentDataPath + "/" + Common.GetStringSha1Hash("garage.bin", 16), save);
@@ -277,7 +265,7 @@ public class OnlineTests
         Messenger.AddListener("StageDataDownloadDone", onDone);
         // The boot downloads the pack; the menu unzips it.
         Boot(url);
-        Assert.True(Until(() => SRMobile.Singleton.m_needUnZip));
+        Assert.True(TestWorld.RunUntil(() => SRMobile.Singleton.m_needUnZip));
         EngineHost.LoadScene("Menu");
 
         Assert.Equal(!broken, done);
