@@ -104,12 +104,6 @@ public class CharacterGenerator : MonoBehaviour {
 		m_character_node.transform.localRotation = Quaternion.identity;
 		m_character_node.transform.localPosition = Vector3.zero;
 
-		// Without the rider bundles (absent on this device) the rider stays this empty node.
-		if (m_database.BoneRoot[sex == "Female" ? 0 : 1] == null) {
-			mgh.RiderLvMaxEffect = m_maxLvEffect = maxLvEff;
-			return;
-		}
-
 		// Parts are instantiated unparented here. They are attached to bones only after the
 		// skeleton exists, further down.
 		if (bodyName != "null") {
