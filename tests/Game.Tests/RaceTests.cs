@@ -228,4 +228,32 @@ public class RaceTests
         Assert.Equal(0.5f, stage.m_totalObj[2].m_getaway);
         Assert.True(stage.CurScene.m_isCircle);
     }
+
+    [Fact]
+    public void Pause_menu_freezes_the_race_resumes_it_and_quits_to_the_menu()
+    {
+        StartStoryRace(1);
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
+        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
+        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
+        Messenger.Broadcast("StoryTellingEnd");
+        Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 100f, 500));
+        PauseMenu pause = Core.GetComponent<PauseMenu>();
+
+        UICamera.Click(Widget("UILogicHUD", "pauseBtn"));
+        Assert.Equal(PauseMenu.MenuType.Pause, pause.Status);
+        float dis = TriggerInterface.getCarTotalDis(0);
+        TestWorld.RunUntil(() => false, 30);
+        Assert.Equal(dis, TriggerInterface.getCarTotalDis(0));
+
+        UICamera.Click(Widget("UILogicResults", "pauseResume"));
+        Assert.Equal(PauseMenu.MenuType.Non, pause.Status);
+        TestWorld.RunUntil(() => false, 30);
+        Assert.True(TriggerInterface.getCarTotalDis(0) > dis);
+
+        UICamera.Click(Widget("UILogicHUD", "pauseBtn"));
+        UICamera.Click(Widget("UILogicResults", "pauseQuit"));
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Menu, 100));
+        Assert.False(SingletonClass<PlayerRunTimeData>.Singleton.Restart);
+    }
 }
