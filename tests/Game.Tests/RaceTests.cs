@@ -68,6 +68,16 @@ public class RaceTests
         SingletonClass<GameConfig>.Singleton.Story.selectedStage = stage;
     }
 
+    /// <summary>Story stage 1 past its control style choice and its story, as the player answers them.</summary>
+    static void StoryRaceUnderWay()
+    {
+        StartStoryRace(1);
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
+        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
+        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
+        Messenger.Broadcast("StoryTellingEnd");
+    }
+
     [Fact]
     public void Story_race_runs_to_three_stars_and_the_menu_and_leaves_its_analytics_row()
     {
@@ -161,11 +171,7 @@ public class RaceTests
     [Fact]
     public void Boost_button_spends_one_boost_and_the_boost_ends_through_its_freeze()
     {
-        StartStoryRace(1);
-        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
-        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
-        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
-        Messenger.Broadcast("StoryTellingEnd");
+        StoryRaceUnderWay();
         Assert.True(TestWorld.RunUntil(() => Core.CanBoost, 500));
         int boosts = SingletonClass<PlayerData2>.Singleton.Item.BoostCount;
         GameObject button = Widget("UILogicHUD", "boostBtn_R");
@@ -232,11 +238,7 @@ public class RaceTests
     [Fact]
     public void Pause_menu_freezes_the_race_resumes_it_and_quits_to_the_menu()
     {
-        StartStoryRace(1);
-        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
-        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
-        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
-        Messenger.Broadcast("StoryTellingEnd");
+        StoryRaceUnderWay();
         Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 100f, 500));
         PauseMenu pause = Core.GetComponent<PauseMenu>();
 
