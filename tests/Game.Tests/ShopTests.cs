@@ -18,7 +18,19 @@ public class ShopTests
         TestWorld.Fresh();
         TestWorld.Server();
         GameHost.Boot();
-        Assert.True(TestWorld.RunUntil(() => GameMgr.Singleton != null && GameMgr.Singleton.GameState == GameMgr.State.Race));
+        Assert.True(Until(() => GameMgr.Singleton != null && GameMgr.Singleton.GameState == GameMgr.State.Race));
+    }
+
+    // Frames until cond holds, giving the server's answers (real HTTP) up to 10 s of real time.
+    static bool Until(Func<bool> cond)
+    {
+        DateTime end = DateTime.Now.AddSeconds(10);
+        while (!cond() && DateTime.Now < end)
+        {
+            EngineHost.Step();
+            System.Threading.Thread.Sleep(1);
+        }
+        return cond();
     }
 
     // The menu UI's shop part (UIMenuUnit with the shop screen and gift packs), loaded beside what runs.
@@ -203,5 +215,69 @@ public class ShopTests
         Assert.False(paid.Value);
         Assert.Equal(items, PlayerData2.Singleton.Item.StartAccelerationNum);
         Assert.True(PlayerData2.Singleton.IsFirstPayFor_SuperEnhancePackage);
+    }
+
+    // Cancels the card on the server (r_reset_month_date), which keeps its players across tests;
+    // MonthCardFlow clears the player's card.
+    void CancelCardOnServer()
+    {
+        bool cancelled = false;
+        Messenger.AddListener("CancelMonthCard", () => cancelled = true);
+        SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.CancelMonthCard());
+        Assert.True(Until(() => cancelled));
+    }
+
+    [Fact]
+    public void Month_card_with_none_running_on_the_server_is_bought_with_money_and_refused_unpaid()
+    {
+        CancelCardOnServer();
+        OpenShop();
+        UICamera.Click(Find("Tags/Diamond/Tag"));
+        bool? paid = null;
+        Messenger.AddListener<bool>("SuccessBuyMonthCard", b => paid = b);
+
+        UICamera.Click(Find("Pages/Content_SMS/MonthCard/1/Button"));
+        // SRMGameClient asks the server (r_month_card_check); MonthCardFlow buys the card.
+        Assert.True(Until(() => Prompt() == "OnConfirmCantPay"));
+        UILogicPromptMsg.OnConfirm(true);
+
+        Assert.True(TestWorld.RunUntil(() => paid != null, 10));
+        Assert.False(paid.Value);
+        Assert.True(Find("Pages/Content_SMS/MonthCard/1/Button/content_Unbought").activeSelf);
+    }
+
+    [Fact]
+    public void Month_card_running_on_the_server_gives_its_daily_diamonds_once_a_day_is_not_sold_again_and_ends_when_cancelled()
+    {
+        CancelCardOnServer();
+        OpenShop();
+        UICamera.Click(Find("Tags/Diamond/Tag"));
+        int granted = 0, answers = 0;
+        Messenger.AddListener<int, int>("PlayerAddDiamond", (from, to) => granted += to - from);
+        Messenger.AddListener<JSONObject>("GetMonthCardReward", jo => answers++);
+
+        // The card is registered on the server, as the game does after a paid card; MonthCardFlow
+        // then asks for the day's reward (r_get_month_gift).
+        SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.regMonthCardReward());
+        Assert.True(Until(() => Prompt() == "OnConfirmGetMonthCardReward"));
+        UILogicPromptMsg.OnConfirm(true);
+        Assert.Equal(10, granted);
+        Assert.InRange((PlayerData2.Singleton.MonthCardExpireTime - DateTime.Now).TotalDays, 29.9, 30);
+        Assert.Equal("29", Find("Pages/Content_SMS/MonthCard/1/Button/content_Bought/Num_numOfDay").GetComponent<UILabel>().text);
+
+        // Asked again the same day (as the main menu does), the server says received: nothing more.
+        SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.getMonthCardReward());
+        Assert.True(Until(() => answers == 2));
+        Assert.Null(Prompt());
+        Assert.Equal(10, granted);
+
+        // With more than 3 days left the card is not sold again.
+        UICamera.Click(Find("Pages/Content_SMS/MonthCard/1/Button"));
+        Assert.True(Until(() => Prompt() == "OnConfirmMsgBox"));
+
+        // Cancelled by the server, the card is gone and the shop sells it again.
+        CancelCardOnServer();
+        Assert.Equal(DateTime.MinValue, PlayerData2.Singleton.MonthCardExpireTime);
+        Assert.True(Find("Pages/Content_SMS/MonthCard/1/Button/content_Unbought").activeSelf);
     }
 }
