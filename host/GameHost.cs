@@ -30,6 +30,8 @@ public static class GameHost
     {
         RegisterScenes();
         EngineHost.LoadScene("Boot");
+        // The story teller's window is saved hidden.
+        UIGeneralUnit.Singleton.StoryTellerWindow.SetActive(false);
     }
 
     /// <summary>

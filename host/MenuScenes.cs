@@ -15,8 +15,7 @@ public static class MenuScenes
         ("m_setting", typeof(UILogicSettingPage)), ("m_setting_TV", typeof(UILogicSettingTVPage)),
         ("m_dailyReward", typeof(UILogicLoginReward)), ("m_RaceRank", typeof(UILogicRanking)),
         ("m_Guide", typeof(UIlogicNovice_Menu)), ("m_TopMenu", typeof(UILogicTop)),
-        ("m_StoryNote", typeof(UILogicStageDescription)), ("m_pay", typeof(UILogicPayMenu)),
-        ("m_DailyMission", typeof(UILogicDailyMission)), ("m_GiftPackage", typeof(GiftManager)),
+        ("m_StoryNote", typeof(UILogicStageDescription)), ("m_DailyMission", typeof(UILogicDailyMission)),
     };
 
     public static void Register()
@@ -40,6 +39,7 @@ public static class MenuScenes
                 root.transform.parent = unit.transform;
                 typeof(UIMenuUnit).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menuUnit, root);
             }
+            ShopScenes.Join(menuUnit);
             unit.AddComponent<MenuScreensHidden>();
         });
     }

@@ -5,8 +5,9 @@ using UnityEngine;
 /// <summary>
 /// The shop's part of the menu UI scene: the cash shop screen (UILogicPayMenu) and the gift packs
 /// (GiftManager with a banner and a popup per GiftName), laid out with the names, children and
-/// components their code looks up. No art. Join puts both under the scene's UIMenuUnit as its
-/// PayMenu and GiftPackage; call it while that scene is built.
+/// components their code looks up. No art. Join gives the scene's UIMenuUnit both as its PayMenu
+/// (a hidden child) and GiftPackage (a root of the scene, always shown); call it while that scene
+/// is built.
 /// </summary>
 public static class ShopScenes
 {
@@ -15,7 +16,7 @@ public static class ShopScenes
     public static void Join(UIMenuUnit unit)
     {
         Set(unit, "m_pay", PayMenu(unit.transform));
-        Set(unit, "m_GiftPackage", GiftPackage(unit.transform));
+        Set(unit, "m_GiftPackage", GiftPackage());
     }
 
     // Tags/<page>/Tag/Sprite; Pages/<page>, and Pages/Content_SMS (the SMS diamond page that
@@ -61,9 +62,9 @@ public static class ShopScenes
     }
 
     // A banner and a popup per gift, in GiftName order; each shows and hides its own object.
-    static GameObject GiftPackage(Transform parent)
+    static GameObject GiftPackage()
     {
-        GameObject root = Child(parent, "GiftPackage");
+        GameObject root = new GameObject("GiftPackage");
         GiftManager manager = root.AddComponent<GiftManager>();
         int count = Enum.GetValues(typeof(GiftName)).Length - 1;
         GiftManager.GiftPackage[] banners = new GiftManager.GiftPackage[count];

@@ -3,10 +3,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop, payments, gift packs and month card, from a booted game (Boot scene with its
-/// services, the server stand-in) with the menu UI's shop part loaded. Protected values (coins,
-/// diamonds) read 0 here, and the billing answers unpaid: no SIM, so PayService picks no carrier.
-/// The prompt screen is not in these scenes; its confirm and close buttons call
+/// The shop, payments, gift packs and month card, from the main menu of a booted game (Boot scene
+/// with its services, the server stand-in, the Menu and MainMenuUI scenes). Protected values
+/// (coins, diamonds) read 0 here, and the billing answers unpaid: no SIM, so PayService picks no
+/// carrier. The prompt screen is not in these scenes; its confirm and close buttons call
 /// UILogicPromptMsg.OnConfirm, which the tests call as those buttons do.
 /// </summary>
 public class ShopTests
@@ -17,8 +17,6 @@ public class ShopTests
     {
         TestWorld.Fresh();
         TestWorld.Server();
-        GameHost.Boot();
-        Assert.True(Until(() => GameMgr.Singleton != null && GameMgr.Singleton.GameState == GameMgr.State.Race));
     }
 
     // Frames until cond holds, giving the server's answers (real HTTP) up to 10 s of real time.
@@ -33,24 +31,28 @@ public class ShopTests
         return cond();
     }
 
-    // The menu UI's shop part (UIMenuUnit with the shop screen and gift packs), loaded beside what runs.
-    void LoadMenuUI()
+    // Boots; once the new player's novice race is loading, goes to the main menu as the game does
+    // after it. A player past the menu's novice guide unless novice, whose last gift pack was lastGift.
+    void MainMenu(bool novice = false, GiftName lastGift = GiftName.TOOLGIFT)
     {
-        EngineHost.RegisterScene("ShopUI", () =>
-        {
-            m_Unit = GameHost.Create("UIMenuUnit", typeof(UIMenuUnit)).GetComponent<UIMenuUnit>();
-            ShopScenes.Join(m_Unit);
-        });
-        Application.LoadLevelAdditive("ShopUI");
-        EngineHost.Step();
+        GameHost.Boot();
+        // A player of this test's own on the server, which keeps its players across tests.
+        Assert.True(Until(() => GameMgr.Singleton != null && GameMgr.Singleton.GameState != GameMgr.State.Non));
+        PlayerData2.Singleton.Account = Guid.NewGuid().ToString("N");
+        Assert.True(Until(() => GameMgr.Singleton.GameState == GameMgr.State.Race));
+        PlayerData2.Singleton.IsNeverNoviceGuide_Menu = novice;
+        PlayerData2.Singleton.LastGiftName = lastGift;
+        GameMgr.Singleton.GameState = GameMgr.State.Menu;
+        Assert.True(Until(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.MainMenu));
+        m_Unit = UIMenuUnit.Singleton;
     }
 
-    // MenuCore's CashShop states add PayMenu, which opens the shop.
+    // The menu's cash shop state on its diamond page (MenuCore adds PayMenu, which opens the shop).
     void OpenShop()
     {
-        LoadMenuUI();
-        m_Unit.gameObject.AddComponent<PayMenu>();
-        EngineHost.Step();
+        MainMenu();
+        MenuCore.Singleton.GoToState(MenuCore.State.CashShopDiamond, 0f);
+        Assert.True(Until(() => m_Unit.PayMenu.activeSelf));
     }
 
     GameObject Find(string path)
@@ -64,32 +66,34 @@ public class ShopTests
     }
 
     [Fact]
-    public void Shop_opens_on_the_stored_page_and_its_tags_switch_pages()
+    public void Shop_opens_on_the_page_of_the_menu_state_and_its_tags_switch_pages()
     {
         OpenShop();
 
-        Assert.True(m_Unit.PayMenu.activeSelf);
-        Assert.True(Find("Pages/Money").activeSelf);
-        Assert.False(Find("Pages/Content_SMS").activeSelf);
-        Assert.False(Find("Pages/Gift").activeSelf);
-
-        UICamera.Click(Find("Tags/Diamond/Tag"));
-        Assert.Equal(1, PlayerRunTimeData.Singleton.m_PayMenuPageIdx);
-        Assert.False(Find("Pages/Money").activeSelf);
         Assert.True(Find("Pages/Content_SMS").activeSelf);
+        Assert.False(Find("Pages/Money").activeSelf);
+        Assert.False(Find("Pages/Gift").activeSelf);
         Assert.Equal("Tag_On", Find("Tags/Diamond/Tag/Sprite").GetComponent<UISprite>().spriteName);
         // The diamond page shows the month card as not bought and the two-for-one badges.
         Assert.True(Find("Pages/Content_SMS/MonthCard/1/Button/content_Unbought").activeSelf);
         Assert.True(Find("Pages/Content_SMS/Diamond/Grid/1/Button/twoForOneOffer").activeSelf);
 
+        UICamera.Click(Find("Tags/Money/Tag"));
+        Assert.Equal(0, PlayerRunTimeData.Singleton.m_PayMenuPageIdx);
+        Assert.True(Find("Pages/Money").activeSelf);
+        Assert.False(Find("Pages/Content_SMS").activeSelf);
+        Assert.Equal("Tag_Off", Find("Tags/Diamond/Tag/Sprite").GetComponent<UISprite>().spriteName);
+
         UICamera.Click(Find("Tags/Gift/Tag"));
         Assert.True(Find("Pages/Gift").activeSelf);
-        Assert.False(Find("Pages/Content_SMS").activeSelf);
+        Assert.False(Find("Pages/Money").activeSelf);
     }
+
     [Fact]
     public void Coin_pack_bought_with_diamonds_that_read_0_offers_a_top_up_that_is_refused_unpaid()
     {
         OpenShop();
+        UICamera.Click(Find("Tags/Money/Tag"));
         bool? added = null;
         Messenger.AddListener<bool>("AddMoney", b => added = b);
 
@@ -114,7 +118,6 @@ public class ShopTests
     public void Diamond_pack_is_refused_unpaid_and_an_SDK_answer_to_no_order_grants_nothing()
     {
         OpenShop();
-        UICamera.Click(Find("Tags/Diamond/Tag"));
         bool? paid = null;
         Messenger.AddListener<bool>("RefreshFirstPayUI", b => paid = b);
         int granted = 0;
@@ -147,6 +150,7 @@ public class ShopTests
     [InlineData(1, true)]
     public void Daily_spending_cap_refuses_what_exceeds_today_and_resets_by_day(int daysAgo, bool passes)
     {
+        MainMenu();
         DailyPay quota = PlayerData2.Singleton.PayMoney;
         quota.LastPayDate = DateTime.Now.Date.AddDays(-daysAgo);
         quota.RemainQuota = 5f;
@@ -162,15 +166,13 @@ public class ShopTests
         Assert.Equal(passes ? PayService.PayResult.WAIT : PayService.PayResult.FAILURE, PayService.Singleton.CurPayResult);
         Assert.Equal(passes ? (bool?)null : false, paid);
     }
-    // A player past the menu's novice guide, whose last gift pack was gift, at the main menu.
+    // At the main menu, GiftManager shows the banner of the player's last gift pack.
     GiftManager MainMenuGifts(GiftName gift)
     {
-        PlayerData2.Singleton.IsNeverNoviceGuide_Menu = false;
-        PlayerData2.Singleton.LastGiftName = gift;
-        LoadMenuUI();
+        MainMenu(false, gift);
         GiftManager gifts = m_Unit.GiftPackage.GetComponent<GiftManager>();
         Assert.Equal(gift, gifts.CurBanner);
-        gifts.ShowGiftBanner(true);
+        Assert.True(Until(() => gifts.transform.Find("Banner/" + gift).gameObject.activeSelf));
         return gifts;
     }
 
@@ -179,7 +181,6 @@ public class ShopTests
     {
         GiftManager gifts = MainMenuGifts(GiftName.PANDAMAN);
         Transform banner = gifts.transform.Find("Banner/PANDAMAN");
-        Assert.True(banner.gameObject.activeSelf);
 
         UICamera.Click(banner.Find("event_TriggerGiftMenu").gameObject);
         Transform popup = gifts.transform.Find("PopOut/PANDAMAN");
@@ -199,7 +200,6 @@ public class ShopTests
     public void Gift_pack_priced_in_money_is_refused_unpaid()
     {
         GiftManager gifts = MainMenuGifts(GiftName.TOOLGIFT);
-        GameHost.Create("MenuSound", typeof(MenuSound));
         int items = PlayerData2.Singleton.Item.StartAccelerationNum;
         bool? paid = null;
         Messenger.AddListener<bool>("AddSupperEnhancePack", b => paid = b);
@@ -217,22 +217,10 @@ public class ShopTests
         Assert.True(PlayerData2.Singleton.IsFirstPayFor_SuperEnhancePackage);
     }
 
-    // Cancels the card on the server (r_reset_month_date), which keeps its players across tests;
-    // MonthCardFlow clears the player's card.
-    void CancelCardOnServer()
-    {
-        bool cancelled = false;
-        Messenger.AddListener("CancelMonthCard", () => cancelled = true);
-        SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.CancelMonthCard());
-        Assert.True(Until(() => cancelled));
-    }
-
     [Fact]
     public void Month_card_with_none_running_on_the_server_is_bought_with_money_and_refused_unpaid()
     {
-        CancelCardOnServer();
         OpenShop();
-        UICamera.Click(Find("Tags/Diamond/Tag"));
         bool? paid = null;
         Messenger.AddListener<bool>("SuccessBuyMonthCard", b => paid = b);
 
@@ -249,9 +237,7 @@ public class ShopTests
     [Fact]
     public void Month_card_running_on_the_server_gives_its_daily_diamonds_once_a_day_is_not_sold_again_and_ends_when_cancelled()
     {
-        CancelCardOnServer();
         OpenShop();
-        UICamera.Click(Find("Tags/Diamond/Tag"));
         int granted = 0, answers = 0;
         Messenger.AddListener<int, int>("PlayerAddDiamond", (from, to) => granted += to - from);
         Messenger.AddListener<JSONObject>("GetMonthCardReward", jo => answers++);
@@ -275,8 +261,11 @@ public class ShopTests
         UICamera.Click(Find("Pages/Content_SMS/MonthCard/1/Button"));
         Assert.True(Until(() => Prompt() == "OnConfirmMsgBox"));
 
-        // Cancelled by the server, the card is gone and the shop sells it again.
-        CancelCardOnServer();
+        // Cancelled on the server (r_reset_month_date), the card is gone and the shop sells it again.
+        bool cancelled = false;
+        Messenger.AddListener("CancelMonthCard", () => cancelled = true);
+        SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.CancelMonthCard());
+        Assert.True(Until(() => cancelled));
         Assert.Equal(DateTime.MinValue, PlayerData2.Singleton.MonthCardExpireTime);
         Assert.True(Find("Pages/Content_SMS/MonthCard/1/Button/content_Unbought").activeSelf);
     }
