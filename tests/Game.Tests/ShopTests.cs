@@ -12,6 +12,7 @@ using Xunit;
 public class ShopTests
 {
     UIMenuUnit m_Unit;
+    int m_BalanceChanges;
 
     public ShopTests()
     {
@@ -60,6 +61,14 @@ public class ShopTests
         return m_Unit.PayMenu.transform.Find(path).gameObject;
     }
 
+    // Counts the changes the game makes to coins and diamonds from now on: the protected values
+    // read 0, but each change is announced.
+    void WatchBalances()
+    {
+        foreach (string change in new[] { "PlayerAddDiamond", "PlayerReducedDiamond", "PlayerAddCoin", "PlayerReducedCoin" })
+            Messenger.AddListener<int, int>(change, (from, to) => m_BalanceChanges++);
+    }
+
     static string Prompt()
     {
         return UILogicPromptMsg.OnConfirm == null ? null : UILogicPromptMsg.OnConfirm.Method.Name;
@@ -94,6 +103,7 @@ public class ShopTests
     {
         OpenShop();
         UICamera.Click(Find("Tags/Money/Tag"));
+        WatchBalances();
         bool? added = null;
         Messenger.AddListener<bool>("AddMoney", b => added = b);
 
@@ -112,6 +122,7 @@ public class ShopTests
         Assert.True(TestWorld.RunUntil(() => added != null, 10));
         Assert.False(added.Value);
         Assert.Equal(PayService.PayResult.FAILURE, PayService.Singleton.CurPayResult);
+        Assert.Equal(0, m_BalanceChanges);
     }
 
     [Fact]
@@ -120,8 +131,7 @@ public class ShopTests
         OpenShop();
         bool? paid = null;
         Messenger.AddListener<bool>("RefreshFirstPayUI", b => paid = b);
-        int granted = 0;
-        Messenger.AddListener<int, int>("PlayerAddDiamond", (from, to) => granted += to - from);
+        WatchBalances();
 
         UICamera.Click(Find("Pages/Content_SMS/Diamond/Grid/1/Button"));
         Assert.Equal(PayService.PayType.None, PayService.Singleton.CurPayType);
@@ -137,7 +147,7 @@ public class ShopTests
 
         Assert.True(TestWorld.RunUntil(() => paid != null, 10));
         Assert.False(paid.Value);
-        Assert.Equal(0, granted);
+        Assert.Equal(0, m_BalanceChanges);
         Assert.True(PlayerData2.Singleton.IsFirstPayFor_6_Diamond);
         Assert.True(Find("Pages/Content_SMS/Diamond/Grid/1/Button/twoForOneOffer").activeSelf);
         Assert.Equal(100f, PlayerData2.Singleton.PayMoney.RemainQuota);
@@ -166,6 +176,7 @@ public class ShopTests
         Assert.Equal(passes ? PayService.PayResult.WAIT : PayService.PayResult.FAILURE, PayService.Singleton.CurPayResult);
         Assert.Equal(passes ? (bool?)null : false, paid);
     }
+
     // At the main menu, GiftManager shows the banner of the player's last gift pack.
     GiftManager MainMenuGifts(GiftName gift)
     {
@@ -181,6 +192,7 @@ public class ShopTests
     {
         GiftManager gifts = MainMenuGifts(GiftName.PANDAMAN);
         Transform banner = gifts.transform.Find("Banner/PANDAMAN");
+        WatchBalances();
 
         UICamera.Click(banner.Find("event_TriggerGiftMenu").gameObject);
         Transform popup = gifts.transform.Find("PopOut/PANDAMAN");
@@ -194,6 +206,7 @@ public class ShopTests
         UILogicPromptMsg.OnConfirm(true);
         Assert.Equal("OnConfirmShop", Prompt());
         Assert.NotEqual(PlayerGift.PackageState.Bought, PlayerData2.Singleton.PlayerDataGiftPackageState[(int)GiftName.PANDAMAN].State);
+        Assert.Equal(0, m_BalanceChanges);
     }
 
     [Fact]
@@ -203,6 +216,7 @@ public class ShopTests
         int items = PlayerData2.Singleton.Item.StartAccelerationNum;
         bool? paid = null;
         Messenger.AddListener<bool>("AddSupperEnhancePack", b => paid = b);
+        WatchBalances();
 
         UICamera.Click(gifts.transform.Find("Banner/TOOLGIFT/event_TriggerGiftMenu").gameObject);
         // The item pack is offered by a prompt (MSG_GET_ENHANCE_ITEMS) rather than a popup.
@@ -215,6 +229,7 @@ public class ShopTests
         Assert.False(paid.Value);
         Assert.Equal(items, PlayerData2.Singleton.Item.StartAccelerationNum);
         Assert.True(PlayerData2.Singleton.IsFirstPayFor_SuperEnhancePackage);
+        Assert.Equal(0, m_BalanceChanges);
     }
 
     [Fact]
@@ -223,6 +238,7 @@ public class ShopTests
         OpenShop();
         bool? paid = null;
         Messenger.AddListener<bool>("SuccessBuyMonthCard", b => paid = b);
+        WatchBalances();
 
         UICamera.Click(Find("Pages/Content_SMS/MonthCard/1/Button"));
         // SRMGameClient asks the server (r_month_card_check); MonthCardFlow buys the card.
@@ -232,6 +248,7 @@ public class ShopTests
         Assert.True(TestWorld.RunUntil(() => paid != null, 10));
         Assert.False(paid.Value);
         Assert.True(Find("Pages/Content_SMS/MonthCard/1/Button/content_Unbought").activeSelf);
+        Assert.Equal(0, m_BalanceChanges);
     }
 
     [Fact]
@@ -250,10 +267,11 @@ public class ShopTests
         Assert.Equal(10, granted);
         Assert.InRange((PlayerData2.Singleton.MonthCardExpireTime - DateTime.Now).TotalDays, 29.9, 30);
         Assert.Equal("29", Find("Pages/Content_SMS/MonthCard/1/Button/content_Bought/Num_numOfDay").GetComponent<UILabel>().text);
+        answers = 0;
 
         // Asked again the same day (as the main menu does), the server says received: nothing more.
         SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.getMonthCardReward());
-        Assert.True(Until(() => answers == 2));
+        Assert.True(Until(() => answers == 1));
         Assert.Null(Prompt());
         Assert.Equal(10, granted);
 
