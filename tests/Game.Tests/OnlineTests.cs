@@ -26,24 +26,18 @@ public class OnlineTests
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", url ?? TestWorld.Server());
         GameHost.Boot();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", TestWorld.Server());
-        Assert.True(Until(() => SingletonClass<GameMgr>.Singleton.GameState != GameMgr.State.Non));
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState != GameMgr.State.Non));
         if (beforeLogin != null)
             beforeLogin();
-        Assert.True(Until(() => Client.m_clientState == SRMGameClient.ClientState.CONNECT || Client.m_clientState == SRMGameClient.ClientState.DISCONNECT));
+        Assert.True(TestWorld.RunUntil(() => Client.m_clientState == SRMGameClient.ClientState.CONNECT || Client.m_clientState == SRMGameClient.ClientState.DISCONNECT));
     }
 
-    // Runs one of the client's coroutines to its end (frames wait a little for downloads that are polled).
+    // Runs one of the client's coroutines to its end.
     static void Run(IEnumerator job)
     {
         bool done = false;
         Client.StartCoroutine(Then(job, () => done = true));
-        Assert.True(Until(() => done));
-    }
-
-    // Runs frames until the condition holds, each letting a little real time pass for the server's answers.
-    static bool Until(Func<bool> condition, int maxFrames = 3000)
-    {
-        return TestWorld.RunUntil(() => { Thread.Sleep(1); return condition(); }, maxFrames);
+        Assert.True(TestWorld.RunUntil(() => done));
     }
 
     static IEnumerator Then(IEnumerator job, Action after)
@@ -59,9 +53,18 @@ public class OnlineTests
         Callback<JSONObject> listener = jo => heard = jo;
         Messenger.AddListener<JSONObject>(name, listener);
         Run(job);
-        Until(() => heard != null, 100);
+        TestWorld.RunUntil(() => heard != null, 100);
         Messenger.RemoveListener<JSONObject>(name, listener);
         return heard;
+    }
+
+    // A server of its own whose data folder holds only the given file.
+    static string ServerWith(string file, string text)
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, file), text);
+        return GameHost.StartServer("--data", data);
     }
 
     static string DeadUrl()
@@ -86,7 +89,7 @@ public class OnlineTests
 
         Assert.NotEqual(string.Empty, Client.ArkId);
         Assert.Equal(Client.ArkId, PlayerData2.Singleton.ArkId);
-        Assert.True(Until(() => Logs(ArkOffLogStorage.Collection.UserSessionOff) == 0 && GamePlayRecorder.Singleton.GetArrayOfGameEvents().Count == 0));
+        Assert.True(TestWorld.RunUntil(() => Logs(ArkOffLogStorage.Collection.UserSessionOff) == 0 && GamePlayRecorder.Singleton.GetArrayOfGameEvents().Count == 0));
     }
 
     [Fact]
@@ -112,7 +115,7 @@ public class OnlineTests
         {
             UILogicPromptMsg.OnConfirm = null;
             Client.sendGiftCode(code);
-            Assert.True(Until(() => UILogicPromptMsg.OnConfirm != null));
+            Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null));
             Assert.Equal(items, PlayerData2.Singleton.Item.StartAccelerationNum);
         }
     }
@@ -134,7 +137,7 @@ public class OnlineTests
         Thread.Sleep(1100);
 
         StartRaceFetch();
-        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
     }
 
     static void StartRaceFetch()
@@ -147,13 +150,13 @@ public class OnlineTests
     {
         Boot();
         StartRaceFetch();
-        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
         RaceContent race = GlobalRaceReciever.Singleton.m_ServerRaceContents.GetCurRaceContent();
         Assert.Equal("Dam Sprint", race.m_Title);
         Assert.Equal("greatdam_ta", race.m_RankListID);
 
         // A season no longer listed: the result uploaded, its rank and reward checked, the reward taken.
-        string table = "season-" + Guid.NewGuid().ToString("N");
+        string table = "last_season";
         Assert.NotNull(Heard("RankUploadSucess", Client.uploadGrade(61.5f, "me", 0, 1, table, "none", "none")));
         JSONObject check = null;
         ArkClient.DataHandler handler = (type, status, data, serial, error) => check = data.GetField("cmd_data").GetField("result");
@@ -168,21 +171,19 @@ public class OnlineTests
     [Fact]
     public void A_blacklisted_player_gets_no_race_list()
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "blacklist.txt"), "cheater\n");
-        Boot(GameHost.StartServer("--data", data), () => PlayerData2.Singleton.Account = "cheater");
+        Boot(ServerWith("blacklist.txt", "cheater\n"), () => PlayerData2.Singleton.Account = "cheater");
 
         StartRaceFetch();
-        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.DATA_ERROR));
+        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.DATA_ERROR));
     }
 
     [Fact]
     public void A_grade_is_ranked_and_a_rival_brings_its_ghost()
     {
-        string table = "ta-" + Guid.NewGuid().ToString("N");
-        // The rival plays on another device.
-        Boot(null, () => PlayerData2.Singleton.Account = "rival-" + table);
+        string table = "taipei_ta";
+        // The rival plays on another device, on the same server.
+        string url = TestWorld.Server();
+        Boot(null, () => PlayerData2.Singleton.Account = "rival");
         string rivalId = Client.ArkId;
         Directory.CreateDirectory(Common.GhostDownloadDataPath);
         File.WriteAllBytes(Common.GhostDownloadDataPath + "g.dat", new byte[] { 1, 2, 3 });
@@ -190,7 +191,7 @@ public class OnlineTests
         Assert.Equal(1, (int)Heard("RankUploadSucess", Client.uploadGrade(50f, "rival", 1, 2, table, "g.dat", "g_header.dat")).GetField("rival_data").GetField("rank").n);
 
         TestWorld.Fresh();
-        Boot();
+        Boot(url);
         JSONObject rank = Heard("RankUploadSucess", Client.uploadGrade(60f, "me", 0, 1, table, "none", "none"));
         Assert.Equal(2, (int)rank.GetField("rival_data").GetField("rank").n);
         JSONObject list = Heard("GetRankList", Client.getRankList(10, table, true, 1));
@@ -200,10 +201,10 @@ public class OnlineTests
         Run(Client.GetRivalInfo(2, table, 3));
         Assert.Equal(rivalId, PlayerRunTimeData.Singleton.RivalsData[0].ark_id);
         StartRaceFetch();
-        Assert.True(Until(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
+        Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
         Run(Client.GetRivalDataUrl(PlayerRunTimeData.Singleton.RivalsData, table));
         WWW ghost = new WWW(PlayerRunTimeData.Singleton.ghostDataURLs[0]);
-        Assert.True(Until(() => ghost.isDone));
+        Assert.True(TestWorld.RunUntil(() => ghost.isDone));
         Assert.Equal(new byte[] { 1, 2, 3 }, Convert.FromBase64String(ghost.text));
     }
 
@@ -238,11 +239,12 @@ public class OnlineTests
     }
 
     [Fact]
-    public void The_cloud_save_is_uploaded_and_restored()
+    public void The_cloud_save_is_uploaded_and_downloaded_back()
     {
         Boot();
+        // Behind protection the game writes no save: this one stands for an earlier run's.
         byte[] save = { 9, 8, 7, 6 };
-        File.WriteAllBytes(Application.persistentDataPath + "/29B82BD9C2BFFA57", save);
+        File.WriteAllBytes(Application.persistentDataPath + "/" + Common.GetStringSha1Hash("garage.bin", 16), save);
         Run(SnycPlayerData.Singleton.Upload(false));
 
         Run(SnycPlayerData.Singleton.flow());
@@ -257,21 +259,14 @@ public class OnlineTests
     [InlineData(true)]
     public void The_stage_data_pack_is_downloaded_unzipped_and_flagged(bool broken)
     {
-        string url = null;
-        if (broken)
-        {
-            string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
-            File.WriteAllText(Path.Combine(data, "downloadpackage.zip"), "not a zip");
-            url = GameHost.StartServer("--data", data);
-        }
+        string url = broken ? ServerWith("downloadpackage.zip", "not a zip") : null;
         bool done = false;
         Callback onDone = () => done = true;
         Messenger.AddListener("StageDataDownloadDone", onDone);
         // The boot downloads the pack; the menu unzips it.
         Boot(url);
-        Assert.True(Until(() => SRMobile.Singleton.m_needUnZip));
-        GameHost.Create("Menu", typeof(MenuCore));
+        Assert.True(TestWorld.RunUntil(() => SRMobile.Singleton.m_needUnZip));
+        EngineHost.LoadScene("Menu");
 
         Assert.Equal(!broken, done);
         Assert.All(PlayerData2.Singleton.DownloadFlags, flag => Assert.Equal(!broken, flag));
