@@ -20,31 +20,16 @@ public class ShopTests
         TestWorld.Server();
     }
 
-    // Frames until cond holds, giving the server's answers (real HTTP) up to 10 s of real time.
-    static bool Until(Func<bool> cond)
-    {
-        DateTime end = DateTime.Now.AddSeconds(10);
-        while (!cond() && DateTime.Now < end)
-        {
-            EngineHost.Step();
-            System.Threading.Thread.Sleep(1);
-        }
-        return cond();
-    }
-
     // Boots; once the new player's novice race is loading, goes to the main menu as the game does
     // after it. A player past the menu's novice guide unless novice, whose last gift pack was lastGift.
     void MainMenu(bool novice = false, GiftName lastGift = GiftName.TOOLGIFT)
     {
         GameHost.Boot();
-        // A player of this test's own on the server, which keeps its players across tests.
-        Assert.True(Until(() => GameMgr.Singleton != null && GameMgr.Singleton.GameState != GameMgr.State.Non));
-        PlayerData2.Singleton.Account = Guid.NewGuid().ToString("N");
-        Assert.True(Until(() => GameMgr.Singleton.GameState == GameMgr.State.Race));
+        Assert.True(TestWorld.RunUntil(() => GameMgr.Singleton.GameState == GameMgr.State.Race));
         PlayerData2.Singleton.IsNeverNoviceGuide_Menu = novice;
         PlayerData2.Singleton.LastGiftName = lastGift;
         GameMgr.Singleton.GameState = GameMgr.State.Menu;
-        Assert.True(Until(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.MainMenu));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.MainMenu));
         m_Unit = UIMenuUnit.Singleton;
     }
 
@@ -53,7 +38,7 @@ public class ShopTests
     {
         MainMenu();
         MenuCore.Singleton.GoToState(MenuCore.State.CashShopDiamond, 0f);
-        Assert.True(Until(() => m_Unit.PayMenu.activeSelf));
+        Assert.True(TestWorld.RunUntil(() => m_Unit.PayMenu.activeSelf));
     }
 
     GameObject Find(string path)
@@ -183,7 +168,7 @@ public class ShopTests
         MainMenu(false, gift);
         GiftManager gifts = m_Unit.GiftPackage.GetComponent<GiftManager>();
         Assert.Equal(gift, gifts.CurBanner);
-        Assert.True(Until(() => gifts.transform.Find("Banner/" + gift).gameObject.activeSelf));
+        Assert.True(TestWorld.RunUntil(() => gifts.transform.Find("Banner/" + gift).gameObject.activeSelf));
         return gifts;
     }
 
@@ -242,7 +227,7 @@ public class ShopTests
 
         UICamera.Click(Find("Pages/Content_SMS/MonthCard/1/Button"));
         // SRMGameClient asks the server (r_month_card_check); MonthCardFlow buys the card.
-        Assert.True(Until(() => Prompt() == "OnConfirmCantPay"));
+        Assert.True(TestWorld.RunUntil(() => Prompt() == "OnConfirmCantPay"));
         UILogicPromptMsg.OnConfirm(true);
 
         Assert.True(TestWorld.RunUntil(() => paid != null, 10));
@@ -262,7 +247,7 @@ public class ShopTests
         // The card is registered on the server, as the game does after a paid card; MonthCardFlow
         // then asks for the day's reward (r_get_month_gift).
         SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.regMonthCardReward());
-        Assert.True(Until(() => Prompt() == "OnConfirmGetMonthCardReward"));
+        Assert.True(TestWorld.RunUntil(() => Prompt() == "OnConfirmGetMonthCardReward"));
         UILogicPromptMsg.OnConfirm(true);
         Assert.Equal(10, granted);
         Assert.InRange((PlayerData2.Singleton.MonthCardExpireTime - DateTime.Now).TotalDays, 29.9, 30);
@@ -271,19 +256,19 @@ public class ShopTests
 
         // Asked again the same day (as the main menu does), the server says received: nothing more.
         SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.getMonthCardReward());
-        Assert.True(Until(() => answers == 1));
+        Assert.True(TestWorld.RunUntil(() => answers == 1));
         Assert.Null(Prompt());
         Assert.Equal(10, granted);
 
         // With more than 3 days left the card is not sold again.
         UICamera.Click(Find("Pages/Content_SMS/MonthCard/1/Button"));
-        Assert.True(Until(() => Prompt() == "OnConfirmMsgBox"));
+        Assert.True(TestWorld.RunUntil(() => Prompt() == "OnConfirmMsgBox"));
 
         // Cancelled on the server (r_reset_month_date), the card is gone and the shop sells it again.
         bool cancelled = false;
         Messenger.AddListener("CancelMonthCard", () => cancelled = true);
         SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.CancelMonthCard());
-        Assert.True(Until(() => cancelled));
+        Assert.True(TestWorld.RunUntil(() => cancelled));
         Assert.Equal(DateTime.MinValue, PlayerData2.Singleton.MonthCardExpireTime);
         Assert.True(Find("Pages/Content_SMS/MonthCard/1/Button/content_Unbought").activeSelf);
     }
