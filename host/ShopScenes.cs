@@ -6,8 +6,8 @@ using UnityEngine;
 /// The shop's part of the menu UI scene: the cash shop screen (UILogicPayMenu) and the gift packs
 /// (GiftManager with a banner and a popup per GiftName), laid out with the names, children and
 /// components their code looks up. No art. Join gives the scene's UIMenuUnit both as its PayMenu
-/// (a hidden child) and GiftPackage (a root of the scene, always shown); call it while that scene
-/// is built.
+/// (a child, a screen like the others) and GiftPackage (a root of the scene, always shown); call
+/// it while that scene is built.
 /// </summary>
 public static class ShopScenes
 {
@@ -25,7 +25,6 @@ public static class ShopScenes
     static GameObject PayMenu(Transform parent)
     {
         GameObject root = Child(parent, "PayMenu");
-        root.SetActive(false);
         UILogicPayMenu menu = root.AddComponent<UILogicPayMenu>();
         root.AddComponent<UITimeLine>();
         GameObject[] tags = new GameObject[PageNames.Length];

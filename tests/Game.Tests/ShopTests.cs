@@ -81,6 +81,11 @@ public class ShopTests
         UICamera.Click(Find("Tags/Gift/Tag"));
         Assert.True(Find("Pages/Gift").activeSelf);
         Assert.False(Find("Pages/Money").activeSelf);
+        // GiftManager lists the packs on offer, the banner's first (priority 0 in its name).
+        Transform gifts = Find("Pages/Gift/Grid").transform;
+        Assert.Equal("0", gifts.GetChild((int)GiftName.TOOLGIFT).name);
+        Assert.True(gifts.GetChild((int)GiftName.PANDAMAN).gameObject.activeSelf);
+        Assert.False(gifts.GetChild((int)GiftName.FRESHMAN).gameObject.activeSelf);
     }
 
     [Fact]
