@@ -68,10 +68,10 @@ public class RaceTests
         SingletonClass<GameConfig>.Singleton.Story.selectedStage = stage;
     }
 
-    /// <summary>Story stage 1 past its control style choice and its story, as the player answers them.</summary>
-    static void StoryRaceUnderWay()
+    /// <summary>A story stage past its control style choice and its story, as the player answers them.</summary>
+    static void StoryRaceUnderWay(int stage = 1)
     {
-        StartStoryRace(1);
+        StartStoryRace(stage);
         Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
         UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
         Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
@@ -257,5 +257,18 @@ public class RaceTests
         UICamera.Click(Widget("UILogicResults", "pauseQuit"));
         Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Menu, 100));
         Assert.False(SingletonClass<PlayerRunTimeData>.Singleton.Restart);
+    }
+
+    [Fact]
+    public void Behind_the_protection_a_time_limit_never_ends_the_race()
+    {
+        // Stage 2 ends after 5 s of race time; the protected race time reads 0 on this host.
+        StoryRaceUnderWay(2);
+        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.Run, 500));
+        Assert.Equal(StoryMode.EndCheckType.TimeLimit, Story.m_endCheckType);
+        TestWorld.RunUntil(() => false, 300);
+        Assert.Equal(RaceData.RaceResult.Racing, Data.m_result);
+        Assert.Equal(0f, Data.m_gameTime);
+        Assert.True(SingletonClass<PlayerData2>.Singleton.IsProtectHasError);
     }
 }
