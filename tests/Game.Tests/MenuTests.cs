@@ -1,4 +1,4 @@
-using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,18 +10,72 @@ public class MenuTests
         TestWorld.Server();
     }
 
-    /// <summary>Boots, and once the new player's novice race is loading goes to the menu as the game does after it.</summary>
-    internal static void ToMainMenu()
+    /// <summary>
+    /// Boots; a new player goes to the novice race (not in this host's table), and the test then
+    /// goes to the menu as the game does after the novice. Runs until the main menu is up.
+    /// </summary>
+    static void ToMainMenu()
     {
         GameHost.Boot();
         Assert.True(TestWorld.RunUntil(() => GameMgr.Singleton.GameState == GameMgr.State.Race));
         GameMgr.Singleton.GameState = GameMgr.State.Menu;
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.MainMenu, 600));
+        EngineHost.Run(10);
+    }
+
+    static void Go(MenuCore.State state)
+    {
+        MenuCore.Singleton.GoToState(state, 0f);
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == state, 30));
+    }
+
+    static MenuCore.State Back()
+    {
+        MenuCore.Singleton.BackToLastState(0f);
+        EngineHost.Run(10);
+        return MenuCore.Singleton.MenuState;
     }
 
     [Fact]
-    public void Menu_opens_on_the_main_menu()
+    public void Menu_scene_opens_on_the_main_menu_with_the_rider_model()
     {
         ToMainMenu();
+
+        Assert.True(UIMenuUnit.Singleton.MainMenu.activeSelf);
+        // The rider was built from the placeholder model bundles.
+        Assert.NotNull(MenuCore.Singleton.PlayerNode.GetComponent<ModelGraphicsHandler>().CharaRootBone);
+    }
+
+    [Theory]
+    [InlineData("tl_Story", MenuCore.State.StoryArea)]
+    [InlineData("m_Mission", MenuCore.State.QuestMenu)]
+    [InlineData("m_Option", MenuCore.State.SettingPage)]
+    public void Main_menu_button_goes_to_its_state_and_back(string button, MenuCore.State state)
+    {
+        ToMainMenu();
+        UILogicMainMenu screen = (UILogicMainMenu)UiMgr.Inst.GetUi("UILogicMainMenu");
+
+        UICamera.Click((GameObject)typeof(UILogicMainMenu).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen));
+
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == state, 30));
+        Assert.Equal(MenuCore.State.MainMenu, Back());
+    }
+
+    [Fact]
+    public void Back_follows_the_mapping_else_the_last_recorded_state()
+    {
+        ToMainMenu();
+
+        // StoryStage maps back to StoryArea, StoryArea to MainMenu.
+        Go(MenuCore.State.StoryArea);
+        Go(MenuCore.State.StoryStage);
+        Assert.Equal(MenuCore.State.StoryArea, Back());
+        // InfoMenu has no mapping: back returns to the state it was opened from; being a jump
+        // page it is not recorded, so the next back still follows StoryArea's mapping.
+        Go(MenuCore.State.InfoMenu);
+        Assert.Equal(MenuCore.State.StoryArea, Back());
+        // QuestMenu maps to MainMenu whatever it was opened from.
+        Go(MenuCore.State.QuestMenu);
+        Assert.Equal(MenuCore.State.MainMenu, Back());
     }
 }
