@@ -25,7 +25,9 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			m_Url = url;
-			Task.Run(() => Fetch(form));
+			// A file is read at once; a web request runs on a background task.
+			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) _ = Fetch(form);
+			else Task.Run(() => Fetch(form));
 		}
 
 		public string url { get { return m_Url; } }

@@ -8,6 +8,8 @@ public class MenuTests
     {
         TestWorld.Fresh();
         TestWorld.Server();
+        // The back-part store is a static the game fills once per launch; a new launch starts empty.
+        ((System.Collections.IDictionary)typeof(CharacterCustomizeDatabase).GetField("m_backPartDataBase", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
     /// <summary>
