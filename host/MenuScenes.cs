@@ -39,18 +39,105 @@ public static class MenuScenes
                 GameObject root = GameHost.Create(field.Substring(2), screen);
                 root.transform.parent = unit.transform;
                 typeof(UIMenuUnit).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menuUnit, root);
+                if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
+                if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
             }
             unit.AddComponent<MenuScreensHidden>();
         });
     }
+
+    static T Widget<T>(string name, Transform parent) where T : Component
+    {
+        GameObject go = GameHost.Create(name, typeof(T));
+        go.transform.parent = parent;
+        return go.GetComponent<T>();
+    }
+
+    /// <summary>The story map's four areas, each with its lock (a timeline with the stars-needed label), star count and frame.</summary>
+    static void StoryAreas(GameObject screen)
+    {
+        UILogicChallengeMenuArea.ChallengeMenuArea[] areas = new UILogicChallengeMenuArea.ChallengeMenuArea[ChallengeConfig.StoryAreaNum];
+        for (int i = 0; i < areas.Length; i++)
+        {
+            UILogicChallengeMenuArea.ChallengeMenuArea a = areas[i] = new UILogicChallengeMenuArea.ChallengeMenuArea();
+            a.mArea = new GameObject("Season" + (i + 1));
+            a.mArea.transform.parent = screen.transform;
+            a.mLock = Widget<UITimeLine>("Lock", a.mArea.transform).gameObject;
+            Widget<UILabel>("Label", a.mLock.transform);
+            a.mStar = Widget<UISprite>("Star", a.mArea.transform);
+            a.mStarNum = Widget<UILabel>("StarNum", a.mArea.transform);
+            a.mNeedMoreStars = Widget<UILabel>("NeedMoreStars", a.mArea.transform);
+            a.mLockMask = new GameObject("LockMask");
+            a.mLockMask.transform.parent = a.mArea.transform;
+            a.m_frame = Widget<NGUISpriteChange>("Frame", a.mArea.transform);
+        }
+        Set(screen.GetComponent<UILogicChallengeMenuArea>(), "mChallengeMenuArea", areas);
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// The stage pages of an area: per page a centring target, its highlight and its cells; per cell
+    /// the click timeline, boss/type/scene pictures (the boss picture beside the "base/Label" number),
+    /// three stars on a tappable holder, the condition and scene labels, the download mark; per
+    /// stage the money-stage cooldown bar.
+    /// </summary>
+    static void StoryStagePages(GameObject screen)
+    {
+        int pageNum = ChallengeConfig.StageNumPerStoryArea / ChallengeConfig.StageNumPerStoryPage;
+        ChallengeMenuStageData[] pages = new ChallengeMenuStageData[pageNum];
+        GameObject[] area = new GameObject[pageNum];
+        GameObject[] light = new GameObject[pageNum];
+        UISprite[] cdBars = new UISprite[ChallengeConfig.StageNumPerStoryArea];
+        for (int p = 0; p < pageNum; p++)
+        {
+            area[p] = new GameObject("Page" + p);
+            area[p].transform.parent = screen.transform;
+            light[p] = Widget<NGUISpriteChange>("Light" + p, screen.transform).gameObject;
+            pages[p] = new ChallengeMenuStageData();
+            pages[p].mStageCells = new ChallengeMenuStageData.StageCell[ChallengeConfig.StageNumPerStoryPage];
+            for (int c = 0; c < ChallengeConfig.StageNumPerStoryPage; c++)
+            {
+                ChallengeMenuStageData.StageCell cell = pages[p].mStageCells[c] = new ChallengeMenuStageData.StageCell();
+                Transform t = Widget<UITimeLine>("Cell" + c, area[p].transform).transform;
+                cell.mClick = t.GetComponent<UITimeLine>();
+                cell.mBossPic = Widget<NGUISpriteChange>("Boss", t);
+                Widget<UILabel>("Label", new GameObject("base").transform).transform.parent.parent = t;
+                cell.mType = Widget<NGUISpriteChange>("Type", t);
+                cell.mScene = Widget<NGUISpriteChange>("Scene", t);
+                Transform stars = Widget<BoxCollider>("Stars", t).transform;
+                cell.mStars = new UISprite[3];
+                for (int i = 0; i < 3; i++)
+                    (cell.mStars[i] = Widget<UISprite>("Star" + i, stars)).gameObject.AddComponent<NGUISpriteChange>();
+                cell.mConditionLabel = Widget<UILabel>("Condition", t);
+                cell.m_SceneName = Widget<UILabel>("SceneName", t);
+                cell.mConditionCar = Widget<UISprite>("ConditionCar", t);
+                cell.mDownload = new GameObject("Download");
+                cell.mDownload.transform.parent = t;
+                cdBars[p * ChallengeConfig.StageNumPerStoryPage + c] = Widget<UISprite>("Bar", new GameObject("CD").transform);
+                cdBars[p * ChallengeConfig.StageNumPerStoryPage + c].transform.parent.parent = t;
+            }
+        }
+        UILogicChallengeMenuStage logic = screen.GetComponent<UILogicChallengeMenuStage>();
+        Set(logic, "mStageDatas", pages);
+        Set(logic, "area", area);
+        Set(logic, "selectedLight", light);
+        Set(logic, "recoverMoneyStageTime", cdBars);
+    }
 }
 
-/// <summary>The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state shows them.</summary>
+/// <summary>
+/// The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state
+/// shows them; the gift-package manager stays up (its banners and popups show inside it).
+/// </summary>
 public class MenuScreensHidden : MonoBehaviour
 {
     void Awake()
     {
         foreach (Transform screen in transform)
-            screen.gameObject.SetActive(false);
+            if (!screen.GetComponent<GiftManager>()) screen.gameObject.SetActive(false);
     }
 }
