@@ -41,6 +41,12 @@ public static class MenuScenes
                 typeof(UIMenuUnit).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menuUnit, root);
                 if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
+                if (screen == typeof(UILogicStageDescription))
+                {
+                    // The briefing: its next button sits on the page's timeline; two scene pictures.
+                    root.AddComponent<UITimeLine>();
+                    Set(root.GetComponent<UILogicStageDescription>(), "scene", new[] { Widget<NGUISpriteChange>("Scene0", root.transform), Widget<NGUISpriteChange>("Scene1", root.transform) });
+                }
             }
             unit.AddComponent<MenuScreensHidden>();
         });

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,11 @@ public class MenuTests
     {
         MenuCore.Singleton.GoToState(state, 0f);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == state, 30));
+    }
+
+    static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 
     static MenuCore.State Back()
@@ -79,5 +85,26 @@ public class MenuTests
         // QuestMenu maps to MainMenu whatever it was opened from.
         Go(MenuCore.State.QuestMenu);
         Assert.Equal(MenuCore.State.MainMenu, Back());
+    }
+
+    [Fact]
+    public void Story_areas_lock_by_stars_and_a_stage_opens_its_briefing()
+    {
+        ToMainMenu();
+        Go(MenuCore.State.StoryArea);
+        UILogicChallengeMenuArea.ChallengeMenuArea[] areas = Field<UILogicChallengeMenuArea.ChallengeMenuArea[]>(UiMgr.Inst.GetUi("UILogicChallengeMenuArea"), "mChallengeMenuArea");
+
+        // Stars are protected and read 0 here: only the first area (no stars needed) is open, the
+        // others show the stars still needed (their thresholds 15, 35, 60).
+        Assert.False(areas[0].mLock.activeSelf);
+        Assert.Equal(new[] { "15", "35", "60" }, new[] { 1, 2, 3 }.Select(i => areas[i].mLock.transform.Find("Label").GetComponent<UILabel>().text));
+        UICamera.Click(areas[0].mArea);
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.StoryStage, 30));
+
+        // A tap on the second stage (the page hit-tests the mouse and sends this message).
+        Messenger.Broadcast<int>("ChallengeMenuStageSelected", 1);
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.StoryNote, 30));
+        ChallengeConfig.Stage stage = GameConfig.Singleton.Story.stage[1];
+        Assert.Equal(ChallengeConfig.TypeInChinese[(int)stage.type], Field<UILabel>(UiMgr.Inst.GetUi("UILogicStageDescription"), "titleLab").text);
     }
 }
