@@ -240,10 +240,9 @@ public class ModelGenerator : Singleton<ModelGenerator>
 		mgh.MotorNode.transform.localScale = tempScale;
 		mgh.MotorNode.transform.localPosition = tempPos;
 		
-		// The shadow scale is read from the player's CurMotor, not from curMotor. m_fakeShadowMesh
-		// and m_modelGraphicsHandler are the ones from the last model generated.
+		// m_fakeShadowMesh and m_modelGraphicsHandler are the ones from the last model generated.
 		m_fakeShadowMesh.transform.localScale =	SingletonClass<GameConfig>.Singleton.
-				Plaza.vehicleStuffs.region[SingletonClass<PlayerData2>.Singleton.CurMotor].shadowScale;
+				Plaza.vehicleStuffs.region[curMotor].shadowScale;
         m_modelGraphicsHandler.showMaxLevelEffect(curMotor);
 		isComplete = true;
     }

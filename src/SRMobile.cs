@@ -83,9 +83,7 @@ public class SRMobile : SingletonMonoBehaviour<SRMobile>
         InvokeRepeating("changeLoadingTip", 0.5f, 3f);
 
         UIGeneralUnit.Singleton.ShowHeading(true);
-        // Length - 1 with Random.Range's exclusive upper bound means the last tip is never picked;
-        // with one tip the range is (0,0) and index 0 is used.
-        int tipsCount = GameConfig.Singleton.LoadingPageTipsConfig.mainloadingTips.Length - 1;
+        int tipsCount = GameConfig.Singleton.LoadingPageTipsConfig.mainloadingTips.Length;
         int index = UnityEngine.Random.Range(0, tipsCount);
         string tip = GameConfig.Singleton.LoadingPageTipsConfig.mainloadingTips[index].tip;
         UIGeneralUnit.Singleton.SetLoadingTips(tip);
@@ -239,7 +237,7 @@ public class SRMobile : SingletonMonoBehaviour<SRMobile>
 
     private void changeLoadingTip()
     {
-		int tipsCount = GameConfig.Singleton.LoadingPageTipsConfig.mainloadingTips.Length - 1;
+		int tipsCount = GameConfig.Singleton.LoadingPageTipsConfig.mainloadingTips.Length;
 		int index = UnityEngine.Random.Range(0, tipsCount);
 		string tip = GameConfig.Singleton.LoadingPageTipsConfig.mainloadingTips[index].tip;
         UIGeneralUnit.Singleton.SetLoadingTips(tip);

@@ -52,8 +52,7 @@ public class ShowCar : MonoBehaviour
 		
 		m_Text.GetCurLabel().text = "(a) 車輛ID : " + iIdx;
 		
-		// This reads the car's current level, even though the label is the same as the next line.
-		m_Text.GetCurLabel().text += "\n (b) 是否儲值購買 : " + SingletonClass<PlayerData2>.Singleton.Motors[ iIdx ].LV;
+		m_Text.GetCurLabel().text += "\n (b) 車輛等級 : " + SingletonClass<PlayerData2>.Singleton.Motors[ iIdx ].LV;
 		
 		m_Text.GetCurLabel().text += "\n (c) 是否儲值購買 : " + m_ListOfCarStatusAtStarNum[iIdx].m_IsPayForIt;
 		

@@ -325,7 +325,7 @@ public class SoundLoader : SingletonClass<SoundLoader>
     //@load background sound
     public bool loadBKSound(string fileName, string stageName)
     {
-        fileName.Replace("file://", string.Empty);
+        fileName = fileName.Replace("file://", string.Empty);
         if (!File.Exists(fileName))
         {
             fileName = fileName.Replace(Common.GameDataPath, Common.StreamingGameDataPath);

@@ -410,16 +410,15 @@ public class UILogicPromptMsg : UILogicBase
 	}
 
 	/// <summary>
-	/// Formats seconds as minutes ' seconds ' milliseconds. Example: 75.25 gives "1 ' 15 ' 250".
-	/// The milliseconds are not zero-padded, so 75.05 gives "1 ' 15 ' 50", and the float
-	/// subtraction can lose one millisecond.
+	/// Formats seconds as minutes ' seconds ' milliseconds. Example: 75.25 gives "1 ' 15 ' 250",
+	/// 75.05 gives "1 ' 15 ' 050"; the float subtraction can lose one millisecond.
 	/// </summary>
 	private string RegularTime(float time)
 	{
 		int seconds = (int)time;
 		int millis = (int)((time - (float)seconds) * 1000f);
 		int minutes = seconds / 60;
-		return minutes + " ' " + seconds % 60 + " ' " + millis;
+		return minutes + " ' " + seconds % 60 + " ' " + millis.ToString("000");
 	}
 
 	public void SetGlobalRaceRewardMsg(RewardMsgBoxContent rmbc)
