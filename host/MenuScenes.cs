@@ -17,6 +17,7 @@ public static class MenuScenes
         ("m_Guide", typeof(UIlogicNovice_Menu)), ("m_TopMenu", typeof(UILogicTop)),
         ("m_StoryNote", typeof(UILogicStageDescription)), ("m_pay", typeof(UILogicPayMenu)),
         ("m_DailyMission", typeof(UILogicDailyMission)), ("m_GiftPackage", typeof(GiftManager)),
+        ("m_PropsTips", typeof(UITimeLine)), ("m_NormalTips", typeof(UITimeLine)),
     };
 
     public static void Register()
@@ -41,6 +42,7 @@ public static class MenuScenes
                 typeof(UIMenuUnit).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menuUnit, root);
                 if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
+                if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
                 if (screen == typeof(UILogicStageDescription))
                 {
                     // The briefing: its next button sits on the page's timeline; two scene pictures.
@@ -78,6 +80,38 @@ public static class MenuScenes
             a.m_frame = Widget<NGUISpriteChange>("Frame", a.mArea.transform);
         }
         Set(screen.GetComponent<UILogicChallengeMenuArea>(), "mChallengeMenuArea", areas);
+    }
+
+    static Transform Child(string name, Transform parent, params Type[] components)
+    {
+        Transform t = GameHost.Create(name, components).transform;
+        t.parent = parent;
+        return t;
+    }
+
+    /// <summary>
+    /// The pre-race items page (on its own timeline): per item a timeline button whose "move" holds
+    /// the check glow, arrow, limit mark and tappable slot, and a price tag ("Money") or count ("Label").
+    /// </summary>
+    static void PropsItems(GameObject screen)
+    {
+        screen.AddComponent<UITimeLine>();
+        GameObject[] items = new GameObject[4];
+        GameObject[] tags = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            items[i] = Child("Item" + i, screen.transform, typeof(UITimeLine)).gameObject;
+            Transform move = Child("move", items[i].transform);
+            Child("Check glow", move, typeof(UISprite), typeof(TweenAlpha));
+            Child("Arrow", move, typeof(UISprite));
+            Child("Limit", move);
+            Child("Button_0" + (i + 1), move, typeof(BoxCollider));
+            tags[i] = Child("Btn" + i, screen.transform).gameObject;
+            Child("Money", tags[i].transform, typeof(UILabel));
+            Child("Label", tags[i].transform, typeof(UILabel));
+        }
+        Set(screen.GetComponent<UILogicPropsMenu>(), "mBtnItem", items);
+        Set(screen.GetComponent<UILogicPropsMenu>(), "btn", tags);
     }
 
     static void Set(object target, string field, object value)

@@ -107,4 +107,34 @@ public class MenuTests
         ChallengeConfig.Stage stage = GameConfig.Singleton.Story.stage[1];
         Assert.Equal(ChallengeConfig.TypeInChinese[(int)stage.type], Field<UILabel>(UiMgr.Inst.GetUi("UILogicStageDescription"), "titleLab").text);
     }
+
+    [Fact]
+    public void Pre_race_items_toggle_and_the_start_asks_for_what_is_short()
+    {
+        ToMainMenu();
+        Go(MenuCore.State.StoryArea);
+        Go(MenuCore.State.StoryStage);
+        Go(MenuCore.State.StoryPropsMenu);
+        object page = UiMgr.Inst.GetUi("UILogicPropsMenu");
+        GameObject[] buttons = Field<GameObject[]>(page, "btn");
+        UISprite arrow = Field<GameObject[]>(page, "mBtnItem")[0].transform.Find("move/Arrow").GetComponent<UISprite>();
+
+        UICamera.Click(buttons[0]);
+        Assert.True(PlayerData2.Singleton.Item.StartAcceleration);
+        Assert.False(arrow.enabled);
+        // Coins read 0 here (protected), so starting with an item to buy offers coins.
+        UICamera.Click(Field<GameObject>(page, "mBtnPVP"));
+        Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
+        Assert.Equal("CheckBuyItem", UILogicPromptMsg.OnConfirm.Method.Name);
+        UILogicPromptMsg.OnConfirm(false);
+
+        UICamera.Click(buttons[0]);
+        Assert.False(PlayerData2.Singleton.Item.StartAcceleration);
+        // Hearts read 0 too, so the start then offers hearts instead of going to the race.
+        UICamera.Click(Field<GameObject>(page, "mBtnPVP"));
+        Assert.Equal("CheckBuyHeart", UILogicPromptMsg.OnConfirm.Method.Name);
+        EngineHost.Run(60);
+        Assert.Equal(MenuCore.State.StoryPropsMenu, MenuCore.Singleton.MenuState);
+        Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
+    }
 }
