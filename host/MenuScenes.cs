@@ -40,9 +40,11 @@ public static class MenuScenes
                 GameObject root = GameHost.Create(field.Substring(2), screen);
                 root.transform.parent = unit.transform;
                 typeof(UIMenuUnit).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menuUnit, root);
+                NumberWidgets(root.GetComponent(screen), root.transform);
                 if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
                 if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
+                if (screen == typeof(UILogicRemodelFactory)) Garage(root);
                 if (screen == typeof(UILogicStageDescription))
                 {
                     // The briefing: its next button sits on the page's timeline; two scene pictures.
@@ -52,6 +54,20 @@ public static class MenuScenes
             }
             unit.AddComponent<MenuScreensHidden>();
         });
+    }
+
+    /// <summary>Each number widget of a screen with its five digit sprites.</summary>
+    static void NumberWidgets(Component screen, Transform parent)
+    {
+        foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+        {
+            if (f.FieldType != typeof(NGUINumberAssign)) continue;
+            NGUINumberAssign number = Widget<NGUINumberAssign>(f.Name, parent);
+            number.m_numbers = new NGUISpriteChange[5];
+            for (int i = 0; i < number.m_numbers.Length; i++)
+                number.m_numbers[i] = Widget<NGUISpriteChange>("Digit" + i, number.transform);
+            f.SetValue(screen, number);
+        }
     }
 
     static T Widget<T>(string name, Transform parent) where T : Component
@@ -112,6 +128,49 @@ public static class MenuScenes
         }
         Set(screen.GetComponent<UILogicPropsMenu>(), "mBtnItem", items);
         Set(screen.GetComponent<UILogicPropsMenu>(), "btn", tags);
+    }
+
+    /// <summary>
+    /// The garage: the page (a timeline that jumps between the bike and rider pages), the bike and
+    /// rider page timelines and buttons, the paint buttons, and the next-state button with its
+    /// sprites, glow and effect.
+    /// </summary>
+    static void Garage(GameObject screen)
+    {
+        UILogicRemodelFactory logic = screen.GetComponent<UILogicRemodelFactory>();
+        screen.AddComponent<UITimeLine>();
+        Jumper(screen.transform, 2);
+        Set(logic, "mCarPage", Jumper(Child("CarPage", screen.transform, typeof(UITimeLine)), 2));
+        Set(logic, "mCharPage", Jumper(Child("CharPage", screen.transform, typeof(UITimeLine)), 3));
+        Set(logic, "mCarPageBtn", Objects("CarPageBtn", 2, screen.transform));
+        Set(logic, "mCharPageBtn", Objects("CharPageBtn", 3, screen.transform));
+        Set(logic, "mCarColor", Objects("CarColor", 4, screen.transform, typeof(UISprite)));
+        Set(logic, "mCarColorPressed", Objects("CarColorPressed", 4, screen.transform, typeof(UITimeLine), typeof(TweenColorAll)));
+        Transform next = Child("NextState", screen.transform);
+        Child("Normal", next, typeof(UISprite), typeof(NGUISpriteChange));
+        Child("Sprite", next, typeof(UISprite));
+        Child("Button_EF01", next, typeof(TimeLineRendererBehavior));
+        Child("Glow", next, typeof(UISprite));
+        Set(logic, "mBtnNextState", next.gameObject);
+    }
+
+    static GameObject[] Objects(string name, int count, Transform parent, params Type[] components)
+    {
+        GameObject[] list = new GameObject[count];
+        for (int i = 0; i < count; i++)
+            list[i] = Child(name + i, parent, components).gameObject;
+        return list;
+    }
+
+    /// <summary>A jump behaviour over its count of sub-timelines.</summary>
+    static TimeLineJumpBehavior Jumper(Transform t, int count)
+    {
+        UITimeLine[] lines = new UITimeLine[count];
+        for (int i = 0; i < count; i++)
+            lines[i] = Widget<UITimeLine>("Page" + i, t);
+        TimeLineJumpBehavior jump = t.gameObject.AddComponent<TimeLineJumpBehavior>();
+        Set(jump, "m_timeLines", lines);
+        return jump;
     }
 
     static void Set(object target, string field, object value)
