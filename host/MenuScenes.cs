@@ -132,8 +132,9 @@ public static class MenuScenes
 
     /// <summary>
     /// The garage: the page (a timeline that jumps between the bike and rider pages), the bike and
-    /// rider page timelines and buttons, the paint buttons, and the next-state button with its
-    /// sprites, glow and effect.
+    /// rider page timelines and buttons, the paint buttons, the next-state button with its
+    /// sprites, glow and effect, the buy button with its coin, diamond and discount prices, and
+    /// the gift-sale clock.
     /// </summary>
     static void Garage(GameObject screen)
     {
@@ -152,6 +153,20 @@ public static class MenuScenes
         Child("Button_EF01", next, typeof(TimeLineRendererBehavior));
         Child("Glow", next, typeof(UISprite));
         Set(logic, "mBtnNextState", next.gameObject);
+        Transform buy = Child("Buy", screen.transform);
+        Child("Price", Child("Coin Normal Price", buy), typeof(UILabel));
+        foreach (string group in new[] { "Diamond Discount Price", "Discount Price" })
+        {
+            Transform prices = Child(group, buy);
+            Child("Price01", prices, typeof(UILabel));
+            Child("Price02", prices, typeof(UILabel));
+        }
+        Set(logic, "mBtnBuy", buy.gameObject);
+        // The gift-sale clock: hours, minutes, seconds beside its "Left" caption.
+        Transform clock = Child("Clock", screen.transform);
+        Child("Left", clock);
+        foreach (string f in new[] { "m_Hour", "m_Minute", "m_Second" })
+            ((Component)typeof(UILogicRemodelFactory).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(logic)).transform.parent = clock;
     }
 
     static GameObject[] Objects(string name, int count, Transform parent, params Type[] components)

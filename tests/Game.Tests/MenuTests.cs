@@ -137,4 +137,29 @@ public class MenuTests
         Assert.Equal(MenuCore.State.StoryPropsMenu, MenuCore.Singleton.MenuState);
         Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
     }
+
+    [Fact]
+    public void Garage_browses_bikes_and_an_upgrade_short_of_coins_offers_the_coin_shop()
+    {
+        ToMainMenu();
+        Go(MenuCore.State.PlazaCar);
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.m_canChangeState, 60));
+        object garage = UiMgr.Inst.GetUi("UILogicRemodelFactory");
+        UILabel bikeName = Field<UILabel>(garage, "m_carName");
+        Assert.Equal("Scooter", bikeName.text);
+
+        UICamera.Click(Field<GameObject>(garage, "mBtnNext"));
+        Assert.True(TestWorld.RunUntil(() => bikeName.text == "Sport", 30));
+        UICamera.Click(Field<GameObject>(garage, "mBtnBack"));
+        Assert.True(TestWorld.RunUntil(() => bikeName.text == "Scooter" && MenuCore.Singleton.m_canChangeState, 30));
+
+        // The owned bike's next level costs coins, which read 0 here: the game offers the coin shop.
+        UICamera.Click(Field<GameObject>(garage, "mCarUpgrade").transform.Find("Normal").gameObject);
+        Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
+        Assert.Equal(0, PlayerData2.Singleton.Motors[0].LV);
+        UILogicPromptMsg.OnConfirm(true);
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.CashShopGoldCoin, 30));
+        // The shop is a jump page: back returns to the garage.
+        Assert.Equal(MenuCore.State.PlazaCar, Back());
+    }
 }
