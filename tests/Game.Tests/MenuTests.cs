@@ -138,13 +138,18 @@ public class MenuTests
         Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
     }
 
-    [Fact]
-    public void Garage_browses_bikes_and_an_upgrade_short_of_coins_offers_the_coin_shop()
+    static object OpenGarage()
     {
         ToMainMenu();
         Go(MenuCore.State.PlazaCar);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.m_canChangeState, 60));
-        object garage = UiMgr.Inst.GetUi("UILogicRemodelFactory");
+        return UiMgr.Inst.GetUi("UILogicRemodelFactory");
+    }
+
+    [Fact]
+    public void Garage_browses_bikes_and_an_upgrade_short_of_coins_offers_the_coin_shop()
+    {
+        object garage = OpenGarage();
         UILabel bikeName = Field<UILabel>(garage, "m_carName");
         Assert.Equal("Scooter", bikeName.text);
 
@@ -161,5 +166,43 @@ public class MenuTests
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.CashShopGoldCoin, 30));
         // The shop is a jump page: back returns to the garage.
         Assert.Equal(MenuCore.State.PlazaCar, Back());
+    }
+
+    [Fact]
+    public void Garage_paint_tried_on_then_bought_short_of_coins_offers_the_shop()
+    {
+        object garage = OpenGarage();
+        UICamera.Click(Field<GameObject[]>(garage, "mCarPageBtn")[1]);
+        EngineHost.Run(5);
+
+        UICamera.Click(Field<GameObject[]>(garage, "mCarColor")[2]);
+        UICamera.Click(Field<GameObject>(garage, "mCarChangeColor"));
+        Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
+        Assert.Equal("OnConfirmShop", UILogicPromptMsg.OnConfirm.Method.Name);
+        Assert.Equal(0, PlayerData2.Singleton.Motors[0].CarColor);
+    }
+
+    [Fact]
+    public void Garage_rent_short_of_tickets_asks_for_tickets_and_a_rental_ends_at_its_deadline()
+    {
+        object garage = OpenGarage();
+        UICamera.Click(Field<GameObject>(garage, "mBtnNext"));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.m_canChangeState, 30));
+
+        // Rent tickets are protected and read 0 here.
+        UICamera.Click(Field<GameObject>(garage, "m_BeforeRentBtn"));
+        Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
+        Assert.Equal("OnConfirmNotEnoughTicket", UILogicPromptMsg.OnConfirm.Method.Name);
+        UILogicPromptMsg.OnConfirm(true);
+
+        // While the garage is open a rental runs until its deadline, then the bike is for sale again.
+        PlayerMotor sport = PlayerData2.Singleton.Motors[1];
+        sport.Status = PlayerMotor.State.InRenting;
+        sport.RentDeadLine = System.DateTime.Now.AddHours(1);
+        EngineHost.Run(2);
+        Assert.Equal(PlayerMotor.State.InRenting, sport.Status);
+        sport.RentDeadLine = System.DateTime.Now.AddSeconds(-1);
+        EngineHost.Run(2);
+        Assert.Equal(PlayerMotor.State.NeedBuy, sport.Status);
     }
 }
