@@ -138,9 +138,16 @@ public class MenuTests
         Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
     }
 
-    static object OpenGarage()
+    static object OpenGarage(int discountBike = -1)
     {
         ToMainMenu();
+        if (discountBike >= 0)
+        {
+            // As a race won with the max-enhance booster leaves it: the garage opens on that bike at a discount.
+            PlayerRunTimeData.Singleton.UseMaxMotorEnhanceWin = true;
+            PlayerRunTimeData.Singleton.GoPlazaBuyCar = discountBike;
+            PlayerRunTimeData.Singleton.GoStoryBuyCar = -1;
+        }
         Go(MenuCore.State.PlazaCar);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.m_canChangeState, 60));
         return UiMgr.Inst.GetUi("UILogicRemodelFactory");
@@ -204,5 +211,17 @@ public class MenuTests
         sport.RentDeadLine = System.DateTime.Now.AddSeconds(-1);
         EngineHost.Run(2);
         Assert.Equal(PlayerMotor.State.NeedBuy, sport.Status);
+    }
+
+    [Fact]
+    public void Garage_discount_sells_the_redirected_bike_at_80_percent()
+    {
+        object garage = OpenGarage(1);
+        Transform prices = Field<GameObject>(garage, "mBtnBuy").transform.Find("Discount Price");
+
+        Assert.Equal("Sport", Field<UILabel>(garage, "m_carName").text);
+        Assert.EndsWith("3000", prices.Find("Price02").GetComponent<UILabel>().text);
+        Assert.EndsWith("2400", prices.Find("Price01").GetComponent<UILabel>().text);
+        Assert.True(prices.gameObject.activeSelf);
     }
 }
