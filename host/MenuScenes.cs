@@ -133,8 +133,8 @@ public static class MenuScenes
     /// <summary>
     /// The garage: the page (a timeline that jumps between the bike and rider pages), the bike and
     /// rider page timelines and buttons, the paint buttons, the next-state button with its
-    /// sprites, glow and effect, the buy button with its coin, diamond and discount prices, and
-    /// the gift-sale clock.
+    /// sprites, glow and effect, the buy button with its coin, diamond and discount prices, the
+    /// item list and the gift-sale clock.
     /// </summary>
     static void Garage(GameObject screen)
     {
@@ -162,6 +162,10 @@ public static class MenuScenes
             Child("Price02", prices, typeof(UILabel));
         }
         Set(logic, "mBtnBuy", buy.gameObject);
+        // The item list starts with its first row, "0001"; the rider page clones the others from it.
+        Transform list = Child("Items", screen.transform);
+        Set(logic, "mItemCtr", list.gameObject);
+        Set(logic, "m_baseRiderItem", Child("0001", list, typeof(UILogicFormData)).gameObject);
         // The gift-sale clock: hours, minutes, seconds beside its "Left" caption.
         Transform clock = Child("Clock", screen.transform);
         Child("Left", clock);

@@ -224,4 +224,23 @@ public class MenuTests
         Assert.EndsWith("2400", prices.Find("Price01").GetComponent<UILabel>().text);
         Assert.True(prices.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void Rider_page_tries_a_suit_on_and_buying_it_short_of_coins_offers_the_shop()
+    {
+        ToMainMenu();
+        Go(MenuCore.State.PlazaRider);
+        Transform rows = Field<GameObject>(UiMgr.Inst.GetUi("UILogicRemodelFactory"), "mItemCtr").transform;
+        ModelGraphicsHandler rider = MenuCore.Singleton.PlayerNode.GetComponent<ModelGraphicsHandler>();
+        Assert.StartsWith("m_body01", rider.BodyPart.name);
+
+        // Row 3 is the third suit (body m_body02 in the placeholder models).
+        UICamera.Click(rows.Find("0003").gameObject);
+        Assert.True(TestWorld.RunUntil(() => rider.BodyPart.name.StartsWith("m_body02"), 30));
+        Assert.Equal(0, PlayerData2.Singleton.CurSuit);
+
+        UICamera.Click(rows.Find("0003").GetComponent<UILogicFormData>().mBtn.gameObject);
+        Assert.Equal("OnConfirmShop", UILogicPromptMsg.OnConfirm.Method.Name);
+        Assert.False(PlayerData2.Singleton.Suits[2]);
+    }
 }
