@@ -15,8 +15,7 @@ public static class MenuScenes
         ("m_setting", typeof(UILogicSettingPage)), ("m_setting_TV", typeof(UILogicSettingTVPage)),
         ("m_dailyReward", typeof(UILogicLoginReward)), ("m_RaceRank", typeof(UILogicRanking)),
         ("m_Guide", typeof(UIlogicNovice_Menu)), ("m_TopMenu", typeof(UILogicTop)),
-        ("m_StoryNote", typeof(UILogicStageDescription)), ("m_pay", typeof(UILogicPayMenu)),
-        ("m_DailyMission", typeof(UILogicDailyMission)), ("m_GiftPackage", typeof(GiftManager)),
+        ("m_StoryNote", typeof(UILogicStageDescription)), ("m_DailyMission", typeof(UILogicDailyMission)),
         ("m_PropsTips", typeof(UITimeLine)), ("m_NormalTips", typeof(UITimeLine)),
     };
 
@@ -52,6 +51,7 @@ public static class MenuScenes
                     Set(root.GetComponent<UILogicStageDescription>(), "scene", new[] { Widget<NGUISpriteChange>("Scene0", root.transform), Widget<NGUISpriteChange>("Scene1", root.transform) });
                 }
             }
+            ShopScenes.Join(menuUnit);
             unit.AddComponent<MenuScreensHidden>();
         });
     }
@@ -247,15 +247,12 @@ public static class MenuScenes
     }
 }
 
-/// <summary>
-/// The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state
-/// shows them; the gift-package manager stays up (its banners and popups show inside it).
-/// </summary>
+/// <summary>The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state shows them.</summary>
 public class MenuScreensHidden : MonoBehaviour
 {
     void Awake()
     {
         foreach (Transform screen in transform)
-            if (!screen.GetComponent<GiftManager>()) screen.gameObject.SetActive(false);
+            screen.gameObject.SetActive(false);
     }
 }

@@ -226,7 +226,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Rider_page_tries_a_suit_on_and_buying_it_short_of_coins_offers_the_shop()
+    public void Rider_page_tries_a_suit_on_and_buying_it_short_of_diamonds_offers_the_shop()
     {
         ToMainMenu();
         Go(MenuCore.State.PlazaRider);
@@ -234,13 +234,16 @@ public class MenuTests
         ModelGraphicsHandler rider = MenuCore.Singleton.PlayerNode.GetComponent<ModelGraphicsHandler>();
         Assert.StartsWith("m_body01", rider.BodyPart.name);
 
-        // Row 3 is the third suit (body m_body02 in the placeholder models).
-        UICamera.Click(rows.Find("0003").gameObject);
-        Assert.True(TestWorld.RunUntil(() => rider.BodyPart.name.StartsWith("m_body02"), 30));
+        // Row 2 is the second suit, on the female rider (body w_body01 in the placeholder models).
+        UICamera.Click(rows.Find("0002").gameObject);
+        Assert.True(TestWorld.RunUntil(() => rider.BodyPart.name.StartsWith("w_body01"), 30));
         Assert.Equal(0, PlayerData2.Singleton.CurSuit);
 
-        UICamera.Click(rows.Find("0003").GetComponent<UILogicFormData>().mBtn.gameObject);
+        // It costs diamonds, which read 0 here: the game says so, then offers the shop.
+        UICamera.Click(rows.Find("0002").GetComponent<UILogicFormData>().mBtn.gameObject);
+        Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
+        UILogicPromptMsg.OnConfirm(true);
         Assert.Equal("OnConfirmShop", UILogicPromptMsg.OnConfirm.Method.Name);
-        Assert.False(PlayerData2.Singleton.Suits[2]);
+        Assert.False(PlayerData2.Singleton.Suits[1]);
     }
 }
