@@ -28,10 +28,9 @@ public class ScreenTests
     }
 
     [Fact]
-    public void HUD_screen_registered_on_waking_takes_UIProxy_calls()
+    public void HUD_screen_registered_by_the_in_race_HUD_scene_takes_UIProxy_calls()
     {
-        // The in-race HUD scene holds the screen as a root; it registers in Awake.
-        EngineHost.RegisterScene("InGameHUD", () => GameHost.Create("UILogicHUD", typeof(UILogicHUD)));
+        RaceScenes.Register();
         EngineHost.LoadScene("InGameHUD");
         GameObject pause = Field<GameObject>(UiMgr.Inst.GetUi("UILogicHUD"), "pauseBtn");
 
