@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>The menu scenes' part of the host's scene table: scene name to the root objects and components it holds.</summary>
 public static class MenuScenes
 {
-    /// <summary>UIMenuUnit's screen roots and the screen each holds (null: a plain root).</summary>
+    /// <summary>UIMenuUnit's screen roots and the screen (or widget) each holds.</summary>
     static readonly (string field, Type screen)[] s_MenuScreens =
     {
         ("m_mainMenu", typeof(UILogicMainMenu)), ("m_plaza", typeof(UILogicRemodelFactory)),
@@ -40,6 +40,13 @@ public static class MenuScenes
                 root.transform.parent = unit.transform;
                 typeof(UIMenuUnit).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menuUnit, root);
                 NumberWidgets(root.GetComponent(screen), root.transform);
+                if (screen == typeof(UILogicMainMenu))
+                {
+                    // The quest button's "New" mark beside it; the option button's sprite inside it.
+                    Child("New", root.transform);
+                    Set(root.GetComponent<UILogicMainMenu>(), "m_Option", Child("Option", root.transform).gameObject);
+                    Child("Sprite", root.transform.Find("Option"), typeof(NGUISpriteChange));
+                }
                 if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
                 if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
