@@ -438,7 +438,7 @@ public class UILogicRanking : UILogicBase
 				// (last first), items (last first), coins, hearts, tickets. Once rowmax slots are
 				// used, the lower-priority rewards are not shown.
 				if(reward.m_RealGifts.Count>0&&rowcount<rowmax){
-					for(int robo =0;robo<reward.m_RealGifts.Count;++robo){
+					for(int robo =0;robo<reward.m_RealGifts.Count&&rowcount<rowmax;++robo){
 						Transform child;
 						child = m_Global_Rank_Thresholds[i].gameObject.transform.FindChild("reward_"+rowcount.ToString());
 						child.FindChild("icon").GetComponent<UILabel>().text = "GG:";
@@ -582,7 +582,7 @@ public class UILogicRanking : UILogicBase
 				Reward reward = listReward[i];
 				rowcount=0;
 				if(reward.m_RealGifts.Count>0&&rowcount<rowmax){
-					for(int robo =0;robo<reward.m_RealGifts.Count;++robo){
+					for(int robo =0;robo<reward.m_RealGifts.Count&&rowcount<rowmax;++robo){
 						Transform child;
 						child = m_Thresholds[i].gameObject.transform.FindChild("reward_"+rowcount.ToString());
 						child.FindChild("icon").GetComponent<UILabel>().text = "GG:";
