@@ -21,13 +21,14 @@ public static class MenuScenes
 
     public static void Register()
     {
-        // The menu: MenuCore, the "Player" node it builds the models on, the main camera and the sound list.
+        // The menu: MenuCore (and the host's printer of its state), the "Player" node it builds the
+        // models on, the main camera and the sound list.
         EngineHost.RegisterScene("Menu", delegate
         {
             new GameObject("Player");
             GameHost.Create("Main Camera", typeof(Camera));
             GameHost.Create("SoundDB", typeof(SoundDB));
-            GameHost.Create("MenuCore", typeof(MenuCore));
+            GameHost.Create("MenuCore", typeof(MenuCore), typeof(MenuStateMonitor));
         });
         // Loaded on top of the menu by MenuCore: UIMenuUnit with a screen on each of its roots.
         EngineHost.RegisterScene("MainMenuUI", delegate
@@ -261,5 +262,21 @@ public class MenuScreensHidden : MonoBehaviour
     {
         foreach (Transform screen in transform)
             screen.gameObject.SetActive(false);
+    }
+}
+
+/// <summary>Prints the menu state as it changes.</summary>
+public class MenuStateMonitor : MonoBehaviour
+{
+    private MenuCore.State m_last = MenuCore.State.Non;
+
+    private void Update()
+    {
+        MenuCore.State state = GetComponent<MenuCore>().MenuState;
+        if (state != m_last)
+        {
+            m_last = state;
+            Console.WriteLine("[host] menu state: " + state);
+        }
     }
 }
