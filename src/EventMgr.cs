@@ -359,7 +359,7 @@ public class EventMgr : SingletonMonoBehaviour<EventMgr>
             UIProxy.Inst.HUD_ShowBoost(SingletonClass<PlayerData2>.Singleton.Item.BoostCount, true, BoostTime);
             UIProxy.Inst.HUD_ShowSpeedLine(true);
 
-            m_motorSoundRef.playTrack(EngineSound.EngineType.Boost, false);
+            m_motorSoundRef.playTrack(EngineSound.EngineType.Boost, true);
         }
 	}
 
@@ -675,7 +675,7 @@ public class EventMgr : SingletonMonoBehaviour<EventMgr>
         AnimationCtrl animeCtrl = modelHandler.GetComponent<AnimationCtrl>();
         if (animeCtrl)
         {
-            animeCtrl.playAnimation(AnimationCtrl.AnimationType.AT_Base, playerID);
+            animeCtrl.playAnimation(AnimationCtrl.AnimationType.AT_Base, 0);
         }
 
         modelHandler.VisibleFakeShadow(true);
