@@ -48,6 +48,7 @@ public static class MenuScenes
                     Set(root.GetComponent<UILogicMainMenu>(), "m_Option", Child("Option", root.transform).gameObject);
                     Child("Sprite", root.transform.Find("Option"), typeof(NGUISpriteChange));
                 }
+                if (screen == typeof(UILogicLoginReward)) LoginRewardTiles(root);
                 if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
                 if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
@@ -104,6 +105,30 @@ public static class MenuScenes
             a.m_frame = Widget<NGUISpriteChange>("Frame", a.mArea.transform);
         }
         Set(screen.GetComponent<UILogicChallengeMenuArea>(), "mChallengeMenuArea", areas);
+    }
+
+    /// <summary>
+    /// The login-reward window (on its own timeline): eight day tiles, each jumping between its five
+    /// looks, with its highlight and check mark; the first seven also show a count, an item name, a
+    /// coin label and a picture.
+    /// </summary>
+    static void LoginRewardTiles(GameObject screen)
+    {
+        screen.AddComponent<UITimeLine>();
+        GameObject[] tiles = Objects("Day", 8, screen.transform);
+        for (int i = 0; i < tiles.Length; i++)
+        {
+            Jumper(tiles[i].transform, 5);
+            Child("Select", tiles[i].transform);
+            Child("Symbol", tiles[i].transform);
+            if (i == 7) continue;
+            Child("Label", tiles[i].transform, typeof(UILabel));
+            Transform item = Child("Item_All", tiles[i].transform);
+            Child("Label", item, typeof(UILabel));
+            Child("Money", item, typeof(UILabel));
+            Child("Item", item, typeof(NGUISpriteChange));
+        }
+        Set(screen.GetComponent<UILogicLoginReward>(), "rewardObj", tiles);
     }
 
     static Transform Child(string name, Transform parent, params Type[] components)
