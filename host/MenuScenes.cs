@@ -60,6 +60,10 @@ public static class MenuScenes
                     Set(root.GetComponent<UILogicStageDescription>(), "scene", new[] { Widget<NGUISpriteChange>("Scene0", root.transform), Widget<NGUISpriteChange>("Scene1", root.transform) });
                 }
             }
+            // The shared bottom background, which the profile swaps for its own.
+            Transform panel = Child("Panel", Child("UIBottom", unit.transform));
+            Child("BG", panel);
+            Child("Profile_BG", panel).gameObject.SetActive(false);
             ShopScenes.Join(menuUnit);
             unit.AddComponent<MenuScreensHidden>();
         });
@@ -280,13 +284,16 @@ public static class MenuScenes
     }
 }
 
-/// <summary>The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state shows them.</summary>
+/// <summary>
+/// The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state
+/// shows them; the bottom background stays up.
+/// </summary>
 public class MenuScreensHidden : MonoBehaviour
 {
     void Awake()
     {
         foreach (Transform screen in transform)
-            screen.gameObject.SetActive(false);
+            if (screen.name != "UIBottom") screen.gameObject.SetActive(false);
     }
 }
 
