@@ -49,6 +49,7 @@ public static class MenuScenes
                     Child("Sprite", root.transform.Find("Option"), typeof(NGUISpriteChange));
                 }
                 if (screen == typeof(UILogicLoginReward)) LoginRewardTiles(root);
+                if (screen == typeof(UILogicProfile)) root.AddComponent<UITimeLine>();
                 if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
                 if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
@@ -170,8 +171,8 @@ public static class MenuScenes
     /// <summary>
     /// The garage: the page (a timeline that jumps between the bike and rider pages), the bike and
     /// rider page timelines and buttons, the paint buttons, the next-state button with its
-    /// sprites, glow and effect, the buy button with its coin, diamond and discount prices, the
-    /// item list and the gift-sale clock.
+    /// sprites, glow and effect, the left panel (all the bike viewer keeps), the buy button with
+    /// its coin, diamond and discount prices, the item list and the gift-sale clock.
     /// </summary>
     static void Garage(GameObject screen)
     {
@@ -190,6 +191,7 @@ public static class MenuScenes
         Child("Button_EF01", next, typeof(TimeLineRendererBehavior));
         Child("Glow", next, typeof(UISprite));
         Set(logic, "mBtnNextState", next.gameObject);
+        Child("UI_Left", screen.transform);
         Transform buy = Child("Buy", screen.transform);
         Child("Price", Child("Coin Normal Price", buy), typeof(UILabel));
         foreach (string group in new[] { "Diamond Discount Price", "Discount Price" })
