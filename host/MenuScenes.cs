@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>The menu scenes' part of the host's scene table: scene name to the root objects and components it holds.</summary>
 public static class MenuScenes
 {
-    /// <summary>UIMenuUnit's screen roots and the screen each holds (null: a plain root).</summary>
+    /// <summary>UIMenuUnit's screen roots and the screen (or widget) each holds.</summary>
     static readonly (string field, Type screen)[] s_MenuScreens =
     {
         ("m_mainMenu", typeof(UILogicMainMenu)), ("m_plaza", typeof(UILogicRemodelFactory)),
@@ -16,17 +16,19 @@ public static class MenuScenes
         ("m_dailyReward", typeof(UILogicLoginReward)), ("m_RaceRank", typeof(UILogicRanking)),
         ("m_Guide", typeof(UIlogicNovice_Menu)), ("m_TopMenu", typeof(UILogicTop)),
         ("m_StoryNote", typeof(UILogicStageDescription)), ("m_DailyMission", typeof(UILogicDailyMission)),
+        ("m_PropsTips", typeof(UITimeLine)), ("m_NormalTips", typeof(UITimeLine)),
     };
 
     public static void Register()
     {
-        // The menu: MenuCore, the "Player" node it builds the models on, the main camera and the sound list.
+        // The menu: MenuCore (and the host's printer of its state), the "Player" node it builds the
+        // models on, the main camera and the sound list.
         EngineHost.RegisterScene("Menu", delegate
         {
             new GameObject("Player");
             GameHost.Create("Main Camera", typeof(Camera));
             GameHost.Create("SoundDB", typeof(SoundDB));
-            GameHost.Create("MenuCore", typeof(MenuCore));
+            GameHost.Create("MenuCore", typeof(MenuCore), typeof(MenuStateMonitor));
         });
         // Loaded on top of the menu by MenuCore: UIMenuUnit with a screen on each of its roots.
         EngineHost.RegisterScene("MainMenuUI", delegate
@@ -38,19 +40,277 @@ public static class MenuScenes
                 GameObject root = GameHost.Create(field.Substring(2), screen);
                 root.transform.parent = unit.transform;
                 typeof(UIMenuUnit).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menuUnit, root);
+                NumberWidgets(root.GetComponent(screen), root.transform);
+                if (screen == typeof(UILogicMainMenu))
+                {
+                    // The quest button's "New" mark beside it; the option button's sprite inside it.
+                    Child("New", root.transform);
+                    Set(root.GetComponent<UILogicMainMenu>(), "m_Option", Child("Option", root.transform).gameObject);
+                    Child("Sprite", root.transform.Find("Option"), typeof(NGUISpriteChange));
+                }
+                if (screen == typeof(UILogicLoginReward)) LoginRewardTiles(root);
+                if (screen == typeof(UILogicProfile)) root.AddComponent<UITimeLine>();
+                if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
+                if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
+                if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
+                if (screen == typeof(UILogicRemodelFactory)) Garage(root);
+                if (screen == typeof(UILogicStageDescription))
+                {
+                    // The briefing: its next button sits on the page's timeline; two scene pictures.
+                    root.AddComponent<UITimeLine>();
+                    Set(root.GetComponent<UILogicStageDescription>(), "scene", new[] { Widget<NGUISpriteChange>("Scene0", root.transform), Widget<NGUISpriteChange>("Scene1", root.transform) });
+                }
             }
+            // The shared bottom background, which the profile swaps for its own.
+            Transform panel = Child("Panel", Child("UIBottom", unit.transform));
+            Child("BG", panel);
+            Child("Profile_BG", panel).gameObject.SetActive(false);
             ShopScenes.Join(menuUnit);
             unit.AddComponent<MenuScreensHidden>();
         });
     }
+
+    /// <summary>Each number widget of a screen with its five digit sprites.</summary>
+    static void NumberWidgets(Component screen, Transform parent)
+    {
+        foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+        {
+            if (f.FieldType != typeof(NGUINumberAssign)) continue;
+            NGUINumberAssign number = Widget<NGUINumberAssign>(f.Name, parent);
+            number.m_numbers = new NGUISpriteChange[5];
+            for (int i = 0; i < number.m_numbers.Length; i++)
+                number.m_numbers[i] = Widget<NGUISpriteChange>("Digit" + i, number.transform);
+            f.SetValue(screen, number);
+        }
+    }
+
+    static T Widget<T>(string name, Transform parent) where T : Component
+    {
+        GameObject go = GameHost.Create(name, typeof(T));
+        go.transform.parent = parent;
+        return go.GetComponent<T>();
+    }
+
+    /// <summary>The story map's four areas, each with its lock (a timeline with the stars-needed label), star count and frame.</summary>
+    static void StoryAreas(GameObject screen)
+    {
+        UILogicChallengeMenuArea.ChallengeMenuArea[] areas = new UILogicChallengeMenuArea.ChallengeMenuArea[ChallengeConfig.StoryAreaNum];
+        for (int i = 0; i < areas.Length; i++)
+        {
+            UILogicChallengeMenuArea.ChallengeMenuArea a = areas[i] = new UILogicChallengeMenuArea.ChallengeMenuArea();
+            a.mArea = new GameObject("Season" + (i + 1));
+            a.mArea.transform.parent = screen.transform;
+            a.mLock = Widget<UITimeLine>("Lock", a.mArea.transform).gameObject;
+            Widget<UILabel>("Label", a.mLock.transform);
+            a.mStar = Widget<UISprite>("Star", a.mArea.transform);
+            a.mStarNum = Widget<UILabel>("StarNum", a.mArea.transform);
+            a.mNeedMoreStars = Widget<UILabel>("NeedMoreStars", a.mArea.transform);
+            a.mLockMask = new GameObject("LockMask");
+            a.mLockMask.transform.parent = a.mArea.transform;
+            a.m_frame = Widget<NGUISpriteChange>("Frame", a.mArea.transform);
+        }
+        Set(screen.GetComponent<UILogicChallengeMenuArea>(), "mChallengeMenuArea", areas);
+    }
+
+    /// <summary>
+    /// The login-reward window (on its own timeline): eight day tiles, each jumping between its five
+    /// looks, with its highlight and check mark; the first seven also show a count, an item name, a
+    /// coin label and a picture.
+    /// </summary>
+    static void LoginRewardTiles(GameObject screen)
+    {
+        screen.AddComponent<UITimeLine>();
+        GameObject[] tiles = Objects("Day", 8, screen.transform);
+        for (int i = 0; i < tiles.Length; i++)
+        {
+            Jumper(tiles[i].transform, 5);
+            Child("Select", tiles[i].transform);
+            Child("Symbol", tiles[i].transform);
+            if (i == 7) continue;
+            Child("Label", tiles[i].transform, typeof(UILabel));
+            Transform item = Child("Item_All", tiles[i].transform);
+            Child("Label", item, typeof(UILabel));
+            Child("Money", item, typeof(UILabel));
+            Child("Item", item, typeof(NGUISpriteChange));
+        }
+        Set(screen.GetComponent<UILogicLoginReward>(), "rewardObj", tiles);
+    }
+
+    static Transform Child(string name, Transform parent, params Type[] components)
+    {
+        Transform t = GameHost.Create(name, components).transform;
+        t.parent = parent;
+        return t;
+    }
+
+    /// <summary>
+    /// The pre-race items page (on its own timeline): per item a timeline button whose "move" holds
+    /// the check glow, arrow, limit mark and tappable slot, and a price tag ("Money") or count ("Label").
+    /// </summary>
+    static void PropsItems(GameObject screen)
+    {
+        screen.AddComponent<UITimeLine>();
+        GameObject[] items = new GameObject[4];
+        GameObject[] tags = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            items[i] = Child("Item" + i, screen.transform, typeof(UITimeLine)).gameObject;
+            Transform move = Child("move", items[i].transform);
+            Child("Check glow", move, typeof(UISprite), typeof(TweenAlpha));
+            Child("Arrow", move, typeof(UISprite));
+            Child("Limit", move);
+            Child("Button_0" + (i + 1), move, typeof(BoxCollider));
+            tags[i] = Child("Btn" + i, screen.transform).gameObject;
+            Child("Money", tags[i].transform, typeof(UILabel));
+            Child("Label", tags[i].transform, typeof(UILabel));
+        }
+        Set(screen.GetComponent<UILogicPropsMenu>(), "mBtnItem", items);
+        Set(screen.GetComponent<UILogicPropsMenu>(), "btn", tags);
+    }
+
+    /// <summary>
+    /// The garage: the page (a timeline that jumps between the bike and rider pages), the bike and
+    /// rider page timelines and buttons, the paint buttons, the next-state button with its
+    /// sprites, glow and effect, the left panel (all the bike viewer keeps), the buy button with
+    /// its coin, diamond and discount prices, the item list and the gift-sale clock.
+    /// </summary>
+    static void Garage(GameObject screen)
+    {
+        UILogicRemodelFactory logic = screen.GetComponent<UILogicRemodelFactory>();
+        screen.AddComponent<UITimeLine>();
+        Jumper(screen.transform, 2);
+        Set(logic, "mCarPage", Jumper(Child("CarPage", screen.transform, typeof(UITimeLine)), 2));
+        Set(logic, "mCharPage", Jumper(Child("CharPage", screen.transform, typeof(UITimeLine)), 3));
+        Set(logic, "mCarPageBtn", Objects("CarPageBtn", 2, screen.transform));
+        Set(logic, "mCharPageBtn", Objects("CharPageBtn", 3, screen.transform));
+        Set(logic, "mCarColor", Objects("CarColor", 4, screen.transform, typeof(UISprite)));
+        Set(logic, "mCarColorPressed", Objects("CarColorPressed", 4, screen.transform, typeof(UITimeLine), typeof(TweenColorAll)));
+        Transform next = Child("NextState", screen.transform);
+        Child("Normal", next, typeof(UISprite), typeof(NGUISpriteChange));
+        Child("Sprite", next, typeof(UISprite));
+        Child("Button_EF01", next, typeof(TimeLineRendererBehavior));
+        Child("Glow", next, typeof(UISprite));
+        Set(logic, "mBtnNextState", next.gameObject);
+        Child("UI_Left", screen.transform);
+        Transform buy = Child("Buy", screen.transform);
+        Child("Price", Child("Coin Normal Price", buy), typeof(UILabel));
+        foreach (string group in new[] { "Diamond Discount Price", "Discount Price" })
+        {
+            Transform prices = Child(group, buy);
+            Child("Price01", prices, typeof(UILabel));
+            Child("Price02", prices, typeof(UILabel));
+        }
+        Set(logic, "mBtnBuy", buy.gameObject);
+        // The item list starts with its first row, "0001"; the rider page clones the others from it.
+        Transform list = Child("Items", screen.transform);
+        Set(logic, "mItemCtr", list.gameObject);
+        Set(logic, "m_baseRiderItem", Child("0001", list, typeof(UILogicFormData)).gameObject);
+        // The gift-sale clock: hours, minutes, seconds beside its "Left" caption.
+        Transform clock = Child("Clock", screen.transform);
+        Child("Left", clock);
+        foreach (string f in new[] { "m_Hour", "m_Minute", "m_Second" })
+            ((Component)typeof(UILogicRemodelFactory).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(logic)).transform.parent = clock;
+    }
+
+    static GameObject[] Objects(string name, int count, Transform parent, params Type[] components)
+    {
+        GameObject[] list = new GameObject[count];
+        for (int i = 0; i < count; i++)
+            list[i] = Child(name + i, parent, components).gameObject;
+        return list;
+    }
+
+    /// <summary>A jump behaviour over its count of sub-timelines.</summary>
+    static TimeLineJumpBehavior Jumper(Transform t, int count)
+    {
+        UITimeLine[] lines = new UITimeLine[count];
+        for (int i = 0; i < count; i++)
+            lines[i] = Widget<UITimeLine>("Page" + i, t);
+        TimeLineJumpBehavior jump = t.gameObject.AddComponent<TimeLineJumpBehavior>();
+        Set(jump, "m_timeLines", lines);
+        return jump;
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// The stage pages of an area: per page a centring target, its highlight and its cells; per cell
+    /// the click timeline, boss/type/scene pictures (the boss picture beside the "base/Label" number),
+    /// three stars on a tappable holder, the condition and scene labels, the download mark; per
+    /// stage the money-stage cooldown bar.
+    /// </summary>
+    static void StoryStagePages(GameObject screen)
+    {
+        int pageNum = ChallengeConfig.StageNumPerStoryArea / ChallengeConfig.StageNumPerStoryPage;
+        ChallengeMenuStageData[] pages = new ChallengeMenuStageData[pageNum];
+        GameObject[] area = new GameObject[pageNum];
+        GameObject[] light = new GameObject[pageNum];
+        UISprite[] cdBars = new UISprite[ChallengeConfig.StageNumPerStoryArea];
+        for (int p = 0; p < pageNum; p++)
+        {
+            area[p] = new GameObject("Page" + p);
+            area[p].transform.parent = screen.transform;
+            light[p] = Widget<NGUISpriteChange>("Light" + p, screen.transform).gameObject;
+            pages[p] = new ChallengeMenuStageData();
+            pages[p].mStageCells = new ChallengeMenuStageData.StageCell[ChallengeConfig.StageNumPerStoryPage];
+            for (int c = 0; c < ChallengeConfig.StageNumPerStoryPage; c++)
+            {
+                ChallengeMenuStageData.StageCell cell = pages[p].mStageCells[c] = new ChallengeMenuStageData.StageCell();
+                Transform t = Widget<UITimeLine>("Cell" + c, area[p].transform).transform;
+                cell.mClick = t.GetComponent<UITimeLine>();
+                cell.mBossPic = Widget<NGUISpriteChange>("Boss", t);
+                Widget<UILabel>("Label", new GameObject("base").transform).transform.parent.parent = t;
+                cell.mType = Widget<NGUISpriteChange>("Type", t);
+                cell.mScene = Widget<NGUISpriteChange>("Scene", t);
+                Transform stars = Widget<BoxCollider>("Stars", t).transform;
+                cell.mStars = new UISprite[3];
+                for (int i = 0; i < 3; i++)
+                    (cell.mStars[i] = Widget<UISprite>("Star" + i, stars)).gameObject.AddComponent<NGUISpriteChange>();
+                cell.mConditionLabel = Widget<UILabel>("Condition", t);
+                cell.m_SceneName = Widget<UILabel>("SceneName", t);
+                cell.mConditionCar = Widget<UISprite>("ConditionCar", t);
+                cell.mDownload = new GameObject("Download");
+                cell.mDownload.transform.parent = t;
+                cdBars[p * ChallengeConfig.StageNumPerStoryPage + c] = Widget<UISprite>("Bar", new GameObject("CD").transform);
+                cdBars[p * ChallengeConfig.StageNumPerStoryPage + c].transform.parent.parent = t;
+            }
+        }
+        UILogicChallengeMenuStage logic = screen.GetComponent<UILogicChallengeMenuStage>();
+        Set(logic, "mStageDatas", pages);
+        Set(logic, "area", area);
+        Set(logic, "selectedLight", light);
+        Set(logic, "recoverMoneyStageTime", cdBars);
+    }
 }
 
-/// <summary>The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state shows them.</summary>
+/// <summary>
+/// The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state
+/// shows them; the bottom background stays up.
+/// </summary>
 public class MenuScreensHidden : MonoBehaviour
 {
     void Awake()
     {
         foreach (Transform screen in transform)
-            screen.gameObject.SetActive(false);
+            if (screen.name != "UIBottom") screen.gameObject.SetActive(false);
+    }
+}
+
+/// <summary>Prints the menu state as it changes.</summary>
+public class MenuStateMonitor : MonoBehaviour
+{
+    private MenuCore.State m_last = MenuCore.State.Non;
+
+    private void Update()
+    {
+        MenuCore.State state = GetComponent<MenuCore>().MenuState;
+        if (state != m_last)
+        {
+            m_last = state;
+            Console.WriteLine("[host] menu state: " + state);
+        }
     }
 }
