@@ -185,6 +185,7 @@ public class AutoTest : MonoBehaviour
         switch (SingletonMonoBehaviour<MenuCore>.Singleton.MenuState)
         {
             case MenuCore.State.Non:
+            case MenuCore.State.MainMenu:
                 Messenger.Broadcast<UILogicMainMenu.State>("MainMenuSelected", UILogicMainMenu.State.Story);
 
                 break;

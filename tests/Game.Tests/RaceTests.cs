@@ -9,11 +9,6 @@ public class RaceTests
     {
         TestWorld.Fresh();
         TestWorld.Server();
-        // The race's own singletons outside TestWorld's reach start anew too, as at a launch.
-        typeof(SRConfig).GetField("m_self", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, System.Activator.CreateInstance(typeof(SRConfig), true));
-        typeof(GhostSys).GetField("m_self", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        foreach (FieldInfo f in typeof(CharacterCustomizeDatabase).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-            if (f.FieldType != typeof(string)) f.SetValue(null, f.FieldType.IsArray ? System.Array.CreateInstance(f.FieldType.GetElementType(), 2) : System.Activator.CreateInstance(f.FieldType));
     }
 
     // Frames enough for a wait that includes loading (files and the server answer in real time).

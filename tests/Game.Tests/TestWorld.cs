@@ -29,6 +29,11 @@ public static class TestWorld
                 }
             }
         }
+        // The race's own singletons and the character database's stores start anew too.
+        typeof(SRConfig).GetField("m_self", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(SRConfig), true));
+        typeof(GhostSys).GetField("m_self", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        foreach (FieldInfo f in typeof(CharacterCustomizeDatabase).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            if (f.FieldType != typeof(string)) f.SetValue(null, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 2) : Activator.CreateInstance(f.FieldType));
         ((IDictionary)typeof(Messenger).GetField("s_Events", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
