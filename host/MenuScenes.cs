@@ -50,6 +50,7 @@ public static class MenuScenes
                 }
                 if (screen == typeof(UILogicLoginReward)) LoginRewardTiles(root);
                 if (screen == typeof(UILogicProfile)) root.AddComponent<UITimeLine>();
+                if (screen == typeof(UILogicMissionPage)) MissionRows(root);
                 if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
                 if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
@@ -134,6 +135,41 @@ public static class MenuScenes
             Child("Item", item, typeof(NGUISpriteChange));
         }
         Set(screen.GetComponent<UILogicLoginReward>(), "rewardObj", tiles);
+    }
+
+    /// <summary>
+    /// The quest list (on its own timeline): the achieved count, and the grid with its first row (check mark, text,
+    /// reward, icon, and the button holding the progress bar, its sprite and the receive button);
+    /// the page clones the other rows from it.
+    /// </summary>
+    static void MissionRows(GameObject screen)
+    {
+        UILogicMissionPage page = screen.GetComponent<UILogicMissionPage>();
+        screen.AddComponent<UITimeLine>();
+        page.m_amount = new GameObject("Amount");
+        page.m_amount.transform.parent = screen.transform;
+        Node(page.m_amount.transform, "ProgressLabel", typeof(UILabel));
+        page.m_grids = new GameObject("Grid");
+        page.m_grids.transform.parent = screen.transform;
+        Transform row = Node(page.m_grids.transform, "*t_01");
+        Node(row, "Check Box/Check_01", typeof(UISprite));
+        Node(row, "Label", typeof(UILabel));
+        Node(row, "RewardLabel", typeof(UILabel));
+        Node(row, "Icon/Sprite", typeof(NGUISpriteChange));
+        Node(row, "Button/Progress/Normal", typeof(UISprite));
+        Node(row, "Button/Progress/Label", typeof(UILabel));
+        Node(row, "Button/Sprite");
+        Node(row, "Button/Receive");
+    }
+
+    /// <summary>The object at path under parent, made where missing, with components on the last.</summary>
+    static Transform Node(Transform parent, string path, params Type[] components)
+    {
+        foreach (string name in path.Split('/'))
+            parent = parent.FindChild(name) ?? Child(name, parent);
+        foreach (Type type in components)
+            parent.gameObject.AddComponent(type);
+        return parent;
     }
 
     static Transform Child(string name, Transform parent, params Type[] components)
