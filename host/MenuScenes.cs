@@ -54,6 +54,7 @@ public static class MenuScenes
                 if (screen == typeof(UILogicChallengeMenuArea)) StoryAreas(root);
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
                 if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
+                if (screen == typeof(UILogicRaceMenu)) RaceListArea(root);
                 if (screen == typeof(UILogicRemodelFactory)) Garage(root);
                 if (screen == typeof(UILogicStageDescription))
                 {
@@ -177,6 +178,24 @@ public static class MenuScenes
         Transform t = GameHost.Create(name, components).transform;
         t.parent = parent;
         return t;
+    }
+
+    /// <summary>
+    /// The race list (on its own timeline): its base page, in the grid that lays the pages out, is a
+    /// blank one whose three slots hold the New timeline and the scene and mode pictures.
+    /// </summary>
+    static void RaceListArea(GameObject screen)
+    {
+        screen.AddComponent<UITimeLine>();
+        GameObject area = EngineHost.CreatePlaceholder("Area");
+        area.transform.parent = Child("Grid", screen.transform, typeof(UIGrid));
+        for (int i = 1; i <= 3; i++)
+        {
+            Node(area.transform, "*t_0" + i + "/open/*t_New", typeof(UITimeLine));
+            Node(area.transform, "*t_0" + i + "/open/Sence", typeof(NGUISpriteChange));
+            Node(area.transform, "*t_0" + i + "/open/Mode icon", typeof(NGUISpriteChange));
+        }
+        Set(screen.GetComponent<UILogicRaceMenu>(), "m_baseArea", area);
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ public static class Common
     public static string GhostDownloadDataPath { get { return GameDataPath + "Ghost/"; } }
     public static string StreamingGameDataPath { get { return Application.streamingAssetsPath + "/"; } }
     public static string GameDataModelPath { get { return "Model/"; } }
-    public static string GlobalRaceFilePath { get { return GameDataPath + "GlobalRace/"; } }
+    public static string GlobalRaceFilePath { get { return GameDataPath + "GlobalRace"; } }
     public static string ResourcePath { get { return GameDataPath; } }
 
     public static void enableAutoRotate(bool enable)

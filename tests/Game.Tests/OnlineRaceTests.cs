@@ -1,0 +1,77 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The online time-attack race from the main menu's Race button to the results and back.
+public class OnlineRaceTests
+{
+    public OnlineRaceTests()
+    {
+        TestWorld.Fresh();
+        TestWorld.Server();
+        ((System.Collections.IDictionary)typeof(CharacterCustomizeDatabase).GetField("m_backPartDataBase", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+    }
+
+    static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    static GameObject Widget(string screen, string field)
+    {
+        return Field<GameObject>(UiMgr.Inst.GetUi(screen), field);
+    }
+
+    static RaceCore Core { get { return SingletonMonoBehaviour<RaceCore>.Singleton; } }
+
+    /// <summary>
+    /// Boots to the main menu as a player past the novice, opens the race list with the Race button,
+    /// picks the first event and goes on to its pre-race items page.
+    /// </summary>
+    static void ToEventItemsPage()
+    {
+        GameHost.Boot();
+        Assert.True(TestWorld.RunUntil(() => GameMgr.Singleton.GameState == GameMgr.State.Race));
+        PlayerData2.Singleton.HasDoneIngameNovice = true;
+        PlayerRunTimeData.Singleton.m_hasDoneFisrtRaceNovice = true;
+        GameMgr.Singleton.GameState = GameMgr.State.Menu;
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.MainMenu, 600));
+        EngineHost.Run(10);
+
+        UICamera.Click(Widget("UILogicMainMenu", "tl_Race"));
+        // The list shows once the server's events have come and been cached.
+        Assert.True(TestWorld.RunUntil(() => UIMenuUnit.Singleton.RaceMenu.activeSelf, 3000));
+        Assert.Equal("Dam Sprint", Field<UILogicRaceMenu.RaceUI[]>(UiMgr.Inst.GetUi("UILogicRaceMenu"), "m_raceUI")[0].m_title.text);
+        // A tap on the first slot (the list hit-tests the mouse and sends this message) opens its ranking.
+        Messenger.Broadcast<int>("SelectRaceMenuStage", 0);
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 60));
+        MenuCore.Singleton.GoToState(MenuCore.State.RacePropsMenu, 0f);
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RacePropsMenu, 60));
+    }
+
+    [Fact]
+    public void Race_button_lists_the_events_and_a_free_event_runs_through_the_loading_to_its_results_and_back()
+    {
+        ToEventItemsPage();
+
+        // The event costs nothing: the start goes to the loading although hearts read 0 here.
+        UICamera.Click(Widget("UILogicPropsMenu", "mBtnPVP"));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.TALoading, 200));
+        // The first race asks for the control style.
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 30000));
+        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
+        Assert.True(TestWorld.RunUntil(() => Core.GetComponent<TA>() != null && typeof(BaseRaceMode).GetField("m_state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Core.GetComponent<TA>()).ToString() == "Upload", 5000));
+        // The event's two laps, a first run: a new local record; the protected race time makes the
+        // server refuse the grade, and the retry is declined.
+        Assert.Equal(2, SingletonClass<RaceData>.Singleton.m_totalLap);
+        Assert.Equal(RaceData.RaceResult.NewRecordLocal, SingletonClass<RaceData>.Singleton.m_result);
+        Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null, 100));
+        UILogicPromptMsg.OnConfirm(false);
+        TestWorld.RunUntil(() => false, 100);
+
+        // The results' exit: back in the menu on the running event's ranking.
+        UICamera.Click(Widget("UILogicResults", "exitResume"));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 3000));
+        Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
+    }
+}
