@@ -26,9 +26,9 @@ public class OnlineRaceTests
 
     /// <summary>
     /// Boots to the main menu as a player past the novice, opens the race list with the Race button,
-    /// picks the first event and goes on to its pre-race items page.
+    /// picks the first event (at the coin fee given, none by default) and goes on to its pre-race items page.
     /// </summary>
-    static void ToEventItemsPage()
+    static void ToEventItemsPage(int coinCost = 0)
     {
         GameHost.Boot();
         Assert.True(TestWorld.RunUntil(() => GameMgr.Singleton.GameState == GameMgr.State.Race));
@@ -45,6 +45,7 @@ public class OnlineRaceTests
         // A tap on the first slot (the list hit-tests the mouse and sends this message) opens its ranking.
         Messenger.Broadcast<int>("SelectRaceMenuStage", 0);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 60));
+        if (coinCost > 0) GlobalRaceReciever.Singleton.m_ServerRaceContents.GetCurRaceContent().m_CoinCost = coinCost;
         MenuCore.Singleton.GoToState(MenuCore.State.RacePropsMenu, 0f);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RacePropsMenu, 60));
     }
@@ -72,6 +73,19 @@ public class OnlineRaceTests
         // The results' exit: back in the menu on the running event's ranking.
         UICamera.Click(Widget("UILogicResults", "exitResume"));
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 3000));
+        Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
+    }
+
+    [Fact]
+    public void An_event_with_a_coin_fee_offers_the_coin_shop_instead_of_starting()
+    {
+        ToEventItemsPage(100);
+
+        // Coins read 0 here (protected).
+        UICamera.Click(Widget("UILogicPropsMenu", "mBtnPVP"));
+        Assert.Equal("OnConfirmShop", UILogicPromptMsg.OnConfirm.Method.Name);
+        UILogicPromptMsg.OnConfirm(true);
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.CashShopGoldCoin, 60));
         Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
     }
 }
