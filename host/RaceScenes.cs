@@ -13,6 +13,13 @@ public static class RaceScenes
             GameHost.Create("RaceCore", typeof(RaceCore), typeof(PauseMenu), typeof(RaceMonitor));
             GameHost.Create("Main Camera", typeof(Camera), typeof(Animation), typeof(AudioListener));
             GameHost.Create("SoundDB", typeof(SoundDB));
+            StageSceneConfig stages = SingletonClass<GameConfig>.Singleton.StageScene;
+            Pickups(stages.m_sceneMoneyMoneyMoneyItems, ColliderTriggerManager.Type.Money);
+            foreach (StageSceneConfig.StageSceneInfo stage in stages.m_info)
+            {
+                Pickups(stage.m_sceneMoneyItems, ColliderTriggerManager.Type.Money);
+                Pickups(stage.m_sceneBoostItems, ColliderTriggerManager.Type.Boost);
+            }
         });
         // Loaded between two races: it switches back to the race after a second.
         EngineHost.RegisterScene("Restart", delegate
@@ -25,6 +32,9 @@ public static class RaceScenes
             GameObject hud = Grouped(GameHost.Create("UILogicHUD", typeof(UILogicHUD)));
             Part(hud, "tl_checkPointMsg", "*t_+", typeof(UITimeLine));
             Part(hud, "tl_checkPointMsg", "*t_-", typeof(UITimeLine));
+            // The pickups' reward counters count up with a TweenNumber on their own objects.
+            foreach (string counter in new string[] { "cumulativeReward", "cumulativeRewardFlow" })
+                ((Component)typeof(UILogicHUD).GetField(counter, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hud.GetComponent<UILogicHUD>())).gameObject.AddComponent<TweenNumber>();
             GameObject results = Grouped(GameHost.Create("UILogicResults", typeof(UILogicResults)));
             Part(results, "m_Storyreward2", "Money/VisbilityCtr/Icon", typeof(NGUISpriteChange));
             Part(results, "m_Storyreward2", "Money/VisbilityCtr/Name", typeof(NGUISpriteChange));
@@ -39,6 +49,24 @@ public static class RaceScenes
             {
                 GameHost.Create(stage);
             });
+        }
+    }
+
+    /// <summary>
+    /// A pickup set that StageSceneConfig names (a prefab of the stage's art, not written) holds four
+    /// pickups 200 m apart on the player's start line, which RaceCore's instance of the set brings out.
+    /// </summary>
+    private static void Pickups(GameObject set, ColliderTriggerManager.Type type)
+    {
+        if (set == null || set.transform.childCount > 0) return;
+        for (int i = 1; i <= 4; i++)
+        {
+            GameObject item = new GameObject(type.ToString() + i);
+            // Parented before its scripts are added, so they wake only in the race's instance.
+            item.transform.parent = set.transform;
+            item.transform.position = new Vector3(0f, 0f, 200f * i);
+            item.AddComponent<SphereCollider>().isTrigger = true;
+            item.AddComponent<ColliderTrigger>().m_type = type;
         }
     }
 

@@ -22,6 +22,7 @@
 #define DEFAULT_LAP 3000.0f
 #define FREEZE_TIME 0.5f
 #define HIT_ROLLOVER 4
+#define STREET_SPEED 0.4f
 
 typedef struct {
 	float pos[3], up[3], look[3], side[3];
@@ -354,10 +355,12 @@ EXPORT void initTrigger(const char *triggerFile, int num)
 	g_placeNum = num > 0 && num <= g_n ? num : g_n;
 }
 
+/* the start line is at the player (vehicle 0): each vehicle's distance is how far ahead of it it stands */
 EXPORT void setStartPoint(void)
 {
 	int i;
-	for (i = 0; i < g_n; ++i) g_v[i].totalDis = 0.0f;
+	for (i = 0; i < g_n; ++i)
+		g_v[i].totalDis = (g_v[i].pos[0] - g_v[0].pos[0]) * g_v[0].look[0] + (g_v[i].pos[1] - g_v[0].pos[1]) * g_v[0].look[1] + (g_v[i].pos[2] - g_v[0].pos[2]) * g_v[0].look[2];
 }
 
 EXPORT void enableWrongDirWall(int enable) { g_wrongDirWall = enable; }
@@ -458,7 +461,13 @@ EXPORT void disableAIVel(int id, int resetSpeed, int resetVR)
 	if (resetVR) { v->throttle = 0.0f; v->camber = 0.0f; v->brake = 0.0f; }
 }
 
-EXPORT void initialStreetCar(void) {}
+/* street cars (physics manager type 1) drive at a traffic speed: STREET_SPEED of their top speed */
+EXPORT void initialStreetCar(void)
+{
+	int i;
+	for (i = 0; i < g_n; ++i)
+		if (g_v[i].phyMgrType == 1) g_v[i].aiTarget = g_v[i].velMax * STREET_SPEED;
+}
 
 EXPORT void disableAIVelAndCol(int id)
 {

@@ -76,6 +76,7 @@ namespace UnityEngine
 				UpdatePass("FixedUpdate");
 			}
 			Time.s_InFixedUpdate = false;
+			Collider.Contacts(s_Objects);
 			UpdatePass("Update");
 			InvokePass();
 			CoroutinePass();

@@ -1,0 +1,65 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class TrafficTests
+{
+    public TrafficTests()
+    {
+        TestWorld.Fresh();
+        TestWorld.Server();
+    }
+
+    static RaceCore Core { get { return SingletonMonoBehaviour<RaceCore>.Singleton; } }
+
+    static StoryMode Story { get { return Core ? Core.GetComponent<StoryMode>() : null; } }
+
+    static RaceData Data { get { return SingletonClass<RaceData>.Singleton; } }
+
+    static GameObject Widget(string screen, string field)
+    {
+        Object ui = UiMgr.Inst.GetUi(screen);
+        return (GameObject)ui.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(ui);
+    }
+
+    /// <summary>Story stage 3 (a taxi in the player's lane) under way, as RaceTests starts a story race.</summary>
+    static void TrafficRaceUnderWay()
+    {
+        GameHost.Boot();
+        EngineHost.RegisterScene("Menu", delegate { });
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Race, 30000));
+        SingletonClass<PlayerData2>.Singleton.HasDoneIngameNovice = true;
+        SingletonClass<PlayerRunTimeData>.Singleton.m_hasDoneFisrtRaceNovice = true;
+        SingletonClass<PlayerRunTimeData>.Singleton.CurStoryIndex = 3;
+        SRConfig.getInstance().CurStage = 3;
+        SingletonClass<GameConfig>.Singleton.Story.selectedStage = 3;
+        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 30000));
+        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
+        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
+        Messenger.Broadcast("StoryTellingEnd");
+        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.Run, 500));
+    }
+
+    [Fact]
+    public void Story_race_drives_its_street_car_and_the_bike_collects_the_pickups_it_passes()
+    {
+        TrafficRaceUnderWay();
+        // The stage's taxi (object 3) came from its prefab and drives ahead of the bike at traffic speed.
+        StreetCar car = Data.CurObjs[3].GetComponent<StreetCar>();
+        Assert.Equal("Taxi", car.m_modelName);
+        TestWorld.RunUntil(() => false, 30);
+        Assert.InRange(car.transform.position.z, 151f, 200f);
+        Assert.Equal(0, Data.m_overtakeStreetCarTotalCount);
+
+        // The bike runs into it in its lane (a hit at the front, which halves its speed), then passes it.
+        Assert.True(TestWorld.RunUntil(() => Data.m_collisionCount == 1, 600));
+        Assert.InRange(PhysicsInterface.getVel(0), 20f, 40f);
+        Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > car.transform.position.z + 10f, 100));
+        Assert.Equal(1, Data.m_overtakeStreetCarTotalCount);
+
+        // The stage's money pickups lie 200 m apart; each passed is collected once, for the stage's 10.
+        Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 850f, 600));
+        Assert.Equal(40, SingletonClass<PlayerRunTimeData>.Singleton.TotalInGameMoneyReward);
+        Assert.All(SingletonMonoBehaviour<ColliderTriggerManager>.Singleton.colliderItemList, item => Assert.False(item.gameObject.activeSelf));
+    }
+}
