@@ -62,4 +62,25 @@ public class TrafficTests
         Assert.Equal(40, SingletonClass<PlayerRunTimeData>.Singleton.TotalInGameMoneyReward);
         Assert.All(SingletonMonoBehaviour<ColliderTriggerManager>.Singleton.colliderItemList, item => Assert.False(item.gameObject.activeSelf));
     }
+
+    [Fact]
+    public void A_boosting_bike_rams_the_street_car_away_and_keeps_its_speed()
+    {
+        TrafficRaceUnderWay();
+        StreetCar car = Data.CurObjs[3].GetComponent<StreetCar>();
+        Assert.True(TestWorld.RunUntil(() => Core.CanBoost && car.transform.position.z - TriggerInterface.getCarTotalDis(0) < 60f, 600));
+        UICamera.Click(Widget("UILogicHUD", "boostBtn_R"));
+
+        // The bike's trigger sphere meets the car: the car is knocked out of the lane (it stops
+        // following its physics) and counts as a bump; the bike loses no speed.
+        Assert.True(TestWorld.RunUntil(() => Data.m_totalBump == 1, 300));
+        float speed = PhysicsInterface.getVel(0);
+        Vector3 knocked = car.transform.position;
+        TestWorld.RunUntil(() => false, 15);
+        Assert.True(PhysicsInterface.getVel(0) >= speed);
+        Assert.Equal(knocked, car.transform.position);
+        // Once its reset time is over the car drives on at its physics position.
+        Assert.True(TestWorld.RunUntil(() => car.transform.position.z > knocked.z, 200));
+        Assert.Equal(1, Data.m_totalBump);
+    }
 }
