@@ -22,8 +22,11 @@ public class TrafficTests
         return (GameObject)ui.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(ui);
     }
 
-    /// <summary>Story stage 3 (a taxi in the player's lane) under way, as RaceTests starts a story race.</summary>
-    static void TrafficRaceUnderWay()
+    /// <summary>
+    /// Story stage 3 (a taxi in the player's lane) under way, as RaceTests starts a story race, the
+    /// player wearing that suit (owned: level 0).
+    /// </summary>
+    static void TrafficRaceUnderWay(int suit = 0)
     {
         GameHost.Boot();
         EngineHost.RegisterScene("Menu", delegate { });
@@ -33,6 +36,8 @@ public class TrafficTests
         SingletonClass<PlayerRunTimeData>.Singleton.CurStoryIndex = 3;
         SRConfig.getInstance().CurStage = 3;
         SingletonClass<GameConfig>.Singleton.Story.selectedStage = 3;
+        SingletonClass<PlayerData2>.Singleton.SuitsLv[suit] = 0;
+        SingletonClass<PlayerData2>.Singleton.CurSuit = suit;
         Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 30000));
         UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
         Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
@@ -82,5 +87,18 @@ public class TrafficTests
         // Once its reset time is over the car drives on at its physics position.
         Assert.True(TestWorld.RunUntil(() => car.transform.position.z > knocked.z, 200));
         Assert.Equal(1, Data.m_totalBump);
+    }
+
+    [Theory]
+    [InlineData(0, 0)]
+    [InlineData(1, 10)]
+    public void Only_the_absorb_suit_pulls_in_a_pickup_off_the_bikes_line(int suit, int money)
+    {
+        TrafficRaceUnderWay(suit);
+        // The first pickup (200 m) moved 12 m aside: out of the bike's reach, within the Speed Suit's 20 m.
+        Transform pickup = SingletonMonoBehaviour<ColliderTriggerManager>.Singleton.colliderItemList[0].transform;
+        pickup.position = pickup.position + new Vector3(12f, 0f, 0f);
+        Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 220f, 600));
+        Assert.Equal(money, SingletonClass<PlayerRunTimeData>.Singleton.TotalInGameMoneyReward);
     }
 }
