@@ -1,8 +1,9 @@
 // Stand-in for the native game-system library SRGameSys (libSRGameSys.so), imported by
 // PhysicsInterface, AIInterface, SRGSInterface, TriggerInterface and GhostInterface.
 // Plain: a straight track along each vehicle's start direction, speed from throttle, boost and
-// AI target speed (street cars: a traffic speed), distances from the player's start line, laps and
-// places from them, ghost record/replay in a text file. No track geometry: a vehicle collides only with another vehicle within a bike's
+// AI target speed (street cars: a traffic speed), distances from the player's start line, laps
+// and places from them, ghost record/replay in a
+// text file. No track geometry: a vehicle collides only with another vehicle within a bike's
 // length and width of it (codes 0 to 3: hit at the front, back, left or right), and reports 4
 // (HitCondition.EC_ROLLOVER) while rolled over; otherwise 11, the "none" value the game itself
 // writes to cancel a rollover. The boost UI state is 2 while boosting and 3 for half a second
