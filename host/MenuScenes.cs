@@ -55,6 +55,7 @@ public static class MenuScenes
                 if (screen == typeof(UILogicChallengeMenuStage)) StoryStagePages(root);
                 if (screen == typeof(UILogicPropsMenu)) PropsItems(root);
                 if (screen == typeof(UILogicRaceMenu)) RaceListArea(root);
+                if (screen == typeof(UILogicRanking)) RankTrophies(root);
                 if (screen == typeof(UILogicRemodelFactory)) Garage(root);
                 if (screen == typeof(UILogicStageDescription))
                 {
@@ -83,6 +84,46 @@ public static class MenuScenes
             for (int i = 0; i < number.m_numbers.Length; i++)
                 number.m_numbers[i] = Widget<NGUISpriteChange>("Digit" + i, number.transform);
             f.SetValue(screen, number);
+        }
+    }
+
+    /// <summary>The ranking's three trophy rows (first three places).</summary>
+    static void RankTrophies(GameObject root)
+    {
+        UILogicRanking.RankingTrophy[] rows = new UILogicRanking.RankingTrophy[3];
+        for (int i = 0; i < rows.Length; i++)
+        {
+            Transform row = Child("Trophy" + i, root.transform);
+            NGUINumberAssign time = Widget<NGUINumberAssign>("Time", row);
+            time.m_numbers = new NGUISpriteChange[5];
+            for (int d = 0; d < time.m_numbers.Length; d++)
+                time.m_numbers[d] = Widget<NGUISpriteChange>("Digit" + d, time.transform);
+            rows[i] = new UILogicRanking.RankingTrophy
+            {
+                m_image = Widget<NGUISpriteChange>("Image", row), m_rider = Widget<UILabel>("Rider", row), m_motor = Widget<UILabel>("Motor", row),
+                m_time = time, m_you = Child("You", row).gameObject, m_waitingForChalleger = Child("Waiting", row).gameObject,
+            };
+        }
+        Set(root.GetComponent<UILogicRanking>(), "m_rankTrophyList", rows);
+        // The race information grids sit in a panel two levels up.
+        Set(root.GetComponent<UILogicRanking>(), "m_InfomationGrid1", Child("InfomationGrid1", Child("Information", Child("InfoPanel", root.transform, typeof(UIPanel)))).gameObject);
+        // The list rows below them, each with its normal and waiting layout (rank number, labels, background).
+        GameObject grid = Child("Grid", root.transform).gameObject;
+        Set(root.GetComponent<UILogicRanking>(), "m_grid", grid);
+        for (int i = 1; i <= 50; i++)
+        {
+            Transform row = Child("row" + i.ToString("00"), grid.transform);
+            foreach (string layout in new[] { "Nomal", "Alternates" })
+            {
+                Transform part = Child(layout, row);
+                foreach (string label in new[] { "player name", "Motor", "Achievement time" })
+                    Widget<UILabel>(label, part);
+                Widget<UISprite>("BG1", part);
+                NGUINumberAssign rank = Widget<NGUINumberAssign>("3_Digit", Child("Rank", part));
+                rank.m_numbers = new NGUISpriteChange[3];
+                for (int d = 0; d < rank.m_numbers.Length; d++)
+                    rank.m_numbers[d] = Widget<NGUISpriteChange>("Digit" + d, rank.transform);
+            }
         }
     }
 

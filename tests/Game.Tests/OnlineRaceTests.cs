@@ -46,6 +46,8 @@ public class OnlineRaceTests
         Messenger.Broadcast<int>("SelectRaceMenuStage", 0);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 60));
         if (coinCost > 0) GlobalRaceReciever.Singleton.m_ServerRaceContents.GetCurRaceContent().m_CoinCost = coinCost;
+        // The ranking holds the menu until the server's rank list has come.
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.m_canChangeState, 600));
         MenuCore.Singleton.GoToState(MenuCore.State.RacePropsMenu, 0f);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RacePropsMenu, 60));
     }
