@@ -254,6 +254,27 @@ public class OnlineTests
         Assert.Equal(save, File.ReadAllBytes(Application.persistentDataPath + "/tmp"));
     }
 
+    // A server that takes the request and never answers: the cloud upload gives up after its five
+    // seconds, and when the late answer comes (here the dropped connection) the player is told.
+    [Fact]
+    public void A_cloud_upload_with_no_answer_times_out_and_the_late_reply_reports_the_failure()
+    {
+        Boot();
+        File.WriteAllBytes(Application.persistentDataPath + "/" + Common.GetStringSha1Hash("garage.bin", 16), new byte[] { 1 });
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        typeof(ArkClient).GetField("gameURL", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(Client.Client, "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
+        bool ended = false;
+        UILogicPromptMsg.OnConfirm = null;
+        Client.StartCoroutine(Then(SnycPlayerData.Singleton.Upload(true), () => ended = true));
+
+        Assert.True(TestWorld.RunUntil(() => ended, 20000));
+        Assert.Null(UILogicPromptMsg.OnConfirm);
+        silent.AcceptTcpClient().Close();
+        silent.Stop();
+        Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null, 2000));
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
