@@ -9,8 +9,6 @@ public class MenuTests
     {
         TestWorld.Fresh();
         TestWorld.Server();
-        // The back-part store is a static the game fills once per launch; a new launch starts empty.
-        ((System.Collections.IDictionary)typeof(CharacterCustomizeDatabase).GetField("m_backPartDataBase", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
     /// <summary>
@@ -30,11 +28,6 @@ public class MenuTests
     {
         MenuCore.Singleton.GoToState(state, 0f);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == state, 30));
-    }
-
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 
     static MenuCore.State Back()
@@ -92,7 +85,7 @@ public class MenuTests
     {
         ToMainMenu();
         Go(MenuCore.State.StoryArea);
-        UILogicChallengeMenuArea.ChallengeMenuArea[] areas = Field<UILogicChallengeMenuArea.ChallengeMenuArea[]>(UiMgr.Inst.GetUi("UILogicChallengeMenuArea"), "mChallengeMenuArea");
+        UILogicChallengeMenuArea.ChallengeMenuArea[] areas = TestWorld.Field<UILogicChallengeMenuArea.ChallengeMenuArea[]>(UiMgr.Inst.GetUi("UILogicChallengeMenuArea"), "mChallengeMenuArea");
 
         // Stars are protected and read 0 here: only the first area (no stars needed) is open, the
         // others show the stars still needed (their thresholds 15, 35, 60).
@@ -105,7 +98,7 @@ public class MenuTests
         Messenger.Broadcast<int>("ChallengeMenuStageSelected", 1);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.StoryNote, 30));
         ChallengeConfig.Stage stage = GameConfig.Singleton.Story.stage[1];
-        Assert.Equal(ChallengeConfig.TypeInChinese[(int)stage.type], Field<UILabel>(UiMgr.Inst.GetUi("UILogicStageDescription"), "titleLab").text);
+        Assert.Equal(ChallengeConfig.TypeInChinese[(int)stage.type], TestWorld.Field<UILabel>(UiMgr.Inst.GetUi("UILogicStageDescription"), "titleLab").text);
     }
 
     [Fact]
@@ -116,14 +109,14 @@ public class MenuTests
         Go(MenuCore.State.StoryStage);
         Go(MenuCore.State.StoryPropsMenu);
         object page = UiMgr.Inst.GetUi("UILogicPropsMenu");
-        GameObject[] buttons = Field<GameObject[]>(page, "btn");
-        UISprite arrow = Field<GameObject[]>(page, "mBtnItem")[0].transform.Find("move/Arrow").GetComponent<UISprite>();
+        GameObject[] buttons = TestWorld.Field<GameObject[]>(page, "btn");
+        UISprite arrow = TestWorld.Field<GameObject[]>(page, "mBtnItem")[0].transform.Find("move/Arrow").GetComponent<UISprite>();
 
         UICamera.Click(buttons[0]);
         Assert.True(PlayerData2.Singleton.Item.StartAcceleration);
         Assert.False(arrow.enabled);
         // Coins read 0 here (protected), so starting with an item to buy offers coins.
-        UICamera.Click(Field<GameObject>(page, "mBtnPVP"));
+        UICamera.Click(TestWorld.Field<GameObject>(page, "mBtnPVP"));
         Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
         Assert.Equal("CheckBuyItem", UILogicPromptMsg.OnConfirm.Method.Name);
         UILogicPromptMsg.OnConfirm(false);
@@ -131,7 +124,7 @@ public class MenuTests
         UICamera.Click(buttons[0]);
         Assert.False(PlayerData2.Singleton.Item.StartAcceleration);
         // Hearts read 0 too, so the start then offers hearts instead of going to the race.
-        UICamera.Click(Field<GameObject>(page, "mBtnPVP"));
+        UICamera.Click(TestWorld.Field<GameObject>(page, "mBtnPVP"));
         Assert.Equal("CheckBuyHeart", UILogicPromptMsg.OnConfirm.Method.Name);
         EngineHost.Run(60);
         Assert.Equal(MenuCore.State.StoryPropsMenu, MenuCore.Singleton.MenuState);
@@ -157,16 +150,16 @@ public class MenuTests
     public void Garage_browses_bikes_and_an_upgrade_short_of_coins_offers_the_coin_shop()
     {
         object garage = OpenGarage();
-        UILabel bikeName = Field<UILabel>(garage, "m_carName");
+        UILabel bikeName = TestWorld.Field<UILabel>(garage, "m_carName");
         Assert.Equal("Scooter", bikeName.text);
 
-        UICamera.Click(Field<GameObject>(garage, "mBtnNext"));
+        UICamera.Click(TestWorld.Field<GameObject>(garage, "mBtnNext"));
         Assert.True(TestWorld.RunUntil(() => bikeName.text == "Sport", 30));
-        UICamera.Click(Field<GameObject>(garage, "mBtnBack"));
+        UICamera.Click(TestWorld.Field<GameObject>(garage, "mBtnBack"));
         Assert.True(TestWorld.RunUntil(() => bikeName.text == "Scooter" && MenuCore.Singleton.m_canChangeState, 30));
 
         // The owned bike's next level costs coins, which read 0 here: the game offers the coin shop.
-        UICamera.Click(Field<GameObject>(garage, "mCarUpgrade").transform.Find("Normal").gameObject);
+        UICamera.Click(TestWorld.Field<GameObject>(garage, "mCarUpgrade").transform.Find("Normal").gameObject);
         Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
         Assert.Equal(0, PlayerData2.Singleton.Motors[0].LV);
         UILogicPromptMsg.OnConfirm(true);
@@ -179,11 +172,11 @@ public class MenuTests
     public void Garage_paint_tried_on_then_bought_short_of_coins_offers_the_shop()
     {
         object garage = OpenGarage();
-        UICamera.Click(Field<GameObject[]>(garage, "mCarPageBtn")[1]);
+        UICamera.Click(TestWorld.Field<GameObject[]>(garage, "mCarPageBtn")[1]);
         EngineHost.Run(5);
 
-        UICamera.Click(Field<GameObject[]>(garage, "mCarColor")[2]);
-        UICamera.Click(Field<GameObject>(garage, "mCarChangeColor"));
+        UICamera.Click(TestWorld.Field<GameObject[]>(garage, "mCarColor")[2]);
+        UICamera.Click(TestWorld.Field<GameObject>(garage, "mCarChangeColor"));
         Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
         Assert.Equal("OnConfirmShop", UILogicPromptMsg.OnConfirm.Method.Name);
         Assert.Equal(0, PlayerData2.Singleton.Motors[0].CarColor);
@@ -193,11 +186,11 @@ public class MenuTests
     public void Garage_rent_short_of_tickets_asks_for_tickets_and_a_rental_ends_at_its_deadline()
     {
         object garage = OpenGarage();
-        UICamera.Click(Field<GameObject>(garage, "mBtnNext"));
+        UICamera.Click(TestWorld.Field<GameObject>(garage, "mBtnNext"));
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.m_canChangeState, 30));
 
         // Rent tickets are protected and read 0 here.
-        UICamera.Click(Field<GameObject>(garage, "m_BeforeRentBtn"));
+        UICamera.Click(TestWorld.Field<GameObject>(garage, "m_BeforeRentBtn"));
         Assert.True(UIGeneralUnit.Singleton.MsgBase.activeSelf);
         Assert.Equal("OnConfirmNotEnoughTicket", UILogicPromptMsg.OnConfirm.Method.Name);
         UILogicPromptMsg.OnConfirm(true);
@@ -217,9 +210,9 @@ public class MenuTests
     public void Garage_discount_sells_the_redirected_bike_at_80_percent()
     {
         object garage = OpenGarage(1);
-        Transform prices = Field<GameObject>(garage, "mBtnBuy").transform.Find("Discount Price");
+        Transform prices = TestWorld.Field<GameObject>(garage, "mBtnBuy").transform.Find("Discount Price");
 
-        Assert.Equal("Sport", Field<UILabel>(garage, "m_carName").text);
+        Assert.Equal("Sport", TestWorld.Field<UILabel>(garage, "m_carName").text);
         Assert.EndsWith("3000", prices.Find("Price02").GetComponent<UILabel>().text);
         Assert.EndsWith("2400", prices.Find("Price01").GetComponent<UILabel>().text);
         Assert.True(prices.gameObject.activeSelf);
@@ -230,7 +223,7 @@ public class MenuTests
     {
         ToMainMenu();
         Go(MenuCore.State.PlazaRider);
-        Transform rows = Field<GameObject>(UiMgr.Inst.GetUi("UILogicRemodelFactory"), "mItemCtr").transform;
+        Transform rows = TestWorld.Field<GameObject>(UiMgr.Inst.GetUi("UILogicRemodelFactory"), "mItemCtr").transform;
         ModelGraphicsHandler rider = MenuCore.Singleton.PlayerNode.GetComponent<ModelGraphicsHandler>();
         Assert.StartsWith("m_body01", rider.BodyPart.name);
 

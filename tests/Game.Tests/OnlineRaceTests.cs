@@ -9,20 +9,7 @@ public class OnlineRaceTests
     {
         TestWorld.Fresh();
         TestWorld.Server();
-        ((System.Collections.IDictionary)typeof(CharacterCustomizeDatabase).GetField("m_backPartDataBase", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
-
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-    }
-
-    static GameObject Widget(string screen, string field)
-    {
-        return Field<GameObject>(UiMgr.Inst.GetUi(screen), field);
-    }
-
-    static RaceCore Core { get { return SingletonMonoBehaviour<RaceCore>.Singleton; } }
 
     /// <summary>
     /// Boots to the main menu as a player past the novice, opens the race list with the Race button,
@@ -38,10 +25,10 @@ public class OnlineRaceTests
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.MainMenu, 600));
         EngineHost.Run(10);
 
-        UICamera.Click(Widget("UILogicMainMenu", "tl_Race"));
+        UICamera.Click(RaceTests.Widget("UILogicMainMenu", "tl_Race"));
         // The list shows once the server's events have come and been cached.
         Assert.True(TestWorld.RunUntil(() => UIMenuUnit.Singleton.RaceMenu.activeSelf, 3000));
-        Assert.Equal("Dam Sprint", Field<UILogicRaceMenu.RaceUI[]>(UiMgr.Inst.GetUi("UILogicRaceMenu"), "m_raceUI")[0].m_title.text);
+        Assert.Equal("Dam Sprint", TestWorld.Field<UILogicRaceMenu.RaceUI[]>(UiMgr.Inst.GetUi("UILogicRaceMenu"), "m_raceUI")[0].m_title.text);
         // A tap on the first slot (the list hit-tests the mouse and sends this message) opens its ranking.
         Messenger.Broadcast<int>("SelectRaceMenuStage", 0);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 60));
@@ -58,12 +45,12 @@ public class OnlineRaceTests
         ToEventItemsPage();
 
         // The event costs nothing: the start goes to the loading although hearts read 0 here.
-        UICamera.Click(Widget("UILogicPropsMenu", "mBtnPVP"));
+        UICamera.Click(RaceTests.Widget("UILogicPropsMenu", "mBtnPVP"));
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.TALoading, 200));
         // The first race asks for the control style.
-        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 30000));
-        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
-        Assert.True(TestWorld.RunUntil(() => Core.GetComponent<TA>() != null && typeof(BaseRaceMode).GetField("m_state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Core.GetComponent<TA>()).ToString() == "Upload", 5000));
+        Assert.True(TestWorld.RunUntil(() => RaceTests.Core != null && RaceTests.Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 30000));
+        UICamera.Click(RaceTests.Widget("UILogicResults", "SteerTurnOperation"));
+        Assert.True(TestWorld.RunUntil(() => RaceTests.Core.GetComponent<TA>() != null && typeof(BaseRaceMode).GetField("m_state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(RaceTests.Core.GetComponent<TA>()).ToString() == "Upload", 5000));
         // The event's two laps, a first run: a new local record; the protected race time makes the
         // server refuse the grade, and the retry is declined.
         Assert.Equal(2, SingletonClass<RaceData>.Singleton.m_totalLap);
@@ -73,7 +60,7 @@ public class OnlineRaceTests
         TestWorld.RunUntil(() => false, 100);
 
         // The results' exit: back in the menu on the running event's ranking.
-        UICamera.Click(Widget("UILogicResults", "exitResume"));
+        UICamera.Click(RaceTests.Widget("UILogicResults", "exitResume"));
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 3000));
         Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
     }
@@ -84,7 +71,7 @@ public class OnlineRaceTests
         ToEventItemsPage(100);
 
         // Coins read 0 here (protected).
-        UICamera.Click(Widget("UILogicPropsMenu", "mBtnPVP"));
+        UICamera.Click(RaceTests.Widget("UILogicPropsMenu", "mBtnPVP"));
         Assert.Equal("OnConfirmShop", UILogicPromptMsg.OnConfirm.Method.Name);
         UILogicPromptMsg.OnConfirm(true);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.CashShopGoldCoin, 60));

@@ -12,16 +12,16 @@ public class RaceTests
     }
 
     // Frames enough for a wait that includes loading (files and the server answer in real time).
-    const int Loading = 30000;
+    internal const int Loading = 30000;
 
-    static RaceCore Core { get { return SingletonMonoBehaviour<RaceCore>.Singleton; } }
+    internal static RaceCore Core { get { return SingletonMonoBehaviour<RaceCore>.Singleton; } }
 
-    static StoryMode Story { get { return Core ? Core.GetComponent<StoryMode>() : null; } }
+    internal static StoryMode Story { get { return Core ? Core.GetComponent<StoryMode>() : null; } }
 
-    static RaceData Data { get { return SingletonClass<RaceData>.Singleton; } }
+    internal static RaceData Data { get { return SingletonClass<RaceData>.Singleton; } }
 
     /// <summary>A widget of a screen, as the screen keeps it.</summary>
-    static GameObject Widget(string screen, string field)
+    internal static GameObject Widget(string screen, string field)
     {
         Object ui = UiMgr.Inst.GetUi(screen);
         return (GameObject)ui.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(ui);
@@ -63,10 +63,14 @@ public class RaceTests
         SingletonClass<GameConfig>.Singleton.Story.selectedStage = stage;
     }
 
-    /// <summary>A story stage past its control style choice and its story, as the player answers them.</summary>
-    static void StoryRaceUnderWay(int stage = 1)
+    /// <summary>
+    /// A story stage past its control style choice and its story, as the player answers them;
+    /// chosen, if given, makes the player's other choices before the race starts.
+    /// </summary>
+    internal static void StoryRaceUnderWay(int stage = 1, System.Action chosen = null)
     {
         StartStoryRace(stage);
+        if (chosen != null) chosen();
         Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
         UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
         Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));

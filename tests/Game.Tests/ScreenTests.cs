@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,17 +8,12 @@ public class ScreenTests
         TestWorld.Fresh();
     }
 
-    static T Field<T>(object screen, string name)
-    {
-        return (T)screen.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
-    }
-
     [Fact]
     public void Menu_screen_registered_by_the_menu_UI_scene_takes_UIProxy_calls()
     {
         MenuScenes.Register();
         EngineHost.LoadScene("MainMenuUI");
-        GameObject offer = Field<GameObject>(UiMgr.Inst.GetUi("UILogicMainMenu"), "m_PayMenuTwoForOneOffer");
+        GameObject offer = TestWorld.Field<GameObject>(UiMgr.Inst.GetUi("UILogicMainMenu"), "m_PayMenuTwoForOneOffer");
 
         UIProxy.Inst.MAINMENU_SetTwoForOneOfferActive(false);
         Assert.False(offer.activeSelf);
@@ -32,7 +26,7 @@ public class ScreenTests
     {
         RaceScenes.Register();
         EngineHost.LoadScene("InGameHUD");
-        GameObject pause = Field<GameObject>(UiMgr.Inst.GetUi("UILogicHUD"), "pauseBtn");
+        GameObject pause = TestWorld.Field<GameObject>(UiMgr.Inst.GetUi("UILogicHUD"), "pauseBtn");
 
         UIProxy.Inst.HUD_SetPauseButtonActive(false);
         Assert.False(pause.activeSelf);

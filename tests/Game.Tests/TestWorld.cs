@@ -63,4 +63,10 @@ public static class TestWorld
         }
         return condition();
     }
+
+    /// <summary>A field of a game object as the object keeps it (public or not).</summary>
+    public static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
 }

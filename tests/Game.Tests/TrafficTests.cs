@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,39 +9,18 @@ public class TrafficTests
         TestWorld.Server();
     }
 
-    static RaceCore Core { get { return SingletonMonoBehaviour<RaceCore>.Singleton; } }
-
-    static StoryMode Story { get { return Core ? Core.GetComponent<StoryMode>() : null; } }
-
-    static RaceData Data { get { return SingletonClass<RaceData>.Singleton; } }
-
-    static GameObject Widget(string screen, string field)
-    {
-        Object ui = UiMgr.Inst.GetUi(screen);
-        return (GameObject)ui.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(ui);
-    }
-
     /// <summary>
     /// Story stage 3 (a taxi in the player's lane) under way, as RaceTests starts a story race, the
     /// player wearing that suit (owned: level 0).
     /// </summary>
     static void TrafficRaceUnderWay(int suit = 0)
     {
-        GameHost.Boot();
-        EngineHost.RegisterScene("Menu", delegate { });
-        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.Race, 30000));
-        SingletonClass<PlayerData2>.Singleton.HasDoneIngameNovice = true;
-        SingletonClass<PlayerRunTimeData>.Singleton.m_hasDoneFisrtRaceNovice = true;
-        SingletonClass<PlayerRunTimeData>.Singleton.CurStoryIndex = 3;
-        SRConfig.getInstance().CurStage = 3;
-        SingletonClass<GameConfig>.Singleton.Story.selectedStage = 3;
-        SingletonClass<PlayerData2>.Singleton.SuitsLv[suit] = 0;
-        SingletonClass<PlayerData2>.Singleton.CurSuit = suit;
-        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, 30000));
-        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
-        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
-        Messenger.Broadcast("StoryTellingEnd");
-        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.Run, 500));
+        RaceTests.StoryRaceUnderWay(3, delegate
+        {
+            SingletonClass<PlayerData2>.Singleton.SuitsLv[suit] = 0;
+            SingletonClass<PlayerData2>.Singleton.CurSuit = suit;
+        });
+        Assert.True(TestWorld.RunUntil(() => RaceTests.Story.m_modeType == StoryMode.StoryMode_Type.Run, 500));
     }
 
     [Fact]
@@ -50,17 +28,17 @@ public class TrafficTests
     {
         TrafficRaceUnderWay();
         // The stage's taxi (object 3) came from its prefab and drives ahead of the bike at traffic speed.
-        StreetCar car = Data.CurObjs[3].GetComponent<StreetCar>();
+        StreetCar car = RaceTests.Data.CurObjs[3].GetComponent<StreetCar>();
         Assert.Equal("Taxi", car.m_modelName);
         TestWorld.RunUntil(() => false, 30);
         Assert.InRange(car.transform.position.z, 151f, 200f);
-        Assert.Equal(0, Data.m_overtakeStreetCarTotalCount);
+        Assert.Equal(0, RaceTests.Data.m_overtakeStreetCarTotalCount);
 
         // The bike runs into it in its lane (a hit at the front, which halves its speed), then passes it.
-        Assert.True(TestWorld.RunUntil(() => Data.m_collisionCount == 1, 600));
+        Assert.True(TestWorld.RunUntil(() => RaceTests.Data.m_collisionCount == 1, 600));
         Assert.InRange(PhysicsInterface.getVel(0), 20f, 40f);
         Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > car.transform.position.z + 10f, 100));
-        Assert.Equal(1, Data.m_overtakeStreetCarTotalCount);
+        Assert.Equal(1, RaceTests.Data.m_overtakeStreetCarTotalCount);
 
         // The stage's money pickups lie 200 m apart; each passed is collected once, for the stage's 10.
         Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > 850f, 600));
@@ -72,13 +50,13 @@ public class TrafficTests
     public void A_boosting_bike_rams_the_street_car_away_and_keeps_its_speed()
     {
         TrafficRaceUnderWay();
-        StreetCar car = Data.CurObjs[3].GetComponent<StreetCar>();
-        Assert.True(TestWorld.RunUntil(() => Core.CanBoost && car.transform.position.z - TriggerInterface.getCarTotalDis(0) < 60f, 600));
-        UICamera.Click(Widget("UILogicHUD", "boostBtn_R"));
+        StreetCar car = RaceTests.Data.CurObjs[3].GetComponent<StreetCar>();
+        Assert.True(TestWorld.RunUntil(() => RaceTests.Core.CanBoost && car.transform.position.z - TriggerInterface.getCarTotalDis(0) < 60f, 600));
+        UICamera.Click(RaceTests.Widget("UILogicHUD", "boostBtn_R"));
 
         // The bike's trigger sphere meets the car: the car is knocked out of the lane (it stops
         // following its physics) and counts as a bump; the bike loses no speed.
-        Assert.True(TestWorld.RunUntil(() => Data.m_totalBump == 1, 300));
+        Assert.True(TestWorld.RunUntil(() => RaceTests.Data.m_totalBump == 1, 300));
         float speed = PhysicsInterface.getVel(0);
         Vector3 knocked = car.transform.position;
         TestWorld.RunUntil(() => false, 15);
@@ -86,7 +64,7 @@ public class TrafficTests
         Assert.Equal(knocked, car.transform.position);
         // Once its reset time is over the car drives on at its physics position.
         Assert.True(TestWorld.RunUntil(() => car.transform.position.z > knocked.z, 200));
-        Assert.Equal(1, Data.m_totalBump);
+        Assert.Equal(1, RaceTests.Data.m_totalBump);
     }
 
     [Theory]
