@@ -15,12 +15,14 @@ public static class GameHost
     {
         EngineHost.RegisterScene("Boot", delegate
         {
-            // The story-teller window (a placeholder child) has its driver on its parent, as DebugConfig looks for it.
-            Create("UIGeneralUnit", typeof(UIGeneralUnit), typeof(StoryTellingManager));
+            // The story-teller window (a child) has its driver on its parent, as DebugConfig looks for it.
+            GameObject general = Create("UIGeneralUnit", typeof(UIGeneralUnit), typeof(StoryTellingManager));
             GameObject mobile = Create("SRMobile", typeof(SRMobile), typeof(HostMonitor));
             // The game's services sit under SRMobile, which keeps itself across scene loads.
             Create("Services", typeof(SRMGameClient), typeof(GlobalRaceReciever), typeof(LogService), typeof(PayService),
                 typeof(PayCheckManager), typeof(MonthCardFlow), typeof(DebugConfig)).transform.parent = mobile.transform;
+            // UIGeneralUnit's message, story-teller and loading windows with their screens (the loading screen wakes after SRMobile).
+            GeneralScenes.Windows(general.GetComponent<UIGeneralUnit>());
         });
         MenuScenes.Register();
         RaceScenes.Register();
@@ -31,8 +33,9 @@ public static class GameHost
     {
         RegisterScenes();
         EngineHost.LoadScene("Boot");
-        // The story teller's window is saved hidden.
+        // The story teller's and the message windows are saved hidden.
         UIGeneralUnit.Singleton.StoryTellerWindow.SetActive(false);
+        UIGeneralUnit.Singleton.MsgBase.SetActive(false);
     }
 
     /// <summary>

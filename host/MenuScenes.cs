@@ -57,6 +57,9 @@ public static class MenuScenes
                 if (screen == typeof(UILogicRaceMenu)) RaceListArea(root);
                 if (screen == typeof(UILogicRanking)) RankTrophies(root);
                 if (screen == typeof(UILogicRemodelFactory)) Garage(root);
+                if (screen == typeof(UIlogicNovice_Menu)) NoviceScenes.Menu(root);
+                if (screen == typeof(UILogicTop)) Set(root.GetComponent<UILogicTop>(), "m_hearts", Objects("Heart", 5, root.transform, typeof(UITimeLine)));
+                if (screen == typeof(UILogicSettingPage)) SettingToggles(root.GetComponent<UILogicSettingPage>());
                 if (screen == typeof(UILogicStageDescription))
                 {
                     // The briefing: its next button sits on the page's timeline; two scene pictures.
@@ -70,7 +73,36 @@ public static class MenuScenes
             Child("Profile_BG", panel).gameObject.SetActive(false);
             ShopScenes.Join(menuUnit);
             unit.AddComponent<MenuScreensHidden>();
+            // The camera that draws the menu's UI and sends its taps.
+            GameHost.Create("UI Camera", typeof(Camera), typeof(UICamera));
+            EngineHost.FillPlaceholders(unit);
+            foreach (UILogicBase screen in unit.GetComponentsInChildren<UILogicBase>(true))
+                Buttons(screen);
         });
+    }
+
+    /// <summary>
+    /// The screen's objects (its GameObject fields, single or in arrays) carry the collider that
+    /// makes an NGUI widget tappable, so the screen's collider switch takes effect on them.
+    /// </summary>
+    public static void Buttons(Component screen)
+    {
+        foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+        {
+            object value = f.GetValue(screen);
+            foreach (GameObject go in value as GameObject[] ?? new[] { value as GameObject })
+                if (go != null && go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
+        }
+    }
+
+    /// <summary>The settings' On/Off toggles: each pair is a radio group of its own.</summary>
+    static void SettingToggles(UILogicSettingPage page)
+    {
+        EngineHost.FillPlaceholders(page.gameObject);
+        string[] pairs = { "Music", "SoundEffect", "Operation", "Vibration" };
+        for (int i = 0; i < pairs.Length; i++)
+            foreach (string state in new[] { "On", "Off" })
+                ((UIToggle)typeof(UILogicSettingPage).GetField("m_" + pairs[i] + state, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).group = i + 1;
     }
 
     /// <summary>Each number widget of a screen with its five digit sprites.</summary>
@@ -105,6 +137,8 @@ public static class MenuScenes
             };
         }
         Set(root.GetComponent<UILogicRanking>(), "m_rankTrophyList", rows);
+        // The Next button's grandparent jumps between the states the screen sets.
+        Set(root.GetComponent<UILogicRanking>(), "m_nextBtn", Child("Next", Child("Page", Jumper(Child("NextState", root.transform), 3).transform)).gameObject);
         // The race information grids sit in a panel two levels up.
         Set(root.GetComponent<UILogicRanking>(), "m_InfomationGrid1", Child("InfomationGrid1", Child("Information", Child("InfoPanel", root.transform, typeof(UIPanel)))).gameObject);
         // The list rows below them, each with its normal and waiting layout (rank number, labels, background).
@@ -288,7 +322,12 @@ public static class MenuScenes
         Child("Glow", next, typeof(UISprite));
         Set(logic, "mBtnNextState", next.gameObject);
         Child("UI_Left", screen.transform);
-        Transform buy = Child("Buy", screen.transform);
+        // The buy button and the gift-pack buy button (with its price and the timeline it plays) each
+        // stand under a parent of their own, which the garage shows one at a time.
+        Transform buy = Child("Buy", Child("BuyGroup", screen.transform, typeof(UITimeLine)));
+        Transform limitBuy = Child("LimitBuy", Child("LimitBuyGroup", screen.transform, typeof(UITimeLine)));
+        Child("Number", limitBuy, typeof(UILabel));
+        Set(logic, "mBtnLimitBuy", limitBuy.gameObject);
         Child("Price", Child("Coin Normal Price", buy), typeof(UILabel));
         foreach (string group in new[] { "Diamond Discount Price", "Discount Price" })
         {
@@ -384,14 +423,14 @@ public static class MenuScenes
 
 /// <summary>
 /// The menu UI scene as saved: its screens register on waking, then wait hidden until a menu state
-/// shows them; the bottom background stays up.
+/// shows them; the bottom background and the top bar stay up.
 /// </summary>
 public class MenuScreensHidden : MonoBehaviour
 {
     void Awake()
     {
         foreach (Transform screen in transform)
-            if (screen.name != "UIBottom") screen.gameObject.SetActive(false);
+            if (screen.name != "UIBottom" && screen.name != "TopMenu") screen.gameObject.SetActive(false);
     }
 }
 

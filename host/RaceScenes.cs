@@ -39,8 +39,8 @@ public static class RaceScenes
             Part(results, "m_Storyreward2", "Money/VisbilityCtr/Icon", typeof(NGUISpriteChange));
             Part(results, "m_Storyreward2", "Money/VisbilityCtr/Name", typeof(NGUISpriteChange));
             Part(results, "tl_TA_rewards", "item/Scale/Icon", typeof(NGUISpriteChange));
-            Grouped(GameHost.Create("UIlogicNovice_Ingame", typeof(UIlogicNovice_Ingame)));
-            Grouped(GameHost.Create("UIlogicNovice_Ingame_2", typeof(UIlogicNovice_Ingame_2)));
+            NoviceScenes.Ingame(Grouped(GameHost.Create("UIlogicNovice_Ingame", typeof(UIlogicNovice_Ingame))));
+            NoviceScenes.Ingame(Grouped(GameHost.Create("UIlogicNovice_Ingame_2", typeof(UIlogicNovice_Ingame_2))));
         });
         // The stages' scenes (StageSceneConfig.m_scene_name): the track holds nothing the code looks up.
         foreach (string stage in new string[] { "greatdam", "greatdamA", "taipei", "taipeiA", "heylong", "heylongA", "shanghai", "shanghaiA" })

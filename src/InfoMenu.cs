@@ -25,8 +25,6 @@ public class InfoMenu : MonoBehaviour
 		UIProxy.Inst.Profile_SetGetTotalMotorNum(SingletonClass<PlayerData2>.Singleton.HasMotorNum(), SingletonClass<GameConfig>.Singleton.MotorMax);
 		UIProxy.Inst.Profile_SetGetTotalStarNum(SingletonClass<PlayerData2>.Singleton.TotalStar, SingletonClass<GameConfig>.Singleton.TotalStar);
 		UIProxy.Inst.Profile_SetAccount(SingletonClass<PlayerData2>.Singleton.ArkId);
-		// Of these four listeners only ClickSendGiftCode is removed in OnDisable, so each later
-		// enable adds the other three again.
 		Messenger.AddListener<string>("ClickSendGiftCode", SendGiftCode);
 		Messenger.AddListener<bool>("ClickModifyName", m_modifyname);
 		Messenger.AddListener<bool>("ClickModifyPhone", m_modifyphone);
@@ -37,6 +35,9 @@ public class InfoMenu : MonoBehaviour
 	{
 		SingletonMonoBehaviour<UIMenuUnit>.Singleton.ProfileMenu.SetActive(false);
 		Messenger.RemoveListener<string>("ClickSendGiftCode", SendGiftCode);
+		Messenger.RemoveListener<bool>("ClickModifyName", m_modifyname);
+		Messenger.RemoveListener<bool>("ClickModifyPhone", m_modifyphone);
+		Messenger.RemoveListener<bool>("pay_for_modify_name", ChangeName);
 	}
 
 	private void OnDestroy()

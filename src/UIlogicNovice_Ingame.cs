@@ -9,6 +9,8 @@ public class UIlogicNovice_Ingame : UIlogicNovice_Menu
 	[SerializeField]
 	private GameObject m_Exit;
 
+	protected override string NextEvent { get { return "Novice_Ingame_GoToNextScene"; } }
+
 	public void SetExitActive(bool isActive)
 	{
 		m_Exit.SetActive(isActive);

@@ -5,4 +5,5 @@
 /// </summary>
 public class UIlogicNovice_Ingame_2 : UIlogicNovice_Menu
 {
+	protected override string NextEvent { get { return "Novice_Ingame_2_GoToNextScene"; } }
 }

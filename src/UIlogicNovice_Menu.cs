@@ -3,12 +3,46 @@ using UnityEngine;
 
 /// <summary>
 /// Tutorial overlay made of cut scenes (see CutScene in UIGeneralUnit.cs). Initilize shows the
-/// first one; the driver then advances dialogs and scenes by index.
+/// first one; the driver then advances dialogs and scenes by index. Its buttons are armed while
+/// the driver runs.
 /// </summary>
 public class UIlogicNovice_Menu : UILogicBase
 {
 	[SerializeField]
 	protected CutScene[] m_CutScenes = new CutScene[0];
+	/// <summary>
+	/// The guide's exit, one in each cut scene's window: a tap asks the driver to leave ("Novice_Menu_Exit").
+	/// </summary>
+	[SerializeField]
+	private GameObject[] m_ExitBtns = new GameObject[0];
+
+	/// <summary>
+	/// The event that this screen's driver waits for on a tap. The cut scenes send the menu guide's
+	/// own; an in-race screen hands a tap on its showing scene on under its driver's event.
+	/// </summary>
+	protected virtual string NextEvent { get { return null; } }
+
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+		if (NextEvent != null) Messenger.AddListener("Novice_Menu_GoToNextScene", HandOnNext);
+	}
+
+	protected override void OnDisable()
+	{
+		base.OnDisable();
+		if (NextEvent != null) Messenger.RemoveListener("Novice_Menu_GoToNextScene", HandOnNext);
+	}
+
+	private void HandOnNext()
+	{
+		if (System.Array.Exists(m_CutScenes, c => c.m_Scene.activeSelf)) Messenger.Broadcast(NextEvent);
+	}
+
+	private void ClickExit(GameObject button)
+	{
+		Messenger.Broadcast("Novice_Menu_Exit");
+	}
 
 	/// <summary>
 	/// Hides every cut scene but the first, which shows with its first dialog armed.
@@ -30,6 +64,10 @@ public class UIlogicNovice_Menu : UILogicBase
 		{
 			m_CutScenes[i].InitializeBtnAttach(m_CutScenes[i].m_Scene.activeSelf);
 		}
+		foreach (GameObject exit in m_ExitBtns)
+		{
+			UIEventListener.Get(exit).onClick = ClickExit;
+		}
 	}
 
 	/// <summary>
@@ -40,6 +78,10 @@ public class UIlogicNovice_Menu : UILogicBase
 		for (int i = 0; i < m_CutScenes.Length; i++)
 		{
 			m_CutScenes[i].InitializeBtnAttach(false);
+		}
+		foreach (GameObject exit in m_ExitBtns)
+		{
+			UIEventListener.Get(exit).onClick = UC.Wait;
 		}
 	}
 

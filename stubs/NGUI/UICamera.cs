@@ -16,6 +16,7 @@ public class UICamera : MonoBehaviour
 	// A tap on go: sends it "OnClick", as NGUI does (UIEventListener.onClick and the scripts' own OnClick).
 	public static void Click(GameObject go)
 	{
+		if (!Touchable(go)) return;
 		SetCurrent();
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
@@ -23,8 +24,16 @@ public class UICamera : MonoBehaviour
 	// A touch going down (true) or up (false) on go: sends it "OnPress" (UIEventListener.onPress).
 	public static void Press(GameObject go, bool pressed)
 	{
+		if (!Touchable(go)) return;
 		SetCurrent();
 		go.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
+	}
+
+	// A touch reaches only an object active in the hierarchy whose collider (if it has one) is enabled.
+	static bool Touchable(GameObject go)
+	{
+		Collider[] colliders = go.GetComponents<Collider>();
+		return go.activeInHierarchy && (colliders.Length == 0 || colliders[0].enabled);
 	}
 
 	static void SetCurrent()

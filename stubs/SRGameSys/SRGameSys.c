@@ -2,13 +2,14 @@
 // PhysicsInterface, AIInterface, SRGSInterface, TriggerInterface and GhostInterface.
 // Plain: a straight track along each vehicle's start direction, speed from throttle, boost and
 // AI target speed (street cars: a traffic speed), distances from the player's start line, laps
-// and places from them, ghost record/replay in a
-// text file. No track geometry: a vehicle collides only with another vehicle within a bike's
-// length and width of it (codes 0 to 3: hit at the front, back, left or right), and reports 4
-// (HitCondition.EC_ROLLOVER) while rolled over; otherwise 11, the "none" value the game itself
-// writes to cancel a rollover. The boost UI state is 2 while boosting and 3 for half a second
-// after a boost ends. The integrity checks it cannot compute (checkMd5, getMd5CheckErrorFlag,
-// getDataGate) refuse.
+// and places from them, ghost record/replay in a text file. The road runs along the player's
+// start line, ROAD_HALF_WIDTH to each side; the steering (camber -1 left to 1 right) moves a bike
+// across it. No other track geometry: a vehicle collides only with another vehicle within a
+// bike's length and width of it (codes 0 to 3: hit at the front, back, left or right), and
+// reports 4 (HitCondition.EC_ROLLOVER) while rolled over; otherwise 11, the "none" value the game
+// itself writes to cancel a rollover. The boost UI state is 2 while boosting and 3 for half a
+// second after a boost ends. The integrity checks it cannot compute (checkMd5,
+// getMd5CheckErrorFlag, getDataGate) refuse.
 // C# bool is marshalled as a 4-byte BOOL, so bools are int here; returned strings are malloc'd
 // because the marshaller frees them.
 #include <stdio.h>
@@ -24,6 +25,8 @@
 #define FREEZE_TIME 0.5f
 #define HIT_ROLLOVER 4
 #define STREET_SPEED 0.4f
+#define ROAD_HALF_WIDTH 4.5f	/* three 3 m lanes: the stages start their vehicles 3 m apart */
+#define STEER_SIDE 0.1f	/* metres aside per metre ahead at full steer */
 
 typedef struct {
 	float pos[3], up[3], look[3], side[3];
@@ -45,6 +48,7 @@ static Veh g_v[MAXV];
 static int g_n;
 static int g_aiOn, g_triggerOn = 1, g_wrongDirWall, g_canBumpNPC;
 static float g_aiScale = 1.0f, g_velScale = 1.0f, g_lap = DEFAULT_LAP, g_time;
+static float g_roadPos[3], g_roadSide[3];	/* the road's centre line: the player's start position and its right */
 static int g_placeNum, g_frames;
 static char g_profile[128];
 
@@ -200,7 +204,7 @@ EXPORT void SRGS_update(float frameTime)
 		return;
 	for (i = 0; i < g_n; ++i) {
 		Veh *v = &g_v[i];
-		float t, a, d;
+		float t, a, d, off, s;
 		if (g_playing && i == g_ghostVeh && i != g_recVeh && g_playN > 0)
 			continue;
 		if (v->freeze > 0.0f) v->freeze -= frameTime;
@@ -219,6 +223,14 @@ EXPORT void SRGS_update(float frameTime)
 		else v->vel = v->vel - a * frameTime < t ? t : v->vel - a * frameTime;
 		d = v->vel * g_velScale * frameTime;
 		v->pos[0] += v->look[0] * d; v->pos[1] += v->look[1] * d; v->pos[2] += v->look[2] * d;
+		if (v->camber != 0.0f) {
+			/* the steering moves it across the road, never past its edges */
+			off = (v->pos[0] - g_roadPos[0]) * g_roadSide[0] + (v->pos[1] - g_roadPos[1]) * g_roadSide[1] + (v->pos[2] - g_roadPos[2]) * g_roadSide[2];
+			s = v->camber * d * STEER_SIDE;
+			if (off + s > ROAD_HALF_WIDTH) s = ROAD_HALF_WIDTH - off;
+			if (off + s < -ROAD_HALF_WIDTH) s = -ROAD_HALF_WIDTH - off;
+			v->pos[0] += g_roadSide[0] * s; v->pos[1] += g_roadSide[1] * s; v->pos[2] += g_roadSide[2] * s;
+		}
 		if (g_triggerOn)
 			v->totalDis += d;
 	}
@@ -583,6 +595,7 @@ EXPORT void setInitPos(const float *pos, const float *up, const float *look, int
 	v->side[1] = v->up[2] * v->look[0] - v->up[0] * v->look[2];
 	v->side[2] = v->up[0] * v->look[1] - v->up[1] * v->look[0];
 	norm(v->side);
+	if (id == 0) { get3(v->pos, g_roadPos); get3(v->side, g_roadSide); }
 }
 
 EXPORT void forceEnableGetaway(float ratio, int id) { Veh *v = veh(id); if (v) { v->getaway = ratio; if (v->getawayTime <= 0.0f) v->getawayTime = 2.0f; } }

@@ -64,7 +64,8 @@ namespace UnityEngine
 			EngineHost.s_QuitRequested = true;
 		}
 
-		// Destroys every object not kept by DontDestroyOnLoad at the end of this frame, then builds the level.
+		// At the end of this frame (of the next one when asked between frames), destroys every object not
+		// kept by DontDestroyOnLoad, then builds the level.
 		public static void LoadLevel(string name)
 		{
 			EngineHost.RequestLoad(name, false, null);

@@ -1,6 +1,6 @@
 // Not a Unity type: the handle of the host and the tests on this engine stand-in. It holds every live
-// object, runs the frame loop (Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate, Invoke, coroutines,
-// end-of-frame destruction and level loads) and builds scenes from the host's scene table.
+// object, runs the frame loop (Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate/OnGUI, Invoke,
+// coroutines, end-of-frame destruction and level loads) and builds scenes from the host's scene table.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,7 +41,6 @@ namespace UnityEngine
 		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 		static int s_DeferDepth;
 		static int s_Frame;
-		static bool s_InFrame;
 		static float s_FixedTime;
 		static long s_Serial;
 		internal static bool s_QuitRequested;
@@ -55,16 +54,17 @@ namespace UnityEngine
 			s_Scenes[name] = build;
 		}
 
-		// As Application.LoadLevel: at once outside a frame, else at the end of the frame.
+		// As Application.LoadLevel, but at once (Application.LoadLevel waits for the end of the frame).
 		public static void LoadScene(string name)
 		{
-			Application.LoadLevel(name);
+			LoadRequest r = new LoadRequest();
+			r.m_Name = name;
+			LoadNow(r);
 		}
 
 		// One frame of deltaTime unscaled seconds.
 		public static void Step(float deltaTime = 1f / 30f)
 		{
-			s_InFrame = true;
 			s_Frame++;
 			Time.s_DeltaTime = deltaTime * Time.s_TimeScale;
 			Time.s_Time += Time.s_DeltaTime;
@@ -81,6 +81,7 @@ namespace UnityEngine
 			InvokePass();
 			CoroutinePass();
 			UpdatePass("LateUpdate");
+			UpdatePass("OnGUI");
 			Input.EndFrame();
 			SendQuit();
 			for (int i = 0; i < s_PendingDestroy.Count; i++) DestroyNow(s_PendingDestroy[i]);
@@ -92,7 +93,6 @@ namespace UnityEngine
 				LoadNow(r);
 			}
 			Compact();
-			s_InFrame = false;
 		}
 
 		// Runs frames until Application.Quit or maxFrames; returns the frames run.
@@ -137,7 +137,6 @@ namespace UnityEngine
 			Resources.s_Cache.Clear();
 			s_DeferDepth = 0;
 			s_Frame = 0;
-			s_InFrame = false;
 			s_FixedTime = 0f;
 			s_QuitRequested = false;
 			s_QuitSent = false;
@@ -653,8 +652,7 @@ namespace UnityEngine
 			r.m_Additive = additive;
 			r.m_Op = op;
 			r.m_Frame = s_Frame;
-			if (s_InFrame || op != null) s_Loads.Add(r);
-			else LoadNow(r);
+			s_Loads.Add(r);
 		}
 
 		static void LoadNow(LoadRequest r)

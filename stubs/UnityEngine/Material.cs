@@ -7,6 +7,12 @@ namespace UnityEngine
 	{
 		Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 
+		// A blank material, for a renderer of placeholder art.
+		internal Material()
+		{
+			name = "";
+		}
+
 		public Material(Material source)
 		{
 			name = source.name;

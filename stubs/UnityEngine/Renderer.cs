@@ -29,6 +29,9 @@ namespace UnityEngine
 		{
 			if (m_Instanced)
 				return;
+			// The art is not written: a renderer with no material gets a blank one, as every real one has one.
+			if (m_Materials.Length == 0)
+				m_Materials = new Material[] { new Material() };
 			for (int i = 0; i < m_Materials.Length; i++)
 			{
 				if (m_Materials[i] != null)

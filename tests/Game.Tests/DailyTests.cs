@@ -33,6 +33,7 @@ public class DailyTests
         GameObject go = null;
         EngineHost.RegisterScene(name, () => go = GameHost.Create(name, components));
         Application.LoadLevelAdditive(name);
+        EngineHost.Step(0f);
         return go;
     }
 
@@ -215,20 +216,21 @@ public class DailyTests
     [InlineData("", "", "Enter Name")]
     public void Rename_goes_through_the_sensitive_word_filter(string name, string inputAfter, string prompt)
     {
-        GameObject msg = InScene("PromptMsg", typeof(UILogicPromptMsg));
-        new GameObject("Message_UI_2").transform.parent = msg.transform;
-        msg.transform.Find("m_ConfirmBtn/Confirm").gameObject.AddComponent<NGUISpriteChange>();
+        GameObject msg = UIGeneralUnit.Singleton.MsgBase;
         Menu().AddComponent<InfoMenu>();
         EngineHost.Step();
 
         Messenger.Broadcast("ClickModifyName", true);
-        UIProxy.Inst.Msg_SetNameInput(name);
+        EngineHost.Step();
+        UIInput input = msg.transform.Find("m_Msgs/Enter Name/input_PlayerNickName").GetComponent<UIInput>();
+        input.value = name;
+        EngineHost.Step();
         UICamera.Click(msg.transform.Find("m_Button_OK_Diamond2").gameObject);
 
         // A clean name goes on to the 2-diamond charge (diamonds read 0: the shortage prompt); a
-        // sensitive or empty one clears the field and asks again.
-        Assert.Equal(inputAfter, UIProxy.Inst.Msg_GetNameInput());
-        Assert.True(msg.transform.Find("m_Msgs/" + prompt).gameObject.activeSelf);
+        // sensitive one clears the field and asks again; with none the rename button stays grey.
+        Assert.Equal(inputAfter, input.value);
+        Assert.True(msg.transform.Find("m_Msgs/" + prompt).gameObject.activeInHierarchy);
         Assert.Equal(string.Empty, PlayerData2.Singleton.NickName);
     }
 }

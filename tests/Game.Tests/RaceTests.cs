@@ -74,7 +74,11 @@ public class RaceTests
         Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
         UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
         Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
-        Messenger.Broadcast("StoryTellingEnd");
+        // The player skips the story with the teller's close button.
+        GameObject teller = UIGeneralUnit.Singleton.StoryTellerWindow;
+        Assert.True(TestWorld.RunUntil(() => teller.activeSelf, 100));
+        EngineHost.Step();
+        UICamera.Click(teller.transform.Find("m_eventSkip").gameObject);
     }
 
     [Fact]
@@ -85,7 +89,13 @@ public class RaceTests
         Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
         UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
         Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
-        Messenger.Broadcast("StoryTellingEnd");
+        // The teller says the stage's one sentence; a tap on next past it closes the window.
+        GameObject teller = UIGeneralUnit.Singleton.StoryTellerWindow;
+        Assert.True(TestWorld.RunUntil(() => teller.activeSelf, 100));
+        EngineHost.Step();
+        Assert.Equal("Stage 2. Finish first for three stars.", teller.transform.Find("m_Sentence").GetComponent<UILabel>().text);
+        UICamera.Click(teller.transform.Find("m_eventNextSentence").gameObject);
+        Assert.False(teller.activeSelf);
         Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.Reward, 2500));
         // First of three on a Rank stage (3 stars for place 1).
         Assert.Equal(RaceData.RaceResult.Win, Data.m_result);
@@ -269,5 +279,32 @@ public class RaceTests
         Assert.Equal(RaceData.RaceResult.Racing, Data.m_result);
         Assert.Equal(0f, Data.m_gameTime);
         Assert.True(SingletonClass<PlayerData2>.Singleton.IsProtectHasError);
+    }
+
+    [Fact]
+    public void A_tap_that_leaves_a_race_runs_its_handler_to_the_end_before_the_race_goes()
+    {
+        StoryRaceUnderWay();
+        RaceCore race = Core;
+        StringWriter log = new StringWriter();
+        TextWriter stderr = System.Console.Error;
+        System.Console.SetError(log);
+        try
+        {
+            // Restart from the pause menu goes by the menu, which starts the race again: the race
+            // stays until the frame ends, then the menu's scene loads.
+            UICamera.Click(Widget("UILogicHUD", "pauseBtn"));
+            UICamera.Click(Widget("UILogicResults", "pauseRestart"));
+            Assert.True(race);
+            Assert.True(TestWorld.RunUntil(() => Application.loadedLevelName == "Menu", 30));
+        }
+        finally
+        {
+            System.Console.SetError(stderr);
+        }
+        Assert.False(race);
+        Assert.Equal(GameMgr.State.Menu, SingletonClass<GameMgr>.Singleton.GameState);
+        Assert.True(SingletonClass<PlayerRunTimeData>.Singleton.Restart);
+        Assert.DoesNotContain("[Exception]", log.ToString());
     }
 }

@@ -47,6 +47,22 @@ public class TrafficTests
     }
 
     [Fact]
+    public void Held_steer_moves_the_bike_to_the_road_edge_and_round_the_street_car()
+    {
+        TrafficRaceUnderWay();
+        StreetCar car = RaceTests.Data.CurObjs[3].GetComponent<StreetCar>();
+        Transform bike = RaceTests.Data.CurObjs[0].transform;
+        // Near the taxi, holding the HUD's right steer button takes the bike out of its lane, up to
+        // the road's right edge (4.5 m) and no further; it passes the taxi without a hit.
+        Assert.True(TestWorld.RunUntil(() => car.transform.position.z - TriggerInterface.getCarTotalDis(0) < 60f, 600));
+        UICamera.Press(RaceTests.Widget("UILogicHUD", "steerRight"), true);
+        Assert.True(TestWorld.RunUntil(() => TriggerInterface.getCarTotalDis(0) > car.transform.position.z + 10f, 700));
+        Assert.Equal(4.5f, bike.position.x, 3);
+        Assert.Equal(0, RaceTests.Data.m_collisionCount);
+        Assert.Equal(1, RaceTests.Data.m_overtakeStreetCarTotalCount);
+    }
+
+    [Fact]
     public void A_boosting_bike_rams_the_street_car_away_and_keeps_its_speed()
     {
         TrafficRaceUnderWay();
