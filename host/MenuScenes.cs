@@ -322,12 +322,14 @@ public static class MenuScenes
         Child("Glow", next, typeof(UISprite));
         Set(logic, "mBtnNextState", next.gameObject);
         Child("UI_Left", screen.transform);
-        // The buy button and the gift-pack buy button (with its price and the timeline it plays) each
-        // stand under a parent of their own, which the garage shows one at a time.
+        // The buy button, the gift-pack buy button (with its price) and the gift bike's not-for-sale
+        // button each stand under a parent of their own (with the timeline it plays), which the
+        // garage shows or hides.
         Transform buy = Child("Buy", Child("BuyGroup", screen.transform, typeof(UITimeLine)));
         Transform limitBuy = Child("LimitBuy", Child("LimitBuyGroup", screen.transform, typeof(UITimeLine)));
         Child("Number", limitBuy, typeof(UILabel));
         Set(logic, "mBtnLimitBuy", limitBuy.gameObject);
+        Set(logic, "mBtnGiftCantBuy", Child("GiftCantBuy", Child("GiftCantBuyGroup", screen.transform, typeof(UITimeLine))).gameObject);
         Child("Price", Child("Coin Normal Price", buy), typeof(UILabel));
         foreach (string group in new[] { "Diamond Discount Price", "Discount Price" })
         {

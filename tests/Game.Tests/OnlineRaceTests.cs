@@ -8,35 +8,37 @@ public class OnlineRaceTests
     public OnlineRaceTests()
     {
         TestWorld.Fresh();
-        TestWorld.Server();
     }
 
     /// <summary>
-    /// Boots to the main menu as a player past the novice, opens the race list with the Race button,
-    /// picks the first event (at the coin fee given, none by default) and goes on to its pre-race items page.
+    /// A new player from the start to the main menu: opens the race list with the Race button,
+    /// picks the first event (at the coin fee given, none by default), and taps on through its
+    /// ranking and the bike choice (on the owned bike) to its pre-race items page.
     /// </summary>
     static void ToEventItemsPage(int coinCost = 0)
     {
-        GameHost.Boot();
-        Assert.True(TestWorld.RunUntil(() => GameMgr.Singleton.GameState == GameMgr.State.Race));
-        PlayerData2.Singleton.HasDoneIngameNovice = true;
-        PlayerRunTimeData.Singleton.m_hasDoneFisrtRaceNovice = true;
-        GameMgr.Singleton.GameState = GameMgr.State.Menu;
-        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.MainMenu, 600));
-        EngineHost.Run(10);
+        Player.ToMainMenu();
 
         UICamera.Click(RaceTests.Widget("UILogicMainMenu", "tl_Race"));
         // The list shows once the server's events have come and been cached.
         Assert.True(TestWorld.RunUntil(() => UIMenuUnit.Singleton.RaceMenu.activeSelf, 3000));
         Assert.Equal("Dam Sprint", TestWorld.Field<UILogicRaceMenu.RaceUI[]>(UiMgr.Inst.GetUi("UILogicRaceMenu"), "m_raceUI")[0].m_title.text);
-        // A tap on the first slot (the list hit-tests the mouse and sends this message) opens its ranking.
+        // A tap on the first slot (the list hit-tests the touch, which this engine stand-in cannot: the test sends the list's message) opens its ranking.
         Messenger.Broadcast<int>("SelectRaceMenuStage", 0);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 60));
         if (coinCost > 0) GlobalRaceReciever.Singleton.m_ServerRaceContents.GetCurRaceContent().m_CoinCost = coinCost;
         // The ranking holds the menu until the server's rank list has come.
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.m_canChangeState, 600));
-        MenuCore.Singleton.GoToState(MenuCore.State.RacePropsMenu, 0f);
-        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RacePropsMenu, 60));
+        UICamera.Click(RaceTests.Widget("UILogicRanking", "m_nextBtn"));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RacePlazaCar && MenuCore.Singleton.m_canChangeState, 60));
+        if (PlayerData2.Singleton.Motors[PlayerData2.Singleton.CurMotor].Status != PlayerMotor.State.Enable || TestWorld.Field<UILabel>(UiMgr.Inst.GetUi("UILogicRemodelFactory"), "m_carName").text != "Scooter")
+        {
+            UICamera.Click(RaceTests.Widget("UILogicRemodelFactory", "mBtnBack"));
+            Assert.True(TestWorld.RunUntil(() => TestWorld.Field<UILabel>(UiMgr.Inst.GetUi("UILogicRemodelFactory"), "m_carName").text == "Scooter" && MenuCore.Singleton.m_canChangeState, 60));
+        }
+        UICamera.Click(RaceTests.Widget("UILogicRemodelFactory", "mBtnNextState"));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.RacePropsMenu && MenuCore.Singleton.m_canChangeState, 60));
+        Player.TakeOffItems();
     }
 
     [Fact]
@@ -55,8 +57,7 @@ public class OnlineRaceTests
         // server refuse the grade, and the retry is declined.
         Assert.Equal(2, SingletonClass<RaceData>.Singleton.m_totalLap);
         Assert.Equal(RaceData.RaceResult.NewRecordLocal, SingletonClass<RaceData>.Singleton.m_result);
-        Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null, 100));
-        UILogicPromptMsg.OnConfirm(false);
+        Player.TapPrompt(false);
         TestWorld.RunUntil(() => false, 100);
 
         // The results' exit: back in the menu on the running event's ranking.
@@ -73,7 +74,7 @@ public class OnlineRaceTests
         // Coins read 0 here (protected).
         UICamera.Click(RaceTests.Widget("UILogicPropsMenu", "mBtnPVP"));
         Assert.Equal("OnConfirmShop", UILogicPromptMsg.OnConfirm.Method.Name);
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.CashShopGoldCoin, 60));
         Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
     }

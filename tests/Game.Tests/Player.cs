@@ -79,6 +79,16 @@ public static class Player
         ThroughMenuTutorial();
     }
 
+    /// <summary>On the pre-race items page: takes off every chosen item (a chosen one hides its arrow), as the novice races leave some chosen.</summary>
+    public static void TakeOffItems()
+    {
+        object page = UiMgr.Inst.GetUi("UILogicPropsMenu");
+        GameObject[] buttons = TestWorld.Field<GameObject[]>(page, "btn");
+        for (int i = 0; i < buttons.Length; i++)
+            if (!TestWorld.Field<GameObject[]>(page, "mBtnItem")[i].transform.Find("move/Arrow").GetComponent<UISprite>().enabled)
+                UICamera.Click(buttons[i]);
+    }
+
     /// <summary>The cut scenes of a guide screen.</summary>
     public static CutScene[] Scenes(string screen)
     {

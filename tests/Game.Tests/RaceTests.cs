@@ -30,11 +30,13 @@ public class RaceTests
     [Fact]
     public void New_player_runs_the_novice_race_twice_to_its_results_and_goes_to_the_menu()
     {
-        GameHost.Boot();
-        Assert.True(TestWorld.RunUntil(() => Story != null && Story.m_modeType == StoryMode.StoryMode_Type.Run, Loading));
+        Player.ToRaceTutorial();
+        for (int i = 0; i < Player.Scenes("UIlogicNovice_Ingame").Length; i++)
+            Player.TapCutScene("UIlogicNovice_Ingame", i, 3000);
         // The tutorial ends the first race once the player finishes; it runs again on bike 1 with props.
-        Assert.True(TestWorld.RunUntil(() => SingletonClass<GameMgr>.Singleton.GameState == GameMgr.State.RestartRace, 3000));
+        Assert.True(TestWorld.RunUntil(() => SingletonClass<PlayerRunTimeData>.Singleton.m_hasDoneFisrtRaceNovice && Story != null && Story.m_modeType == StoryMode.StoryMode_Type.NoviceGuide, Loading));
         Assert.Equal(1, SingletonClass<PlayerData2>.Singleton.CurMotor);
+        Player.TapCutScene("UIlogicNovice_Ingame_2", 0);
         Assert.True(TestWorld.RunUntil(() => Story != null && Story.m_modeType == StoryMode.StoryMode_Type.Reward, Loading));
         Assert.Equal(RaceData.RaceResult.Win, Data.m_result);
         Assert.Equal(2, Data.m_curLap);
