@@ -299,4 +299,20 @@ public class MenuTests
         UICamera.Click(giftBuy);
         Assert.True(UIMenuUnit.Singleton.GiftPackage.GetComponent<GiftManager>().IsGiftPopOut());
     }
+
+    [Fact]
+    public void Profile_visited_twice_answers_a_rename_tap_once()
+    {
+        Player.ToMainMenu();
+        GameObject photo = TestWorld.Field<NGUISpriteChange>(UiMgr.Inst.GetUi("UILogicTop"), "m_charPhoto").gameObject;
+        Tap(photo, MenuCore.State.InfoMenu);
+        Assert.Equal(MenuCore.State.MainMenu, Back());
+        Tap(photo, MenuCore.State.InfoMenu);
+
+        UICamera.Click(RaceTests.Widget("UILogicProfile", "modify_name"));
+        Assert.True(UIGeneralUnit.Singleton.MsgBase.transform.Find("m_Msgs/Enter Name").gameObject.activeInHierarchy);
+        // One listener (the profile now open) answered the tap, not one more for each visit.
+        System.Collections.IDictionary events = (System.Collections.IDictionary)typeof(Messenger).GetField("s_Events", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        Assert.Single(((System.Delegate)events["ClickModifyName"]).GetInvocationList());
+    }
 }

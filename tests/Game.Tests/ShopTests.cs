@@ -6,8 +6,7 @@ using Xunit;
 /// The shop, payments, gift packs and month card, from the main menu of a booted game (Boot scene
 /// with its services, the server stand-in, the Menu and MainMenuUI scenes). Protected values
 /// (coins, diamonds) read 0 here, and the billing answers unpaid: no SIM, so PayService picks no
-/// carrier. The prompt screen is not in these scenes; its confirm and close buttons call
-/// UILogicPromptMsg.OnConfirm, which the tests call as those buttons do.
+/// carrier. A prompt is answered by a tap on its confirm or close button.
 /// </summary>
 public class ShopTests
 {
@@ -33,12 +32,14 @@ public class ShopTests
         m_Unit = UIMenuUnit.Singleton;
     }
 
-    // The menu's cash shop state on its diamond page (MenuCore adds PayMenu, which opens the shop).
+    // A new player from the start taps the top bar's diamond button: the cash shop on its diamond
+    // page (MenuCore adds PayMenu, which opens the shop).
     void OpenShop()
     {
-        MainMenu();
-        MenuCore.Singleton.GoToState(MenuCore.State.CashShopDiamond, 0f);
-        Assert.True(TestWorld.RunUntil(() => m_Unit.PayMenu.activeSelf));
+        Player.ToMainMenu();
+        m_Unit = UIMenuUnit.Singleton;
+        UICamera.Click(RaceTests.Widget("UILogicTop", "m_addDiamondBtn"));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.CashShopDiamond && m_Unit.PayMenu.activeSelf, 60));
     }
 
     GameObject Find(string path)
@@ -100,14 +101,14 @@ public class ShopTests
         UICamera.Click(Find("Pages/Money/Grid/1/Button"));
         // Diamonds read 0 here, so the pack's 10 diamonds are short: MSG_NO_DIAMOND.
         Assert.Equal("OnConfirmDiamondNotEnough", Prompt());
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
         // PayCheckManager.CheckPay finds them short too and offers diamonds for money.
         Assert.Equal("OnConfirmShop", Prompt());
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
         // The top-up goes to PayService, which finds no SIM and waits for the player's answer.
         Assert.Equal(PayService.PayResult.WAIT, PayService.Singleton.CurPayResult);
         Assert.Equal("OnConfirmCantPay", Prompt());
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
 
         Assert.True(TestWorld.RunUntil(() => added != null, 10));
         Assert.False(added.Value);
@@ -133,7 +134,7 @@ public class ShopTests
         EngineHost.Run(5);
         Assert.Equal(PayService.PayResult.WAIT, PayService.Singleton.CurPayResult);
         Assert.Null(paid);
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
 
         Assert.True(TestWorld.RunUntil(() => paid != null, 10));
         Assert.False(paid.Value);
@@ -193,7 +194,7 @@ public class ShopTests
         UICamera.Click(popup.Find("event_Buy").gameObject);
         // Diamonds read 0, short of the pack's 30: MSG_NO_DIAMOND, then the top-up offer.
         Assert.Equal("OnConfirmDiamondNotEnough", Prompt());
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
         Assert.Equal("OnConfirmShop", Prompt());
         Assert.NotEqual(PlayerGift.PackageState.Bought, PlayerData2.Singleton.PlayerDataGiftPackageState[(int)GiftName.PANDAMAN].State);
         Assert.Equal(0, m_BalanceChanges);
@@ -211,9 +212,9 @@ public class ShopTests
         UICamera.Click(gifts.transform.Find("Banner/TOOLGIFT/event_TriggerGiftMenu").gameObject);
         // The item pack is offered by a prompt (MSG_GET_ENHANCE_ITEMS) rather than a popup.
         Assert.Equal("OnConfirmBuySEP", Prompt());
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
         Assert.Equal("OnConfirmCantPay", Prompt());
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
 
         Assert.True(TestWorld.RunUntil(() => paid != null, 10));
         Assert.False(paid.Value);
@@ -233,7 +234,7 @@ public class ShopTests
         UICamera.Click(Find("Pages/Content_SMS/MonthCard/1/Button"));
         // SRMGameClient asks the server (r_month_card_check); MonthCardFlow buys the card.
         Assert.True(TestWorld.RunUntil(() => Prompt() == "OnConfirmCantPay"));
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
 
         Assert.True(TestWorld.RunUntil(() => paid != null, 10));
         Assert.False(paid.Value);
@@ -253,7 +254,7 @@ public class ShopTests
         // then asks for the day's reward (r_get_month_gift).
         SRMGameClient.Singleton.StartCoroutine(SRMGameClient.Singleton.regMonthCardReward());
         Assert.True(TestWorld.RunUntil(() => Prompt() == "OnConfirmGetMonthCardReward"));
-        UILogicPromptMsg.OnConfirm(true);
+        Player.TapPrompt(true);
         Assert.Equal(10, granted);
         Assert.InRange((PlayerData2.Singleton.MonthCardExpireTime - DateTime.Now).TotalDays, 29.9, 30);
         Assert.Equal("29", Find("Pages/Content_SMS/MonthCard/1/Button/content_Bought/Num_numOfDay").GetComponent<UILabel>().text);
