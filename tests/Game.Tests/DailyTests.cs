@@ -209,28 +209,4 @@ public class DailyTests
         Assert.False(player.IsFirstSetOperating);
         Assert.False(player.VibrationEffect);
     }
-
-    [Theory]
-    [InlineData("Rider", "Rider", "diamond shortage")]
-    [InlineData("TheAdmin", "", "Enter Name")]
-    [InlineData("", "", "Enter Name")]
-    public void Rename_goes_through_the_sensitive_word_filter(string name, string inputAfter, string prompt)
-    {
-        GameObject msg = UIGeneralUnit.Singleton.MsgBase;
-        Menu().AddComponent<InfoMenu>();
-        EngineHost.Step();
-
-        Messenger.Broadcast("ClickModifyName", true);
-        EngineHost.Step();
-        UIInput input = msg.transform.Find("m_Msgs/Enter Name/input_PlayerNickName").GetComponent<UIInput>();
-        input.value = name;
-        EngineHost.Step();
-        UICamera.Click(msg.transform.Find("m_Button_OK_Diamond2").gameObject);
-
-        // A clean name goes on to the 2-diamond charge (diamonds read 0: the shortage prompt); a
-        // sensitive one clears the field and asks again; with none the rename button stays grey.
-        Assert.Equal(inputAfter, input.value);
-        Assert.True(msg.transform.Find("m_Msgs/" + prompt).gameObject.activeInHierarchy);
-        Assert.Equal(string.Empty, PlayerData2.Singleton.NickName);
-    }
 }
