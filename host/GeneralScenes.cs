@@ -17,9 +17,7 @@ public static class GeneralScenes
         GameObject msg = Window(unit, "m_MsgBase", unit.transform);
         UILogicPromptMsg prompt = msg.AddComponent<UILogicPromptMsg>();
         EngineHost.FillPlaceholders(msg);
-        foreach (FieldInfo f in typeof(UILogicPromptMsg).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-            if (f.FieldType == typeof(GameObject) && (f.Name.Contains("Btn") || f.Name.Contains("Button")))
-                ((GameObject)f.GetValue(prompt)).AddComponent<BoxCollider>();
+        MenuScenes.Buttons(prompt);
         Transform msgs = Get<GameObject>(prompt, "m_Msgs").transform;
         UIInput name = Get<UIInput>(prompt, "input_PlayerNickName");
         name.transform.parent = msgs.Find("Enter Name");
@@ -35,15 +33,15 @@ public static class GeneralScenes
         foreach (string part in new[] { "Hour", "Miniunt", "Second" })
         {
             NGUINumberAssign number = msgs.Find("Reload Time/Time Number/" + part).gameObject.AddComponent<NGUINumberAssign>();
-            number.m_numbers = new[] { Widget<NGUISpriteChange>("Digit0", number.transform), Widget<NGUISpriteChange>("Digit1", number.transform) };
+            number.m_numbers = new[] { MenuScenes.Widget<NGUISpriteChange>("Digit0", number.transform), MenuScenes.Widget<NGUISpriteChange>("Digit1", number.transform) };
         }
 
         // The story teller: the window is its own timeline; a portrait for each speaker of the
         // talks (NpcID 0 to 2); the next and close buttons.
         GameObject teller = Window(unit, "m_StoryTellerWindow", unit.transform);
         UILogicStoryTellerNPC npc = teller.AddComponent<UILogicStoryTellerNPC>();
-        Set(npc, "tl_ThisTimeline", teller.AddComponent<UITimeLine>());
-        Set(npc, "m_NpcPictures", new[] { Widget<UISprite>("Npc0", teller.transform), Widget<UISprite>("Npc1", teller.transform), Widget<UISprite>("Npc2", teller.transform) });
+        MenuScenes.Set(npc, "tl_ThisTimeline", teller.AddComponent<UITimeLine>());
+        MenuScenes.Set(npc, "m_NpcPictures", new[] { MenuScenes.Widget<UISprite>("Npc0", teller.transform), MenuScenes.Widget<UISprite>("Npc1", teller.transform), MenuScenes.Widget<UISprite>("Npc2", teller.transform) });
         EngineHost.FillPlaceholders(teller);
         Get<UIEventListener>(npc, "m_eventNextSentence").gameObject.AddComponent<BoxCollider>();
         Get<UIEventListener>(npc, "m_eventSkip").gameObject.AddComponent<BoxCollider>();
@@ -54,10 +52,10 @@ public static class GeneralScenes
         GameObject loadingBase = Window(unit, "m_loadingBase", unit.transform);
         GameObject heading = Window(unit, "m_heading", loadingBase.transform);
         UILogicLoading loading = Window(unit, "m_loading", loadingBase.transform).AddComponent<UILogicLoading>();
-        Set(loading, "m_heading", heading);
+        MenuScenes.Set(loading, "m_heading", heading);
         EngineHost.FillPlaceholders(loading.gameObject);
         UILogicLoading.StoryLoading story = Get<UILogicLoading.StoryLoading>(loading, "m_Story");
-        story.scene = new[] { Widget<NGUISpriteChange>("Scene0", story.m_base.transform), Widget<NGUISpriteChange>("Scene1", story.m_base.transform) };
+        story.scene = new[] { MenuScenes.Widget<NGUISpriteChange>("Scene0", story.m_base.transform), MenuScenes.Widget<NGUISpriteChange>("Scene1", story.m_base.transform) };
         Under(story, story.m_base.transform);
         UILogicLoading.GameTipLoading tip = Get<UILogicLoading.GameTipLoading>(loading, "m_GameTip");
         Under(tip, tip.m_base.transform);
@@ -69,8 +67,8 @@ public static class GeneralScenes
             rider.parent = ta.m_enter.transform;
             ta.playerData[i] = new UILogicLoading.TALoadingPlayer
             {
-                m_enter = Widget<UITimeLine>("Enter", rider), m_Image = Widget<NGUISpriteChange>("Image", rider),
-                m_name = Widget<UILabel>("Name", rider), m_ring = Widget<UISprite>("Ring", rider),
+                m_enter = MenuScenes.Widget<UITimeLine>("Enter", rider), m_Image = MenuScenes.Widget<NGUISpriteChange>("Image", rider),
+                m_name = MenuScenes.Widget<UILabel>("Name", rider), m_ring = MenuScenes.Widget<UISprite>("Ring", rider),
             };
         }
     }
@@ -80,7 +78,7 @@ public static class GeneralScenes
     {
         GameObject window = EngineHost.CreatePlaceholder(field);
         window.transform.parent = parent;
-        Set(unit, field, window);
+        MenuScenes.Set(unit, field, window);
         return window;
     }
 
@@ -94,20 +92,8 @@ public static class GeneralScenes
         }
     }
 
-    static T Widget<T>(string name, Transform parent) where T : Component
-    {
-        GameObject go = GameHost.Create(name, typeof(T));
-        go.transform.parent = parent;
-        return go.GetComponent<T>();
-    }
-
     static T Get<T>(object target, string field)
     {
         return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

@@ -85,7 +85,7 @@ public static class MenuScenes
     /// The screen's objects (its GameObject fields, single or in arrays) carry the collider that
     /// makes an NGUI widget tappable, so the screen's collider switch takes effect on them.
     /// </summary>
-    public static void Buttons(Component screen)
+    internal static void Buttons(Component screen)
     {
         foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
         {
@@ -161,7 +161,7 @@ public static class MenuScenes
         }
     }
 
-    static T Widget<T>(string name, Transform parent) where T : Component
+    internal static T Widget<T>(string name, Transform parent) where T : Component
     {
         GameObject go = GameHost.Create(name, typeof(T));
         go.transform.parent = parent;
@@ -368,7 +368,7 @@ public static class MenuScenes
         return jump;
     }
 
-    static void Set(object target, string field, object value)
+    internal static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
@@ -416,6 +416,10 @@ public static class MenuScenes
             }
         }
         UILogicChallengeMenuStage logic = screen.GetComponent<UILogicChallengeMenuStage>();
+        // The page's opening timeline runs past frame 7, where the page lets the menu guide go on.
+        UITimeLine allIn = Widget<UITimeLine>("AllIn", screen.transform);
+        Set(allIn, "m_frameLength", 10);
+        Set(logic, "mAllIn", allIn);
         Set(logic, "mStageDatas", pages);
         Set(logic, "area", area);
         Set(logic, "selectedLight", light);

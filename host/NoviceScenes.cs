@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -27,8 +26,7 @@ public static class NoviceScenes
 
     /// <summary>
     /// The menu guide (UIlogicNovice_Menu on the guide root, which stays hidden): its windows sit
-    /// beside the menu's screens, each with the guide's exit. The story stage page's opening
-    /// timeline runs past frame 7, where the page lets the guide show its scene.
+    /// beside the menu's screens, each with the guide's exit.
     /// </summary>
     public static void Menu(GameObject guide)
     {
@@ -39,13 +37,8 @@ public static class NoviceScenes
             scenes[i] = Scene("NoviceCutScene" + i, guide.transform.parent, s_Menu[i]);
             exits[i] = Button("Exit", scenes[i].m_Scene.transform);
         }
-        Set(guide.GetComponent<UIlogicNovice_Menu>(), "m_CutScenes", scenes);
-        Set(guide.GetComponent<UIlogicNovice_Menu>(), "m_ExitBtns", exits);
-        UILogicChallengeMenuStage stage = guide.transform.parent.GetComponentInChildren<UILogicChallengeMenuStage>();
-        UITimeLine allIn = GameHost.Create("AllIn", typeof(UITimeLine)).GetComponent<UITimeLine>();
-        allIn.transform.parent = stage.transform;
-        Set(allIn, "m_frameLength", 10);
-        Set(stage, "mAllIn", allIn);
+        MenuScenes.Set(guide.GetComponent<UIlogicNovice_Menu>(), "m_CutScenes", scenes);
+        MenuScenes.Set(guide.GetComponent<UIlogicNovice_Menu>(), "m_ExitBtns", exits);
     }
 
     /// <summary>
@@ -64,7 +57,7 @@ public static class NoviceScenes
             scenes[i] = Scene("CutScene" + i, screen.transform, "");
             scenes[i].m_DialogEvents[0].m_BtnType = DialogEvent.ButtonType.SpecifyBtn;
         }
-        Set(screen.GetComponent<UIlogicNovice_Menu>(), "m_CutScenes", scenes);
+        MenuScenes.Set(screen.GetComponent<UIlogicNovice_Menu>(), "m_CutScenes", scenes);
     }
 
     /// <summary>
@@ -115,10 +108,5 @@ public static class NoviceScenes
         GameObject button = GameHost.Create(name, typeof(BoxCollider));
         button.transform.parent = parent;
         return button;
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 }
