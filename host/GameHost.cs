@@ -52,21 +52,16 @@ public static class GameHost
         string[] args = new[] { "--port", port.ToString(), "--data", System.IO.Path.Combine(AppContext.BaseDirectory, "GameServerData") };
         Array.Resize(ref args, 4 + options.Length);
         options.CopyTo(args, 4);
+        string url = "http://127.0.0.1:" + port;
+        // Nothing connects before the server says it listens.
+        ManualResetEventSlim listening = new ManualResetEventSlim();
+        Action<string> onListening = u => { if (u == url) listening.Set(); };
+        GameServer.Program.Listening += onListening;
         Thread thread = new Thread(() => GameServer.Program.Main(args));
         thread.IsBackground = true;
         thread.Start();
-        for (int i = 0; i < 100; i++)
-        {
-            try
-            {
-                using (TcpClient client = new TcpClient("127.0.0.1", port)) break;
-            }
-            catch (SocketException)
-            {
-                Thread.Sleep(50);
-            }
-        }
-        string url = "http://127.0.0.1:" + port;
+        listening.Wait(10000);
+        GameServer.Program.Listening -= onListening;
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
         return url;
     }

@@ -295,8 +295,13 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
         }
 
         m_currentLoading = abHandle;
-        // AB リ込 (waited as a nested coroutine: a caller that sees IsDone first may UnLoad the handle, which clears it)
-        yield return StartCoroutine(loadAssetBundle(abHandle));
+        StartCoroutine(loadAssetBundle(abHandle));
+
+        // AB リ込
+        while(false == abHandle.IsDone)
+        {
+            yield return null;
+        }
         m_loadedAssetBundles.Add(abHandle);
 
         m_currentLoading = null;

@@ -33,6 +33,9 @@ namespace GameServer
 {
 	public static class Program
 	{
+		// Raised with the server's base URL once it listens (for a host that runs it in-process).
+		public static event Action<string> Listening;
+
 		public static int Main(string[] args)
 		{
 			int port = 18080;
@@ -60,6 +63,7 @@ namespace GameServer
 			listener.Prefixes.Add(server.BaseUrl + "/");
 			listener.Start();
 			Console.WriteLine("listening on " + server.BaseUrl + "/");
+			Listening?.Invoke(server.BaseUrl);
 			if (stdinStop)
 			{
 				Thread stopper = new Thread(() => { Console.In.ReadToEnd(); Environment.Exit(0); });

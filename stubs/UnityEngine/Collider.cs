@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Collider : Component
+	public abstract class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }

@@ -505,6 +505,9 @@ namespace UnityEngine
 				co.m_Done = true;
 				return;
 			}
+			// Waiting coroutines resume in the order in which they last yielded, as in Unity.
+			s_Coroutines.Remove(co);
+			s_Coroutines.Add(co);
 			object wait = co.m_Routine.Current;
 			if (wait is WaitForSeconds) co.m_WaitUntil = Time.s_Time + ((WaitForSeconds)wait).m_Seconds;
 			else if (wait is IEnumerator) wait = StartCoroutine(co.m_Owner, (IEnumerator)wait, null);
@@ -524,12 +527,8 @@ namespace UnityEngine
 
 		static void CoroutinePass()
 		{
-			int n = s_Coroutines.Count;
-			for (int i = 0; i < n; i++)
-			{
-				Coroutine co = s_Coroutines[i];
+			foreach (Coroutine co in s_Coroutines.ToArray())
 				if (!co.m_Done && Ready(co)) Advance(co);
-			}
 		}
 
 		// Ends the coroutines of owner (those started by methodName, or all when it is null).

@@ -331,10 +331,15 @@ public class MenuTests
         UIInput input = msg.transform.Find("m_Msgs/Enter Name/input_PlayerNickName").GetComponent<UIInput>();
         input.value = name;
         EngineHost.Step();
-        UICamera.Click(msg.transform.Find("m_Button_OK_Diamond2").gameObject);
+        GameObject rename = msg.transform.Find("m_Button_OK_Diamond2").gameObject;
+        bool reached = false;
+        UIEventListener.Get(rename).onClick += b => reached = true;
+        UICamera.Click(rename);
 
         // A clean name goes on to the 2-diamond charge (diamonds read 0: the shortage prompt); a
-        // sensitive one clears the field and asks again; with none the rename button stays grey.
+        // sensitive one clears the field and asks again; with none the rename button is grey and
+        // takes no tap.
+        Assert.Equal(name != "", reached);
         Assert.Equal(inputAfter, input.value);
         Assert.True(msg.transform.Find("m_Msgs/" + prompt).gameObject.activeInHierarchy);
         Assert.Equal(string.Empty, PlayerData2.Singleton.NickName);

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -64,6 +67,66 @@ public class OnlineRaceTests
         UICamera.Click(RaceTests.Widget("UILogicResults", "exitResume"));
         Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton != null && MenuCore.Singleton.MenuState == MenuCore.State.RaceRanking, 3000));
         Assert.Equal(GameMgr.State.Menu, GameMgr.Singleton.GameState);
+    }
+
+    // The server's data folder for a test: its events, with the first event's track changed to
+    // track, and no stage data pack.
+    static string ServerData(int track)
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "events.json"), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "events.json")).Replace("\"Stage_track\": 0", "\"Stage_track\": " + track));
+        return data;
+    }
+
+    [Fact]
+    public void A_stage_pack_missing_at_the_start_is_downloaded_when_an_event_on_its_track_is_chosen()
+    {
+        // Taipei's event needs the pack, which the server lacks at the start.
+        string data = ServerData(2);
+        TestWorld.Server("--data", data);
+        Player.ToMainMenu();
+        Assert.False(PlayerData2.Singleton.DownloadFlags[0]);
+        ZipFile.CreateFromDirectory(Path.Combine(AppContext.BaseDirectory, "GameServerData", "downloadpackage"), Path.Combine(data, "downloadpackage.zip"));
+
+        UICamera.Click(RaceTests.Widget("UILogicMainMenu", "tl_Race"));
+        Assert.True(TestWorld.RunUntil(() => UIMenuUnit.Singleton.RaceMenu.activeSelf, 3000));
+        Messenger.Broadcast<int>("SelectRaceMenuStage", 0);
+        Assert.Equal("CancelDownloadStageData", UILogicPromptMsg.OnConfirm.Method.Name);
+        // Downloaded in the menu, the pack waits to be unzipped on the main menu.
+        Assert.True(TestWorld.RunUntil(() => SRMobile.Singleton.m_needUnZip, 600));
+        Assert.False(UIGeneralUnit.Singleton.MsgBase.activeInHierarchy);
+    }
+
+    [Fact]
+    public void An_accepted_update_downloads_and_the_garage_still_loads_its_bike()
+    {
+        string data = ServerData(0);
+        File.WriteAllText(Path.Combine(data, "update.apk"), "apk");
+        TestWorld.Server("--data", data, "--latest-ver", "9.99");
+        Player.ToMainMenu();
+
+        // The race list asks the server for the version; the next visit offers the update.
+        UICamera.Click(RaceTests.Widget("UILogicMainMenu", "tl_Race"));
+        Assert.True(TestWorld.RunUntil(() => PlayerRunTimeData.Singleton.m_needUpdate && MenuCore.Singleton.m_canChangeState, 3000));
+        BackToMainMenu();
+        UICamera.Click(RaceTests.Widget("UILogicMainMenu", "tl_Race"));
+        Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null && UILogicPromptMsg.OnConfirm.Method.Name == "CheckUpdateGame", 300));
+        Player.TapPrompt(true);
+        Assert.True(TestWorld.RunUntil(() => File.Exists(Application.persistentDataPath + "/update.apk") && !UIGeneralUnit.Singleton.MsgBase.activeInHierarchy, 600));
+
+        // The garage's bike loads after the download.
+        BackToMainMenu();
+        UICamera.Click(RaceTests.Widget("UILogicMainMenu", "tl_Plaza"));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.PlazaCar && MenuCore.Singleton.m_canChangeState, 300));
+    }
+
+    // The top bar's back button to the main menu, which takes taps again once its pop-ups have had their turn.
+    static void BackToMainMenu()
+    {
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.m_canChangeState, 300));
+        UICamera.Click(RaceTests.Widget("UILogicTop", "m_backBtn"));
+        Assert.True(TestWorld.RunUntil(() => MenuCore.Singleton.MenuState == MenuCore.State.MainMenu && MenuCore.Singleton.GetComponent<MainMenu>().MainMenuPopOutState == MainMenuPopOutStates.END, 300));
     }
 
     [Fact]

@@ -38,13 +38,13 @@ public static class TestWorld
     }
 
     /// <summary>
-    /// The server stand-in of this test (started, empty, at the first call after Fresh) with the
-    /// client pointed at it.
+    /// The server stand-in of this test (started, empty, with the options of the first call after
+    /// Fresh) with the client pointed at it.
     /// </summary>
-    public static string Server()
+    public static string Server(params string[] options)
     {
         if (s_ServerUrl == null)
-            s_ServerUrl = GameHost.StartServer();
+            s_ServerUrl = GameHost.StartServer(options);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_ServerUrl);
         return s_ServerUrl;
     }
