@@ -66,35 +66,35 @@ public class RaceTests
     }
 
     /// <summary>
-    /// A story stage past its control style choice and its story, as the player answers them;
-    /// chosen, if given, makes the player's other choices before the race starts.
+    /// A story stage past its control style choice (a first race asks for it), with the teller's
+    /// window up telling the stage's story; chosen, if given, makes the player's other choices
+    /// before the race starts.
     /// </summary>
-    internal static void StoryRaceUnderWay(int stage = 1, System.Action chosen = null)
+    static GameObject StoryTold(int stage, System.Action chosen = null)
     {
         StartStoryRace(stage);
         if (chosen != null) chosen();
         Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
         UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
         Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
-        // The player skips the story with the teller's close button.
         GameObject teller = UIGeneralUnit.Singleton.StoryTellerWindow;
         Assert.True(TestWorld.RunUntil(() => teller.activeSelf, 100));
         EngineHost.Step();
-        UICamera.Click(teller.transform.Find("m_eventSkip").gameObject);
+        return teller;
+    }
+
+    /// <summary>A story stage past its control style choice and its story, as the player answers them.</summary>
+    internal static void StoryRaceUnderWay(int stage = 1, System.Action chosen = null)
+    {
+        // The player skips the story with the teller's close button.
+        UICamera.Click(StoryTold(stage, chosen).transform.Find("m_eventSkip").gameObject);
     }
 
     [Fact]
     public void Story_race_runs_to_three_stars_and_the_menu_and_leaves_its_analytics_row()
     {
-        StartStoryRace(1);
-        // A first race asks for the control style, then the stage's story is told.
-        Assert.True(TestWorld.RunUntil(() => Core != null && Core.GetComponent<PauseMenu>().Status == PauseMenu.MenuType.Pause, Loading));
-        UICamera.Click(Widget("UILogicResults", "SteerTurnOperation"));
-        Assert.True(TestWorld.RunUntil(() => Story.m_modeType == StoryMode.StoryMode_Type.TellStory, 100));
         // The teller says the stage's one sentence; a tap on next past it closes the window.
-        GameObject teller = UIGeneralUnit.Singleton.StoryTellerWindow;
-        Assert.True(TestWorld.RunUntil(() => teller.activeSelf, 100));
-        EngineHost.Step();
+        GameObject teller = StoryTold(1);
         Assert.Equal("Stage 2. Finish first for three stars.", teller.transform.Find("m_Sentence").GetComponent<UILabel>().text);
         UICamera.Click(teller.transform.Find("m_eventNextSentence").gameObject);
         Assert.False(teller.activeSelf);
