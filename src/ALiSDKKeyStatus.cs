@@ -198,6 +198,7 @@ public class ALiSDKKeyStatus : MonoBehaviour
 		string[] strArray = str.Split(',');
 		int keycode = int.Parse(strArray[0]);
 		int keyState =int.Parse(strArray[1]);
+		int[] heldStates = (int[])mKeyStates.Clone();
 		// An unknown keycode falls through with nKey still 0, so it is recorded against BACK.
 		int nKey = 0;
 		switch(keycode){
@@ -276,7 +277,7 @@ public class ALiSDKKeyStatus : MonoBehaviour
 		tempLog = nKey.ToString();
 		// Unlike SetKey, this always shifts state even when the value is unchanged, so a repeated
 		// value wipes a pending edge.
-		mPreKeyStates [nKey] = mKeyStates [nKey];
+		mPreKeyStates [nKey] = heldStates [nKey];
 		mKeyStates [nKey] = keyState;
 
 		mPreKeyStates [(int)KeyState.ANY_KEY] = mKeyStates [(int)KeyState.ANY_KEY];
