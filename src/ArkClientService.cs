@@ -78,6 +78,7 @@ public class ArkClientService : MonoBehaviour
 		{
 			// The command runs only after HistoryDeliverResult reports that all local history
 			// reached the server.
+			ArkHistorySerivce.DeliverState -= HistoryDeliverResult;
 			ArkHistorySerivce.DeliverState += HistoryDeliverResult;
 			ArkHistorySerivce.Instance.Deliver(callBackFunc);
 		}
