@@ -134,7 +134,7 @@ public class AssetBundleDownloader : Singleton<AssetBundleDownloader>
             {
                 // The wrapper bundle holds one asset named after the file name without its
                 // directory, for example "packs/a.ab" -> "a.ab".
-                UnityEngine.Object textObject = www.assetBundle.Load(Path.GetFileName(abHandle.Filename), typeof(UnityEngine.Object));
+                UnityEngine.Object textObject = www.assetBundle != null ? www.assetBundle.Load(Path.GetFileName(abHandle.Filename), typeof(UnityEngine.Object)) : null;
                 TextAsset textAsset = textObject as TextAsset;
                 if (textAsset != null)
                 {
@@ -269,8 +269,7 @@ public class AssetBundleDownloader : Singleton<AssetBundleDownloader>
                         }
                         catch (Exception ex)
                         {
-                            // A write failure is only logged and Error stays unset, so the handle
-                            // still finishes as done.
+                            abHandle.Error = ex.Message;
                             Debuger.Log("[ERROR] AssetBundle save AB to disk failed: " + ex);
                         }
                     }

@@ -138,7 +138,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
             {
                 // The outer bundle must hold a TextAsset named after the file name. Its bytes are
                 // the encrypted inner bundle.
-                Object           textObject = www.assetBundle.Load(Path.GetFileName(abHandle.Filename), typeof(Object));
+                Object           textObject = www.assetBundle != null ? www.assetBundle.Load(Path.GetFileName(abHandle.Filename), typeof(Object)) : null;
                 TextAsset        textAsset  = textObject as TextAsset;
                 if(textAsset != null)
                 {
@@ -230,8 +230,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
                     }
 
 
-                    // Error is set only for network failures. A failed write below is only logged,
-                    // so the handle still looks successful.
+                    // Error is set for network failures and for a failed write below.
                     if(!string.IsNullOrEmpty(iwww.error))
                     {
                         abHandle.Error = iwww.error;
@@ -265,6 +264,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
                         }
                         catch(System.Exception ex)
                         {
+                            abHandle.Error = ex.Message;
                             Debuger.Log("[ERROR] AssetBundle save AB to disk failed: " + ex);
                         }
                     }
