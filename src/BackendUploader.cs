@@ -153,7 +153,7 @@ public class BackendUploader : MonoBehaviour {
                         // On the last acknowledged entry the index is still advanced, so it equals
                         // the list size. DeleteStageFileHandler reads that as full success and
                         // deletes the file.
-                        if (m_CurIdxOfStageList + 1 >= m_StageDataList.Count)
+                        if (m_CurIdxOfStageList + 1 >= m_StageDataList.Count || m_IsStopUpload)
                         {
                             m_CurIdxOfStageList++;
                             return;
@@ -173,6 +173,7 @@ public class BackendUploader : MonoBehaviour {
                         break;
                     default:
                         Debuger.Log("doBackendLog error: Status: " + ark_status + "\n" + ark_data.print());
+                        m_IsStopUpload = true;
                         break;
                 }
             }
@@ -381,7 +382,7 @@ public class BackendUploader : MonoBehaviour {
                         Debuger.Log("doBackendLog success: Status: " + ark_status + "\n" + ark_data.print());
                         // Same end condition as the stage chain. The index equal to the list size
                         // tells DeleteGiftFileHandler that all entries were sent.
-                        if (m_CurIdxOfGiftList + 1 >= m_GiftDataList.Count)
+                        if (m_CurIdxOfGiftList + 1 >= m_GiftDataList.Count || m_IsStopUpload)
                         {
                             m_CurIdxOfGiftList++;
                             return;
@@ -398,6 +399,7 @@ public class BackendUploader : MonoBehaviour {
                         break;
                     default:
                         Debuger.Log("doBackendLog error: Status: " + ark_status + "\n" + ark_data.print());
+                        m_IsStopUpload = true;
                         break;
                 }
             }
@@ -638,6 +640,7 @@ public class BackendUploader : MonoBehaviour {
                 Delete_Gift_File();
                 for (int i = 0; i < m_GiftDataArray.Count; ++i)
                 {
+                    if (m_GiftDataArray[i] == null) continue;
                     for (int j = 0; j < m_GiftDataArray[i].Length; ++j)
                     {
                         SingletonClass<GamePlayRecorder>.Singleton.SaveGiftData(m_GiftDataArray[i][j]);
@@ -660,12 +663,11 @@ public class BackendUploader : MonoBehaviour {
                 JSONObject GameEventJSON = new JSONObject(JSONObject.Type.OBJECT);
                 GameEventJSON.AddField("ark_id", SingletonMonoBehaviour<SRMGameClient>.Singleton.ArkId);
                 GameEventJSON.AddField("UserPublishVer", SingletonMonoBehaviour<SRMobile>.Singleton.Version);
-            // The hh format has no AM/PM marker, so a morning time and an evening time with the
-            // same clock reading look alike.
-            GameEventJSON.AddField("EventDate",newEvent.EventDate.ToString("yyyy/MM/dd hh:mm:ss"));
+            // The HH format is a 24-hour clock, so a morning time and an evening time differ.
+            GameEventJSON.AddField("EventDate",newEvent.EventDate.ToString("yyyy/MM/dd HH:mm:ss"));
             GameEventJSON.AddField("EventKey",newEvent.EventKey);
-            GameEventJSON.AddField("StartTime",newEvent.StartTime.ToString("yyyy/MM/dd hh:mm:ss"));
-            GameEventJSON.AddField("EndTime",newEvent.EndTime.ToString("yyyy/MM/dd hh:mm:ss"));
+            GameEventJSON.AddField("StartTime",newEvent.StartTime.ToString("yyyy/MM/dd HH:mm:ss"));
+            GameEventJSON.AddField("EndTime",newEvent.EndTime.ToString("yyyy/MM/dd HH:mm:ss"));
             GameEventJSON.AddField("Channel",SingletonMonoBehaviour<SRMobile>.Singleton.m_agentID);
             GameEventJSON.AddField("StatValue",newEvent.StatValue);
             GameEventJSON.AddField("DiffValue",newEvent.DiffValue);
@@ -780,8 +782,7 @@ public class BackendUploader : MonoBehaviour {
     void Add_propert()
     {
         JSONObject tmpJSON = new JSONObject(JSONObject.Type.OBJECT);
-        // Uses a 24-hour clock (HH). The custom event dates use hh, which is a 12-hour clock with
-        // no AM/PM marker.
+        // Uses a 24-hour clock (HH), as the custom event dates do.
         tmpJSON.AddField("update_time", System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"));
         tmpJSON.AddField("UserPublishVer", SingletonMonoBehaviour<SRMobile>.Singleton.Version);
         tmpJSON.AddField("ark_id", SingletonMonoBehaviour<SRMGameClient>.Singleton.ArkId);
