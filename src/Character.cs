@@ -331,8 +331,8 @@ public class Character : MonoBehaviour
                 }
             }
             else{
-                // The type reset below comes after this call, so changeFace still sees the
-                // previous helmet type.
+                // The type is reset before this call, so changeFace places the bare face.
+                m_curHelmetType = 0;
                 changeFace(fface.gameObject, _sex,_faceName);
             }
         }
