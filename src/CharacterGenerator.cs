@@ -106,6 +106,7 @@ public class CharacterGenerator : MonoBehaviour {
 
 		// Parts are instantiated unparented here. They are attached to bones only after the
 		// skeleton exists, further down.
+		m_body_part = null;
 		if (bodyName != "null") {
 			m_body_part = GameObject.Instantiate(m_database.GetElement(sex, "body", bodyName)) as GameObject;
 			Common.ShowHideModel(m_body_part, true);
@@ -160,9 +161,11 @@ public class CharacterGenerator : MonoBehaviour {
 		
 		// The mesh is rebound before it is parented, while m_root is still unparented. m_root is
 		// parented and rotated only at the end.
-		ReAssignBoneWeight(m_body_part, m_root);
+		if (m_body_part != null) {
+			ReAssignBoneWeight(m_body_part, m_root);
 
-		m_body_part.transform.parent = m_character_node.transform;	
+			m_body_part.transform.parent = m_character_node.transform;	
+		}
 
 
 		m_anim = m_character_node.GetComponent("Animation") as Animation;
@@ -227,8 +230,8 @@ public class CharacterGenerator : MonoBehaviour {
 
 	/// <summary>
 	/// Moves the current parts and skeleton back under the database node and hides them. It then
-	/// shows the database's own part objects, not clones. The skeleton indexes here are the reverse
-	/// of GeneatePlayer (Female takes [1]). The node is looked up by the name "Character".
+	/// shows the database's own part objects, not clones. The skeleton indexes here are the same
+	/// as in GeneatePlayer (Female takes [0]). The node is looked up by the name "Character".
 	/// </summary>
 	public void ChangeSex(String sex, String faceName, String bodyName, String attachmentName, String headName) {
 
@@ -274,9 +277,9 @@ public class CharacterGenerator : MonoBehaviour {
 		m_head_part = m_database.GetElement(sex, "head", headName);
 		m_attac_part = m_database.GetPartElement(attachmentName);
 		if (sex == "Female") {
-			m_root = m_database.BoneRoot[1];
-		} else {
 			m_root = m_database.BoneRoot[0];
+		} else {
+			m_root = m_database.BoneRoot[1];
 		}
 
 		Common.ShowHideModel(m_face_part, true);
