@@ -786,7 +786,8 @@ public class ClientTest : MonoBehaviour
 			"GreatDam", "GreatDamA", "Taipei", "TaipeiA", "HeyLong", "HeyLongA", "ShangHai", "ShangHaiA"
 		};
 		
-		int index = int.Parse(stageNo);
+		int index;
+		int.TryParse(stageNo, out index);
 		
 		json_data = new JSONObject(JSONObject.Type.OBJECT);
 		json_data.AddField("cmd_type", "r_upload");
@@ -845,6 +846,7 @@ public class ClientTest : MonoBehaviour
 		GUILayout.Label("Server");
 		
         GUILayout.BeginHorizontal();
+        string prevURL = URL;
         m_selectedServer = GUILayout.SelectionGrid(m_selectedServer, servers , 2 );
         switch(m_selectedServer){
             case 0:
@@ -857,6 +859,11 @@ public class ClientTest : MonoBehaviour
             break;
             default:
             break;
+        }
+        
+        if (URL != prevURL) {
+            arkClient = new ArkClient(URL, true, true);
+            StartCoroutine(arkClient.getKey(dataHandlerFunGetKeyResult));
         }
         
         GUILayout.EndHorizontal();
