@@ -49,7 +49,7 @@ public sealed class DetectLibraryInjection {
 		if (allowedAssembly == null) {
 			LoadAndParseAllowedAssembly ("AllowDLL", true);
 			if (allowAssemblyFile != string.Empty) {
-				// Each parse builds a new array, so entries from this file replace those from
+				// Each parse appends to the array, so entries from this file add to those from
 				// "AllowDLL".
 				LoadAndParseAllowedAssembly (allowAssemblyFile, true);
 			}
@@ -105,12 +105,13 @@ public sealed class DetectLibraryInjection {
 			char[] delemiters = new char[]{'\t','\n',' ','\r'};
 			// Names are separated by any whitespace, and empty tokens are dropped.
 			string[] lines = content.Split (delemiters,StringSplitOptions.RemoveEmptyEntries);
-			allowedAssembly = new AllowedAssembly[lines.Length];
+			int offset = allowedAssembly == null ? 0 : allowedAssembly.Length;
+			Array.Resize (ref allowedAssembly, offset + lines.Length);
 			for (int i = 0; i < lines.Length; i++) {
 				if(lines [i] == string.Empty){ continue; }
 				string allow_hashes = getAssemblyHash (lines [i]);
 				if (allow_hashes != string.Empty) {
-					allowedAssembly [i] = new AllowedAssembly (lines [i], allow_hashes);
+					allowedAssembly [offset + i] = new AllowedAssembly (lines [i], allow_hashes);
 				} else {
 					break;
 				}
