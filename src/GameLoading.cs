@@ -175,7 +175,10 @@ public class GameLoading : MonoBehaviour
 			UIProxy.Inst.GameLoading_SetTAPlayerEnter(0, true);
 			UIProxy.Inst.GameLoading_SetTAPlayerImage(0, SingletonClass<PlayerData2>.Singleton.CurChar + 1);
 			UIProxy.Inst.GameLoading_SetTAPlayerName(0, nickNameCN);
-			// Starts the one-second timeout clock. time_counter is reset to 0 in OnEnable.
+			// Starts the one-second timeout clock from 0, with the flags of an earlier load cleared.
+			time_counter = 0;
+			isTimeOut = false;
+			isEnterRace = false;
 			InvokeRepeating("Counter", 1f, 1f);
 
 			string curStageName = SingletonMonoBehaviour<GlobalRaceReciever>.Singleton.m_ServerRaceContents.GetCurRaceContent().m_RankListID;
