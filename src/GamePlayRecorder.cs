@@ -940,7 +940,8 @@ public class GamePlayRecorder :SingletonClass<GamePlayRecorder>
                 bw.Write(bytesToSave);
                 stream.Close();
 
-                DeattachAnInGameEventRowData();
+                if (assignedEvent == m_onceInGameEvents)
+                    DeattachAnInGameEventRowData();
             }
         }
         catch (Exception exception)
