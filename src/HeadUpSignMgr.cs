@@ -44,6 +44,8 @@ public class HeadUpSignMgr : MonoBehaviour {
 	public void forceHide(int _index, bool _enable)
 	{
 		hide (_index, _enable);
+		while (m_forceHide.Count <= _index)
+			m_forceHide.Add (false);
 		m_forceHide [_index] = _enable;
 	}
 
