@@ -131,8 +131,8 @@ public class HeartCounter : MonoBehaviour
         {
             // Time spent paused is credited by wall clock. Whole periods become hearts, capped at
             // HeartMax, and the remainder is kept. If CurrentTime was never set, the first resume
-            // credits time measured from DateTime's minimum value.
-            PassedTime = new TimeSpan(DateTime.Now.Ticks - CurrentTime.Ticks);
+            // credits no time.
+            PassedTime = CurrentTime == DateTime.MinValue ? TimeSpan.Zero : new TimeSpan(DateTime.Now.Ticks - CurrentTime.Ticks);
             if (SingletonClass<PlayerData2>.Singleton.Heart < HeartMax)
             {
                 m_accTime += (float)PassedTime.TotalSeconds;

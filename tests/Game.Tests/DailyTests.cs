@@ -118,6 +118,16 @@ public class DailyTests
     }
 
     [Fact]
+    public void A_resume_before_any_pause_refills_no_heart()
+    {
+        m_broadcasts.Clear();
+
+        EngineHost.Pause(false);
+
+        Assert.Empty(m_broadcasts);
+    }
+
+    [Fact]
     public void Pausing_schedules_the_reminders()
     {
         EtceteraAndroid.Scheduled.Clear();
