@@ -41,7 +41,7 @@ public class LoadLib : MonoBehaviour {
 	}
 
 	void LoadEncryptFunction() {
-		if (loadEncryptFile == null) {
+		if (apkSecurity != null && loadEncryptFile == null) {
 			loadEncryptFile = apkSecurity.GetUnmanagedFunction < LoadEncryptedFile > ("LoadEncryptFile");
 		}
 	}
@@ -53,7 +53,7 @@ public class LoadLib : MonoBehaviour {
 
 	private byte[] DecryptData(string filename){
 		LoadEncryptFunction ();
-		if (apkSecurity != null && loadEncryptFile == null) {
+		if (loadEncryptFile == null) {
 			return null;
 		}
 		TextAsset textAsset = (TextAsset)Resources.Load (filename, typeof(TextAsset));
@@ -70,7 +70,7 @@ public class LoadLib : MonoBehaviour {
 	
 	public byte[] DecryptData(TextAsset textAsset){
 		LoadEncryptFunction ();
-		if (apkSecurity != null && loadEncryptFile == null) {
+		if (loadEncryptFile == null) {
 			return null;
 		}
 		int len = 0;
@@ -86,7 +86,7 @@ public class LoadLib : MonoBehaviour {
 
 	public byte[] DecryptDataString(string encrypt_data){
 		LoadEncryptFunction ();
-		if (apkSecurity != null && loadEncryptFile == null) {
+		if (loadEncryptFile == null) {
 			return null;
 		}
 		int len = 0;
