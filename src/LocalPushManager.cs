@@ -113,6 +113,7 @@ public class LocalPushManager : MonoBehaviour
         if (isPush)
         {
             LogOffTime = DateTime.Now;
+            EtceteraAndroid.cancelAllNotifications();
             LocalPushMessageConfig.CMessagePackage[] m_MessagePackage = SingletonClass<GameConfig>.Singleton.LocalPushMessage.m_PushMessage;
 
             if (SingletonClass<PlayerRunTimeData>.Singleton.m_GetDailyRewardTime != m_InvalidTime)

@@ -22,6 +22,11 @@ public static class EtceteraAndroid
 		Scheduled.Add(new Notification { secondsFromNow = secondsFromNow, title = title, subtitle = subtitle, tickerText = tickerText, extraData = extraData });
 	}
 
+	public static void cancelAllNotifications()
+	{
+		Scheduled.Clear();
+	}
+
 	// Delivers the notifications that opened the app: none here.
 	public static void checkForNotifications()
 	{

@@ -143,6 +143,11 @@ public class DailyTests
         Assert.Equal(new[] { "Quest", "Weekend race" }, EtceteraAndroid.Scheduled.ConvertAll(n => n.title));
         Assert.InRange(EtceteraAndroid.Scheduled[0].secondsFromNow, 12 * 3600 - 5, 12 * 3600);
         Assert.InRange(EtceteraAndroid.Scheduled[1].secondsFromNow, (long)(sunday - now).TotalSeconds - 2, (long)(sunday - now).TotalSeconds + 2);
+
+        // A second pause schedules them again in place of the first ones.
+        EngineHost.Pause(false);
+        EngineHost.Pause(true);
+        Assert.Equal(2, EtceteraAndroid.Scheduled.Count);
     }
 
     [Fact]
