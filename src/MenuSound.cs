@@ -95,7 +95,10 @@ public class MenuSound : SingletonMonoBehaviour<MenuSound> {
 
         foreach (DictionaryEntry elem in m_flowSoundDataRef) {
             data = (FlowSound)elem.Value;
-            source = gameObject.AddComponent<AudioSource>();
+            source = (AudioSource)m_flowSound[elem.Key];
+            if (source == null) {
+                continue;
+            }
             if (!notLoadSound) {
                 source.clip = SingletonMonoBehaviour<SoundDB>.Singleton.GetSound(data.m_file);
             }
@@ -109,7 +112,10 @@ public class MenuSound : SingletonMonoBehaviour<MenuSound> {
 
         foreach (DictionaryEntry elem in m_flowSoundDataRef) {
             data = (FlowSound)elem.Value;
-            source = gameObject.GetComponent<AudioSource>();
+            source = (AudioSource)m_flowSound[elem.Key];
+            if (source == null) {
+                continue;
+            }
             if (!notLoadSound) {
                 source.clip = SingletonMonoBehaviour<SoundDB>.Singleton.GetSound(data.m_file);
             }
