@@ -45,12 +45,12 @@ public class MouseTrackBall : MonoBehaviour
       	
 		if(target){
 			if (Input.GetMouseButton(0) || Input.touchCount>0) {
-				Vector3 tempPos = latePos;
+				Vector3 tempPos = Input.mousePosition;
 				
-				// On the frame the button goes down, tempPos stays equal to latePos, so that frame
+				// On the frame the button goes down, latePos is set to tempPos, so that frame
 				// adds no rotation.
-				if(!Input.GetMouseButtonDown(0))
-					tempPos = Input.mousePosition;
+				if(Input.GetMouseButtonDown(0))
+					latePos = tempPos;
 				
 				if(isFirstTouch){
 					latePos = tempPos;
