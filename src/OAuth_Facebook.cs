@@ -119,10 +119,14 @@ public class OAuth_Facebook : OpenPlatformBase
         base.HandleResponse(result);
 
         JSONObject resultObject = new JSONObject(result.description);
+        JSONObject idObject = resultObject.GetField("id");
+        if (idObject == null)
+            return;
+        JSONObject genderObject = resultObject.GetField("gender");
         JSONObject jo = new JSONObject(JSONObject.Type.OBJECT);
-        jo.AddField("UID", resultObject.GetField("id").str);
+        jo.AddField("UID", idObject.str);
         jo.AddField("AccessToken", oauth.AccessToken);
-        jo.AddField("Sex", resultObject.GetField("gender").str);
+        jo.AddField("Sex", genderObject != null ? genderObject.str : "");
 
         #region birthday
         string birthday = "00000000";
