@@ -200,7 +200,11 @@ public class OAuth_SinaWeibo : OpenPlatformBase
 		JSONObject dataObj = new JSONObject (JSONObject.Type.OBJECT);
 		dataObj.AddField("UID", uid);
 		dataObj.AddField("AccessToken", oauth.AccessToken);
-		dataObj.AddField("Sex", jsOb.GetField("gender").str);
+		JSONObject genderObj = jsOb.GetField("gender");
+		if (genderObj == null) {
+			return;
+		}
+		dataObj.AddField("Sex", genderObj.str);
 		// BirthDate is always sent as eight zeros.
 		dataObj.AddField("BirthDate", "00000000");
 		if (OnCallBackEvent != null) {
