@@ -22,6 +22,8 @@ public class PropsMenu : MonoBehaviour {
         m_totalDiamondCost = 0;
         m_IsBuyHeart = false;
         
+        m_PassGlobalRaceCostCheck = false;
+        
         mIsItemEnable = new bool[4] { false, false, false, false };
         
         SingletonMonoBehaviour<UIMenuUnit>.Singleton.PropsMenu.SetActive(true);
@@ -305,8 +307,9 @@ public class PropsMenu : MonoBehaviour {
                 return true;
             }
         
-            // No coin, diamond or heart fee applies, so the race starts without calling
-            // PropsMenuReadyIntoGame; tool prices gathered above are not deducted here.
+            // No coin, diamond or heart fee applies, so only the tool prices gathered above are
+            // deducted before the race starts.
+            PropsMenuReadyIntoGame(0, 0, totalCoin, totalDiamond, buyStartAcceleration, buyAccelerationEnhanced, buyBoostEnhanced, buyProtectiveCover);
             Debuger.Log("Global Race Free");
             return true;
         }
