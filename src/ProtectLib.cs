@@ -297,6 +297,10 @@ public sealed class ProtectLib : System.IDisposable
         {
             IntPtr ptr = o( left.ptr, right.ptr, ref modify );
             int val = getFunc( ptr, ref modify );
+            VariableProtectStruct result = new VariableProtectStruct();
+            result.state = left.state;
+            result.ptr = ptr;
+            VariableDelete( result );
             if( !modify )
             {
                 return val;
@@ -491,6 +495,10 @@ public sealed class ProtectLib : System.IDisposable
         {
             IntPtr ptr = o( left.ptr, right.ptr, ref modify );
             float val = getFunc( ptr, ref modify );
+            VariableProtectStruct result = new VariableProtectStruct();
+            result.state = left.state;
+            result.ptr = ptr;
+            VariableDelete( result );
             if( !modify )
             {
                 return val;
@@ -718,11 +726,11 @@ public sealed class ProtectLib : System.IDisposable
     {
         // A zero pointer means nothing was ever stored, and it is treated the same as a missing
         // decrypt delegate.
-        if( null != decryptObj && 0 != shell.ptr.ToInt32() )
+        if( null != decryptObj && IntPtr.Zero != shell.ptr )
         {
             int len = 0;
             IntPtr ptr = decryptObj( shell.ptr,shell.len, ref len );
-            if( 0 != ptr.ToInt32() )
+            if( IntPtr.Zero != ptr )
             {
                 // The decrypted bytes are copied into managed memory before the native buffer is
                 // freed, and then deserialised from that copy.
@@ -743,11 +751,11 @@ public sealed class ProtectLib : System.IDisposable
 
     public byte[] ObjectGetVal_ByteArray( VariableProtectStruct shell, ref bool modify )
     {
-        if( null != decryptObj && 0 != shell.ptr.ToInt32() )
+        if( null != decryptObj && IntPtr.Zero != shell.ptr )
         {
             int len = 0;
             IntPtr ptr = decryptObj( shell.ptr, shell.len,ref len );
-            if( 0 != ptr.ToInt32() )
+            if( IntPtr.Zero != ptr )
             {
                 byte[] data = new byte[len];
                 Marshal.Copy( ptr, data, 0, len );
@@ -890,12 +898,12 @@ public sealed class ProtectLib : System.IDisposable
     {
         if( null != getDLLFunc )
         {
-            // The returned function pointer goes straight to GetDelegateForFunctionPointer. The
+            // A non-zero function pointer goes to GetDelegateForFunctionPointer. The
             // type t must be a non-generic delegate type whose signature matches the native
             // export.
             IntPtr p = getDLLFunc( shell.ptr, funcname );
             modify = false;
-            return Marshal.GetDelegateForFunctionPointer( p, t );
+            return IntPtr.Zero == p ? null : Marshal.GetDelegateForFunctionPointer( p, t );
         }
 
         if( null != shell.callback )
