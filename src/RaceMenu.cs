@@ -121,6 +121,7 @@ public class RaceMenu : MonoBehaviour
         // The state is reset on every enable, so each opening of the menu fetches the race data
         // again instead of reusing the last result.
         SingletonMonoBehaviour<GlobalRaceReciever>.Singleton.m_RecieveRaceState = DataRecieveState.UNRECIEVE;
+        m_isEndOfCalculateResults = false;
 
         StartCoroutine(SendGetRaceDataRequest());
 
@@ -469,13 +470,13 @@ public class RaceMenu : MonoBehaviour
         {
             SingletonMonoBehaviour<UIMenuUnit>.Singleton.RaceMenu.SetActive(false);
         }
+
+        Messenger.RemoveListener<int>("SelectRaceMenuStage", this.SelectRaceMenuStage);
+        Messenger.RemoveListener("StageDataDownloadDone", this.RefreshUI);
     }
 
     void OnDestroy()
     {
-        Messenger.RemoveListener<int>("SelectRaceMenuStage", this.SelectRaceMenuStage);
-        Messenger.RemoveListener("StageDataDownloadDone", this.RefreshUI);
-
         SingletonClass<PlayerData2>.Singleton.Save();
     }
 
