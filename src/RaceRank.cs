@@ -609,7 +609,7 @@ public class RaceRank : MonoBehaviour
                         // Ranks 1–3 map to reward entries 0–2, ranks 4–10 to the second-to-last
                         // entry, and ranks 11–50 to the last entry. Any other rank (above 50, or
                         // below 1) leaves index at -1 and grants nothing.
-                        if (rank <= 3)
+                        if (rank >= 1 && rank <= 3)
                         {
                             index = (rank-1);
                         }
