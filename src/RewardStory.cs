@@ -161,7 +161,7 @@ public class RewardStory  {
 		for (int i = 0; i < m_reward.Length; ++i)
 		{
 			newRandProb += m_reward [i] [2];
-			if (rand <= newRandProb)
+			if (rand < newRandProb)
 			{
 				output = i;
 				break;
