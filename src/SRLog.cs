@@ -225,10 +225,10 @@ public class SRLog{
 		_propertyNameMapping.Add("b", GetType().GetProperty ("CoinStr"));
 		_propertyNameMapping.Add("c", GetType().GetProperty ("DollarsStr"));
 		_propertyNameMapping.Add("d", GetType().GetProperty ("TicketsStr"));
-		_propertyNameMapping.Add("e", GetType().GetProperty ("CoinSourceStr"));
-		_propertyNameMapping.Add("f", GetType().GetProperty ("DollarSourceStr"));
-		_propertyNameMapping.Add("g", GetType().GetProperty ("CoinLoseStr"));
-		_propertyNameMapping.Add("h", GetType().GetProperty ("DollarLoseStr"));
+		_propertyNameMapping.Add("e", GetType().GetProperty ("CoinSourceStr2"));
+		_propertyNameMapping.Add("f", GetType().GetProperty ("DollarSourceStr2"));
+		_propertyNameMapping.Add("g", GetType().GetProperty ("CoinLoseStr2"));
+		_propertyNameMapping.Add("h", GetType().GetProperty ("DollarLoseStr2"));
 		_propertyNameMapping.Add("i", GetType().GetProperty ("OpenOnlineStr"));
 		_propertyNameMapping.Add("j", GetType().GetProperty ("OpenOfflineStr"));
 
