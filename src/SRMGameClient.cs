@@ -606,6 +606,8 @@ public class SRMGameClient : SingletonMonoBehaviour<SRMGameClient> {
                 m_getGiftMsg += "加速强化 x" + amount.ToString() + "\n";
                 break;
             case (int)eItemID.Boost:
+                SingletonClass<PlayerData2>.Singleton.Item.IncreaseBoostCountNum += amount;
+                SingletonClass<GamePlayRecorder>.Singleton.RecordItemGainFromGiftCode(2, amount);
                 m_getGiftMsg += "+ 3 氮气 x" + amount.ToString() + "\n";
                 break;
             case (int)eItemID.BoostEnhanced:

@@ -117,6 +117,7 @@ public class OnlineTests
             Client.sendGiftCode(code);
             Assert.True(TestWorld.RunUntil(() => UILogicPromptMsg.OnConfirm != null));
             Assert.Equal(items, PlayerData2.Singleton.Item.StartAccelerationNum);
+            Assert.Equal(items, PlayerData2.Singleton.Item.IncreaseBoostCountNum);
         }
     }
 
