@@ -25,7 +25,8 @@ public class SensitiveWordsFilter : SingletonClass<SensitiveWordsFilter>
         do
         {
             line = sr.ReadLine();
-            m_sensitiveWrods.Add(line);
+            if (line != "")
+                m_sensitiveWrods.Add(line);
         } while (line != null);
 
         m_sensitiveWrods.RemoveAt(m_sensitiveWrods.Count - 1);
@@ -48,7 +49,7 @@ public class SensitiveWordsFilter : SingletonClass<SensitiveWordsFilter>
         for (int i = 0; i < m_sensitiveWrods.Count; ++i)
         {
             // Matching is case-insensitive substring, so any name containing a listed word is
-            // rejected; an empty line in the table matches every name.
+            // rejected. Empty lines of the table are skipped on loading.
             if (_name.ToUpper().Contains(m_sensitiveWrods[i].ToUpper()))
             {
                 return true;
