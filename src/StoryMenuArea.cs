@@ -11,6 +11,7 @@ public class StoryMenuArea : MonoBehaviour
     private int selectAreaId;
     private int SelectAreaId { get; set; }
     private int unlockArea;
+    private bool listenersAdded;
     void Start ()
     {
         SRConfig.getInstance().CurModeType = Common.GameModeType.Story;
@@ -22,8 +23,12 @@ public class StoryMenuArea : MonoBehaviour
         m_storyConfig = GameConfig.Singleton.Story;
         UIMenuUnit.Singleton.ChallengeMenuArea.SetActive(true);
         m_storyConfig.currentStars = PlayerData2.Singleton.TotalStar;
-        Messenger.AddListener<int>("ChallengeMenuAreaSelected", AreaSelected); 
-		Messenger.AddListener("Novice_Menu_GotoFirstArea", Novice_Menu_GotoFirstArea);        
+        if (!listenersAdded)
+        {
+            Messenger.AddListener<int>("ChallengeMenuAreaSelected", AreaSelected); 
+            Messenger.AddListener("Novice_Menu_GotoFirstArea", Novice_Menu_GotoFirstArea);        
+            listenersAdded = true;
+        }
 
 		UIProxy.Inst.StoryArea_SetLock(0, false, string.Empty, false);
 
