@@ -383,7 +383,7 @@ public class StoryMenuStage : MonoBehaviour
 		if(tag == CarLevelType.D) { return false; }
 		if(orig == CarLevelType.E) { return true; }
 		if(tag == CarLevelType.E) { return false; }
-		return false;
+		return true;
 	}
 
 	private void ShowAllEnableMotor(List<int> shownMotorIdx)
