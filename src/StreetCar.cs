@@ -377,7 +377,10 @@ public class StreetCar : MonoBehaviour
             {
                 // Shrinks only while crashing was enabled. Otherwise this branch repeats every
                 // physics step and would keep dividing.
-                m_colliderForStreetCarRef.radius /= SingletonClass<GameConfig>.Singleton.Effect.m_boostCrashStuffs.m_extendedRadiusRatio;
+                if (m_raceDataRef.m_boostColliderExpand)
+                {
+                    m_colliderForStreetCarRef.radius /= SingletonClass<GameConfig>.Singleton.Effect.m_boostCrashStuffs.m_extendedRadiusRatio;
+                }
                 SingletonMonoBehaviour<EventMgr>.Singleton.getModelGraphicsHandlerList()[0].stopBoostEndEffect();
                 m_raceDataRef.m_boostColliderExpand = false;
             }
