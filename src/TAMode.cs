@@ -473,7 +473,7 @@ public class TAMode : MonoBehaviour {
                 if (mgrGhostSys.m_hasGhost)
                 {
                     // With a ghost this shows the gap to the ghost's lap, negative when ahead.
-                    lap_time = mgrRaceData.m_raceReachLaps - mgrGhostSys.getGhostLapTime(current_round - 1);
+                    lap_time = mgrRaceData.m_raceTime - mgrGhostSys.getGhostLapTime(current_round - 1);
                 }
                 else
                 {
