@@ -230,12 +230,12 @@ public class UC : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds the shift to the device's current time, so the result depends on the device's own time
+	/// Adds the shift to the current UTC time, so the result does not depend on the device's own time
 	/// zone.
 	/// </summary>
 	public static DateTime GetLocalTime()
 	{
-		return DateTime.Now.Add(UC.localTimeShift_);
+		return DateTime.UtcNow.Add(UC.localTimeShift_);
 	}
 
 	/// <summary>
