@@ -325,6 +325,7 @@ public class UIGeneralUnit : SingletonMonoBehaviour<UIGeneralUnit>
         if (_isShow)
         {
             Heading.SetActive(true);
+            Loading.SetActive(false);
         }
         else
         {
