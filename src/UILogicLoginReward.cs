@@ -11,7 +11,7 @@ public class UILogicLoginReward : UILogicBase
 	/// </summary>
 	private LoginRewardData[] rewards = new LoginRewardData[8];
 
-	private NGUISpriteChange motorName;
+	[SerializeField] private NGUISpriteChange motorName;
 	
 	public enum LoginRewardState
 	{
