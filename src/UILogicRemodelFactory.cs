@@ -647,7 +647,7 @@ public class UILogicRemodelFactory : UILogicBase
         UILogicFormData ui = GetItemUi(idx);
         if (ui != null)
         {
-            ui.SetEquipped(true);
+            ui.SetEquipped(_isEquipped);
         }
     }
 
