@@ -287,9 +287,17 @@ public class UILogicResults : UILogicBase {
 		// The reward is stored because ShowFailReward runs later through Invoke and cannot take
 		// arguments.
 		rewardMoney = reward;
-		// Invoke uses scaled time, so these delays stall while Time.timeScale is zero.
-		Invoke("ShowFailReward", 0.5f);
-		Invoke("ShowFailExitButton", 1.0f);
+		if(_isShow)
+		{
+			// Invoke uses scaled time, so these delays stall while Time.timeScale is zero.
+			Invoke("ShowFailReward", 0.5f);
+			Invoke("ShowFailExitButton", 1.0f);
+		}
+		else
+		{
+			CancelInvoke("ShowFailReward");
+			CancelInvoke("ShowFailExitButton");
+		}
 	}
 
 	private void ShowFailReward(){
