@@ -364,9 +364,9 @@ public class StoryMenuStage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True when tag is at or below orig in the order NONE, A, B, C, D, E, F. NONE as orig accepts
-	/// every car, and NONE as tag fails unless orig is NONE too. Each pair of checks removes one
-	/// level from the top.
+	/// True when tag is at or below orig in the order S, A, B, C, D, E. S as orig accepts every
+	/// car, and S as tag fails unless orig is S too. Each pair of checks removes one level from the
+	/// top.
 	/// </summary>
 	private bool IsLevelBelow(CarLevelType orig, CarLevelType tag)
 	{
