@@ -152,7 +152,8 @@ public class BackendUploader : MonoBehaviour {
                         Debuger.Log("doBackendLog success: Status: " + ark_status + "\n" + ark_data.print());
                         // On the last acknowledged entry the index is still advanced, so it equals
                         // the list size. DeleteStageFileHandler reads that as full success and
-                        // deletes the file.
+                        // deletes the file. A stop also ends the chain here, since the entries not
+                        // yet sent are saved again for the next pass.
                         if (m_CurIdxOfStageList + 1 >= m_StageDataList.Count || m_IsStopUpload)
                         {
                             m_CurIdxOfStageList++;
