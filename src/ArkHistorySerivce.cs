@@ -204,6 +204,7 @@ public class ArkHistorySerivce : MonoBehaviour
 			{
 				key = arkHistory.GetKey(_initInfo.rsaExponent, _initInfo.rsaModulus);
 			}
+			isDeliver = true;
 			ArkClientService.Instance.InitVerify(DataHandler, key, initGameData);
 		}
 		else
@@ -279,8 +280,9 @@ public class ArkHistorySerivce : MonoBehaviour
 		if(!isDeliver)
 		{
 			DeliverTiming();
-			// With no history left, delivery is done, so success is reported right away.
-			if(!arkHistory.HaveHistory)
+			// With no request pending and no history left, delivery is done, so success is
+			// reported right away.
+			if(!isDeliver && !arkHistory.HaveHistory)
 			{
 				if(DeliverState != null)
 				{
@@ -437,6 +439,7 @@ public class ArkHistorySerivce : MonoBehaviour
 					countTmp[j] += itemCount[j];
 				}
 				counting += (int)historyTmp["Counting"].n;
+				countingTmp += (int)historyTmp["ConsumeCount"].n;
 			}
 			else
 			{
@@ -447,7 +450,7 @@ public class ArkHistorySerivce : MonoBehaviour
 		newRecord.AddField("ItemType", ArrayToJSONObject(itemType));
 		newRecord.AddField("ItemCount", ArrayToJSONObject(countTmp));
 		newRecord.AddField("ConsumeType", new JSONObject{type = JSONObject.Type.STRING, str = consumeType});
-		newRecord.AddField("ConsumeCount", new JSONObject((float)consumeCount));
+		newRecord.AddField("ConsumeCount", new JSONObject((float)countingTmp));
 		newRecord.AddField("ItemLeft", ArrayToJSONObject(itemLeft));
 		newRecord.AddField("ConsumeLeft", new JSONObject((float)consumeLeft));
 		newRecord.AddField("ItemID", new JSONObject{type = JSONObject.Type.STRING, str = itemID});
