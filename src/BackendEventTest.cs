@@ -422,21 +422,6 @@ public class BackendEventTest : MonoBehaviour {
 		// getKey is started but not waited for. The request below goes out in the same pass
 		// without using its result.
 		StartCoroutine(arkClient.getKey(dataHandlerFunGetKeyResult));
-		JSONObject json_null_data = new JSONObject(JSONObject.Type.NULL);
-		// An empty list is sent as an array holding one JSON null rather than as an empty array.
-		// The same null object may be shared by several lists.
-		if (constrain_motors.list.Count == 0) {
-			constrain_motors.Add(json_null_data);
-		}
-		if (constrain_items.list.Count == 0) {
-			constrain_items.Add(json_null_data);
-		}
-		if (season_reward.list.Count == 0) {
-			season_reward.Add(json_null_data);
-		}
-		if (instant_reward.list.Count == 0) {
-			instant_reward.Add(json_null_data);
-		}
 		JSONObject data = new JSONObject(JSONObject.Type.OBJECT);
 		data.AddField("stage_name", stage_name);
 		data.AddField("stage_track", stage_track);
@@ -457,6 +442,22 @@ public class BackendEventTest : MonoBehaviour {
 		data.AddField("rule_lap", int.Parse(rule_lap));
 		data.AddField("rule_boost", int.Parse(rule_boost));
 		data.AddField("rule_time", float.Parse(rule_time));
+		JSONObject json_null_data = new JSONObject(JSONObject.Type.NULL);
+		// An empty list is sent as an array holding one JSON null rather than as an empty array.
+		// The same null object may be shared by several lists. This comes after every Parse, so a
+		// field that does not parse leaves no null in the lists; data holds the lists themselves.
+		if (constrain_motors.list.Count == 0) {
+			constrain_motors.Add(json_null_data);
+		}
+		if (constrain_items.list.Count == 0) {
+			constrain_items.Add(json_null_data);
+		}
+		if (season_reward.list.Count == 0) {
+			season_reward.Add(json_null_data);
+		}
+		if (instant_reward.list.Count == 0) {
+			instant_reward.Add(json_null_data);
+		}
 		data.AddField("season_reward",season_reward);
 		data.AddField("instant_reward", instant_reward);
 		Debug.Log(data.ToString());
