@@ -200,12 +200,14 @@ public class CharacterGenerator : MonoBehaviour {
 		m_anim.Play(m_anim.clip.name);
 
 		// Head and face hang off bip01_head, and the back accessory off bip01_spine2. Position is
-		// reset to each bone's origin. m_face_part is used here even when faceName was "null".
+		// reset to each bone's origin. A face that was never built (faceName "null") is skipped.
 		Transform[] model_transform = m_root.GetComponentsInChildren<Transform>();
 		foreach (Transform child in model_transform) {
 			if (child.name == "bip01_head") {
-				m_face_part.transform.parent = child;
-				m_face_part.transform.localPosition = Vector3.zero;
+				if (m_face_part != null) {
+					m_face_part.transform.parent = child;
+					m_face_part.transform.localPosition = Vector3.zero;
+				}
 				m_head_part.transform.parent = child;
 				m_head_part.transform.localPosition = Vector3.zero;
 			}
