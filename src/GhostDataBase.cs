@@ -139,9 +139,9 @@ public class GhostDataBase : DataBase
 	
 	
 	/// <summary>
-	/// Inserts before the first member with a larger time, or after the last one. An existing name
-	/// is updated only when the new time is not larger, and returns before any trimming. At most
-	/// one member is dropped per call.
+	/// Inserts before the first member with a larger time, or after the last one, and removes a
+	/// later entry of the same name. An existing name met first is updated only when the new time
+	/// is not larger, and returns before any trimming. At most one member is dropped per call.
 	/// </summary>
 	virtual protected bool InsertData(string _name, string [] _data)
 	{	
@@ -177,6 +177,14 @@ public class GhostDataBase : DataBase
                 }
                 if (x > time)
                 {
+                    // A slower entry of the same name further down gives way to this one.
+                    for (int j = memberNodeList.Count - 1; j >= i; j--)
+                    {
+                        if (((XmlElement)memberNodeList[j]).GetAttribute("Name") == _name)
+                        {
+                            _rootElem.RemoveChild(memberNodeList[j]);
+                        }
+                    }
                     AddChildBefore(_name, _data, _node);
                     break;
                 }

@@ -231,6 +231,11 @@ public class RaceTests
         Assert.Equal(50, list.GetDataNum());
         Assert.Equal("100", list.GetDataByRank(1)[0]);
         Assert.Equal("149", list.GetDataByRank(50)[0]);
+
+        // rival10 (140, rank 11) betters to first place: its old entry goes, so none other is cut.
+        list.InsertGhostData("rival10", 99, "http://127.0.0.1/g10.dat", "http://127.0.0.1/g10_header.dat", "Rival", 1);
+        Assert.Equal("99", list.GetDataByRank(1)[0]);
+        Assert.Equal("149", list.GetDataByRank(50)[0]);
     }
 
     [Fact]
