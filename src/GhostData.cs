@@ -106,8 +106,6 @@ public class GhostData
         m_dataStrExporter.Add("Friend", GetType().GetProperty("FriendStr"));
         m_dataStrExporter.Add("Challenger", GetType().GetProperty("ChallengerStr"));
         m_dataStrExporter.Add("Title", GetType().GetProperty("TitleStr"));
-        // DistanceStr uses float.Parse and ToString with the current culture, so a comma-decimal
-        // locale writes and reads a comma here.
         m_dataStrExporter.Add("Distance", GetType().GetProperty("DistanceStr"));
         
         m_dataStrExporter.Add("MotoEngineLV", GetType().GetProperty("EngineLVStr"));
@@ -881,11 +879,11 @@ public class GhostData
     {
         get
         {
-            return Distance.ToString();
+            return Distance.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
         set
         {
-            Distance = float.Parse(value);
+            Distance = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
     

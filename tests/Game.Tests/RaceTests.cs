@@ -239,6 +239,28 @@ public class RaceTests
     }
 
     [Fact]
+    public void A_ghost_header_keeps_its_distance_on_a_comma_decimal_device()
+    {
+        Directory.CreateDirectory(Common.GhostDownloadDataPath);
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            GhostData saved = new GhostData();
+            saved.Distance = 1234.5f;
+            string header = null, path = null;
+            Assert.True(GhostSys.getInstance().saveHeaderFile(0, "MyNet", saved, ref header, ref path));
+            GhostData loaded = new GhostData();
+            GhostSys.getInstance().loadHeaderFile(0, "MyNet", ref loaded, ref header, ref path);
+            Assert.Equal(1234.5f, loaded.Distance);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void Stage_csv_gives_laps_rivals_and_star_thresholds()
     {
         StageData stage = SingletonClass<StageData>.Singleton;
