@@ -490,7 +490,7 @@ public class PlazaCar : MonoBehaviour
             m_time = 0f;
             m_targetTime = UnityEngine.Random.Range(10, 20);
         }
-        else if (!m_animCtrl.isPlaying())
+        else if (m_animCtrl != null && !m_animCtrl.isPlaying())
         {
             if (!m_animCtrl.getCurrentAnimClip().name.Contains("anim300"))
             {
