@@ -163,6 +163,7 @@ public class QuestMenu : MonoBehaviour {
 
         SingletonClass<PlayerData2>.Singleton.Heart  += _q.heart;
         SingletonClass<PlayerData2>.Singleton.Item.AccelerationEnhancedNum += _q.accEnhance;
+        SingletonClass<PlayerData2>.Singleton.Item.IncreaseBoostCountNum += _q.increaseBoost;
         SingletonClass<PlayerData2>.Singleton.Item.BoostEnhancedNum += _q.enhanceBoost;
         SingletonClass<PlayerData2>.Singleton.Item.StartAccelerationNum += _q.startAcc;
         SingletonClass<PlayerData2>.Singleton.Item.ProtectiveCoverNum += _q.protectiveCover;

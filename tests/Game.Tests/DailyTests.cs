@@ -153,6 +153,8 @@ public class DailyTests
     [Fact]
     public void A_done_quest_pays_its_reward_once()
     {
+        // Here the quest pays two boosts besides.
+        GameConfig.Singleton.Quest.QuestList[0].increaseBoost = 2;
         Menu().AddComponent<QuestMenu>();
         // Row 1 of the mission page is the done quest 0 ("own 1 bike": 200 coins).
         GameObject row = GameHost.Create("*t_1");
@@ -165,6 +167,7 @@ public class DailyTests
 
         Assert.True(PlayerData2.Singleton.Quest.GotReward[0]);
         Assert.Equal(new[] { "PlayerAddCoin 0>200" }, m_broadcasts);
+        Assert.Equal(2, PlayerData2.Singleton.Item.IncreaseBoostCountNum);
     }
 
     [Fact]
