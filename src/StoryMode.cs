@@ -1599,8 +1599,8 @@ public class StoryMode : MonoBehaviour
 						}
 						break;
 					// For the other end types, crossing the final lap decides the result directly:
-					// the player finishing wins, and any other car finishing first puts the player
-					// in LoseWait.
+					// the player finishing wins, with stars and result settled by calcResult, and
+					// any other car finishing first puts the player in LoseWait.
 					default:
 						int winId = -1;
 						if(round >= m_raceDataRef.m_totalLap)
@@ -1613,6 +1613,7 @@ public class StoryMode : MonoBehaviour
 						{
 							if(winId == 0)
 							{
+								calcResult(0);
 								m_raceDataRef.m_result = RaceData.RaceResult.Win;
 							}
 							else
