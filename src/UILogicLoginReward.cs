@@ -172,7 +172,10 @@ public class UILogicLoginReward : UILogicBase
 	public void SetSeventhDayMortorPic(int idx)
 	{
 		idx = idx - 1 >= 0 ? idx - 1 : 0;
-		rewards[7].pic.ChangeSprite(idx);
+		if(rewards[7].pic != null)
+		{
+			rewards[7].pic.ChangeSprite(idx);
+		}
 		motorName.ChangeSprite(idx);
 	}
 	
