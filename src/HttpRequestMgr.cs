@@ -618,7 +618,7 @@ public class HttpRequestMgr : MonoBehaviour
                 if (parsed!=null)
                 {
                     Dictionary<string, System.Object> dataSet = (Dictionary<string, System.Object>)parsed;
-                    if(Convert.ToInt32(dataSet[Def_arkStatusKey]) == (int)ArkmqStatusDef.ErrorToken)
+                    if(dataSet.ContainsKey(Def_arkStatusKey) && Convert.ToInt32(dataSet[Def_arkStatusKey]) == (int)ArkmqStatusDef.ErrorToken)
                     {                        
                         if(m_autoAskToken && !m_getTokenFail)
                         {
