@@ -29,6 +29,7 @@ public class BackendUploader : MonoBehaviour {
     CUploadedDataWithTag m_ItemsData;
     CUploadedDataWithTag m_CarStarData;
     List<CUploadedDataWithTag> m_GiftDataList;
+    List<GiftData> m_GiftDataQueued = new List<GiftData>();
     CUploadedDataWithTag m_SuitStatusData;
     CUploadedDataWithTag m_PlayerProperty;
     #endregion
@@ -637,8 +638,11 @@ public class BackendUploader : MonoBehaviour {
             else if (m_IsStopUpload) //if error occoured, re-saving the residual data for next time sending
             {
                 // On failure the gift files are deleted and every loaded GiftData is saved again,
-                // including those already acknowledged in this pass.
+                // including those already acknowledged in this pass. Those not acknowledged get
+                // their stamp cleared first, so the next pass sends them again.
                 Delete_Gift_File();
+                for (int k = m_CurIdxOfGiftList; k < m_GiftDataQueued.Count; ++k)
+                    m_GiftDataQueued[k].m_LastUploadStamp = 0;
                 for (int i = 0; i < m_GiftDataArray.Count; ++i)
                 {
                     if (m_GiftDataArray[i] == null) continue;
@@ -996,7 +1000,7 @@ public class BackendUploader : MonoBehaviour {
             for (int j = 0; j < m_GiftDataArray[i].Length; j++)
             {
                 // Only entries that changed since the last upload are queued. The stamp is synced
-                // at once, before the server answers.
+                // at once, before the server answers; a failed pass clears it for those not sent.
                 if (m_GiftDataArray[i][j].m_Timestamp > m_GiftDataArray[i][j].m_LastUploadStamp)
                 {
                     JSONObject giftJSON = new JSONObject(JSONObject.Type.OBJECT);
@@ -1012,6 +1016,7 @@ public class BackendUploader : MonoBehaviour {
                     giftJSON.AddField("UserPublishVer", SingletonMonoBehaviour<SRMobile>.Singleton.Version);
                     m_GiftDataList.Add(new CUploadedDataWithTag(giftJSON, "MotorGifts"));
                     m_GiftDataArray[i][j].SyncTimeStamp();
+                    m_GiftDataQueued.Add(m_GiftDataArray[i][j]);
                     // Called for every queued entry. Entries from an earlier day get their daily
                     // file deleted here, whatever the upload result.
                     Delete_Gift_File_IfOutOfDate(m_GiftDataArray[i][j]);

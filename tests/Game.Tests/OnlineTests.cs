@@ -141,6 +141,21 @@ public class OnlineTests
         Assert.True(TestWorld.RunUntil(() => GlobalRaceReciever.Singleton.m_RecieveRaceState == DataRecieveState.RECIEVED));
     }
 
+    // A gift upload cut off by the network: the record that was not sent is saved to go again.
+    [Fact]
+    public void A_failed_gift_upload_saves_the_unsent_record_for_the_next_pass()
+    {
+        Boot();
+        GamePlayRecorder.Singleton.RecorGiftPopupTimes(0, 1);
+        typeof(ArkClient).GetField("gameURL", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(Client.Client, DeadUrl());
+        BackendUploader uploader = SRMobile.Singleton.AttachObject.AddComponent<BackendUploader>();
+        uploader.Upload_Gift();
+
+        Assert.True(TestWorld.RunUntil(() => TestWorld.Field<bool>(uploader, "m_IsFinshedResavingGiftData")));
+        GiftData saved = GamePlayRecorder.Singleton.LoadGiftData(GamePlayRecorder.Singleton.GetLogDataRootFolder() + "GP0X006" + DateTime.Now.ToString("yyyyMMdd") + ".gbin")[0];
+        Assert.True(saved.m_Timestamp > saved.m_LastUploadStamp);
+    }
+
     static void StartRaceFetch()
     {
         GlobalRaceReciever.Singleton.StartCoroutine(GlobalRaceReciever.Singleton.GetRaceData());
