@@ -642,7 +642,9 @@ public class BackendUploader : MonoBehaviour {
                 // their stamp cleared first, so the next pass sends them again.
                 Delete_Gift_File();
                 for (int k = m_CurIdxOfGiftList; k < m_GiftDataQueued.Count; ++k)
+                {
                     m_GiftDataQueued[k].m_LastUploadStamp = 0;
+                }
                 for (int i = 0; i < m_GiftDataArray.Count; ++i)
                 {
                     if (m_GiftDataArray[i] == null) continue;

@@ -152,7 +152,7 @@ public class OnlineTests
         uploader.Upload_Gift();
 
         Assert.True(TestWorld.RunUntil(() => TestWorld.Field<bool>(uploader, "m_IsFinshedResavingGiftData")));
-        GiftData saved = GamePlayRecorder.Singleton.LoadGiftData(GamePlayRecorder.Singleton.GetLogDataRootFolder() + "GP0X006" + DateTime.Now.ToString("yyyyMMdd") + ".gbin")[0];
+        GiftData saved = GamePlayRecorder.Singleton.LoadGiftData(GamePlayRecorder.Singleton.GetLogDataRootFolder() + GamePlayRecorder.Singleton.m_GiftPrefixFileName + DateTime.Now.ToString("yyyyMMdd") + ".gbin")[0];
         Assert.True(saved.m_Timestamp > saved.m_LastUploadStamp);
     }
 
